@@ -1,0 +1,239 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using System.Text;
+using System;
+using System.Diagnostics;
+using AlteZo.Util;
+using www = UnityEngine.Networking.UnityWebRequest;
+
+namespace AlteZo
+{
+    public class DLoadingManager
+    {
+        public delegate void OnFinish(string path);
+        public delegate void OnReady(ResourceManifest manifest);
+
+        Dictionary<string, bool> hload;
+        Dictionary<string, bool> loading;
+        List<FileMeta> files;
+        // remain
+        Dictionary<string, int> filehs;
+
+        Dictionary<string, bool> streamAssets;
+
+        int loadResn;
+
+        public OnFinish onfinish;
+        public OnReady onready;
+
+        bool ready;
+
+        public DLoadingManager(Dictionary<string, bool> streamAssets)
+        {
+            var stk = new StackTrace();
+            Logger.Info("Create DLoadManager", stk.ToString());
+            if (AppConst.UseResources)
+            {
+                ready = true;
+            }
+            else
+            {
+                CoroutineManager.Instance.StartCoroutineRequestInternal(Prepare(), false);
+                ready = false;
+            }
+
+            hload = DictionaryPool<string, bool>.Pop();
+            loading = DictionaryPool<string, bool>.Pop();
+            files = ListPool<FileMeta>.Pop();
+            filehs = DictionaryPool<string, int>.Pop();
+            this.streamAssets = streamAssets;
+
+            JobManager.Instance.onfinish += OnJobFinish;
+        }
+
+        public IEnumerator Prepare()
+        {
+
+            var ms = VersionManager.Instance.GetLocalVersions();
+            // 获取服务器清单
+            var uri = string.Format("{0}/{1}/{2}?cVersion={3}&eVersion={4}",
+                    AppConst.FtpPath,
+                    AppConst.BranchName,
+                    AppConst.ManifestName,
+                    ms[0], ms[1]);
+            while (true)
+            {
+                Logger.Info("Begin DownLoad mainfest {0}", uri);
+                using (www request = www.Get(uri))
+                {
+                    yield return request.SendWebRequest();
+
+                    if (request.isHttpError || request.isNetworkError)
+                    {
+                        ErrorSystem.Set(ErrorSystemOption.NetWorkErr, request.error);
+                        Logger.LogWarning(request.error);
+                        yield break;
+                    }
+                    else
+                    {
+                        byte[] data = request.downloadHandler.data;
+                        Logger.Info(string.Format("DownLoad mainfest Success, size: {0}", data.Length));
+                        try
+                        {
+                            data = CompressUtils.LZ4_Decompress(data);
+                            var json = JsonUtils.Load(Encoding.UTF8.GetString(data)); // versions + data
+                            var manifest = ResourceManifest.ParseString(json["abfiles"].ToString());
+                            this.ready = true;
+
+                            VersionManager.Instance.ParseServerVersion(json["version"]);
+
+                            Logger.Info("DownLoad OnReady");
+                            onready(manifest);
+                            yield break;
+                        }
+                        catch (Exception e)
+                        {
+                            ErrorSystem.Set(ErrorSystemOption.ManifestParseErr, e.Message);
+                            Logger.LogWarning("parse manifest exception [{0}] [{1}]", e.Message, e.StackTrace);
+                        }
+                    }
+                }
+            }
+        }
+
+        public bool IsReady()
+        {
+            return this.ready;
+        }
+
+        public bool IsLoaded(string name)
+        {
+            return !filehs.ContainsKey(name);
+        }
+
+        private void LoadEx(FileMeta fm, bool high)
+        {
+            var ln = fm.GetLongName();
+            loading.Add(ln, true);
+            if (high)
+            {
+                hload.Add(ln, true);
+            }
+            if (streamAssets.ContainsKey(ln))
+            {
+                JobManager.Instance.AddJob(Job.CopyAPK(ln)); // copy apk asset
+            }
+            else
+            {
+                JobManager.Instance.AddJob(Job.DownLoad(fm)); // download file 
+            }
+        }
+
+        public void DownBack(List<FileMeta> files)
+        {
+            for (var i = 0; i < files.Count; i++)
+            {
+                var f = files[i];
+                var ln = f.GetLongName();
+                this.files.Add(f);
+                // log files remain
+                filehs.Add(ln, i);
+                if (AppConst.BackDownLoad && loading.Count < 8)
+                {
+                    LoadEx(f, false);
+                }
+            }
+        }
+
+        public void ReDownLoad(FileMeta fileMeta)
+        {
+            var ln = fileMeta.GetLongName();
+            if (!filehs.ContainsKey(ln))
+            {
+                filehs.Add(ln, 0);
+            }
+            if (loading.ContainsKey(ln))
+            {
+                return;
+            }
+            LoadEx(fileMeta, true);
+        }
+
+        public void DownLoad(FileMeta meta)
+        {
+            var ln = meta.GetLongName();
+            Logger.Assert(!IsLoaded(ln), "{0} loaded", ln);
+            if (loading.ContainsKey(ln))
+            {
+                return;
+            }
+            LoadEx(meta, true);
+        }
+        public void DownRemote(RemoteMeta meta)
+        {
+            var ln = meta.url;
+            if (loading.ContainsKey(ln))
+            {
+                return;
+            }
+            loading.Add(ln, true);
+            hload.Add(ln, true);
+            JobManager.Instance.AddJob(Job.DownExtern(meta));
+        }
+
+        private void OnJobFinish(Job job)
+        {
+            switch (job.kind)
+            {
+                case JobKind.DOWNEXTERN:
+                    OnDownExtern(job);
+                    break;
+                case JobKind.DOWNLOAD:
+                    OnDownLoad(job);
+                    break;
+            }
+        }
+
+        private void OnDownExtern(Job job)
+        {
+            var ln = job.remoteMeta.url;
+            loading.Remove(ln);
+            hload.Remove(ln);
+            onfinish(ln);
+        }
+
+        private void OnDownLoad(Job job)
+        {
+            var fileMeta = job.fileMeta;
+            var ln = fileMeta.GetLongName();
+            loading.Remove(ln);
+            filehs.Remove(ln);
+            onfinish(fileMeta.name);
+            if (!hload.ContainsKey(ln))
+            {
+                if (!AppConst.BackDownLoad)
+                    return;
+                // find need load filemeta
+                FileMeta need = null;
+                while (loadResn < files.Count)
+                {
+                    var f = files[loadResn++];
+                    var aln = f.GetLongName();
+                    if (IsLoaded(aln) || loading.ContainsKey(aln))
+                        continue;
+                    need = f;
+                    break;
+                }
+                if (need != null)
+                {
+                    LoadEx(need, false);
+                }
+            }
+            else
+            {
+                hload.Remove(ln);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+public enum PlayerStateEnum
+{
+	/// <summary>
+	/// Free is 0 and is the default state.
+	/// </summary>
+	Free,
+	ManualWander,
+	AutoWander
+}

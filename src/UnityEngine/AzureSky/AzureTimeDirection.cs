@@ -1,0 +1,11 @@
+namespace UnityEngine.AzureSky
+{
+	public enum AzureTimeDirection
+	{
+		/// <summary>
+		/// Forward is 0 and is the default direction.
+		/// </summary>
+		Forward,
+		Back
+	}
+}

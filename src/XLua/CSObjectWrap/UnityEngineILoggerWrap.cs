@@ -1,0 +1,326 @@
+namespace XLua.CSObjectWrap
+{
+    using System;
+    using XLua;
+
+    public class UnityEngineILoggerWrap
+    {
+        public static void __Register(IntPtr L)
+        {
+            ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+            Type type = typeof(UnityEngine.ILogger);
+            Utils.BeginObjectRegister(type, L, translator, 0, 6, 3, 3);
+            Utils.RegisterFunc(L, -3, "IsLogTypeAllowed", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._m_IsLogTypeAllowed));
+            Utils.RegisterFunc(L, -3, "Log", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._m_Log));
+            Utils.RegisterFunc(L, -3, "LogWarning", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._m_LogWarning));
+            Utils.RegisterFunc(L, -3, "LogError", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._m_LogError));
+            Utils.RegisterFunc(L, -3, "LogFormat", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._m_LogFormat));
+            Utils.RegisterFunc(L, -3, "LogException", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._m_LogException));
+            Utils.RegisterFunc(L, -2, "logHandler", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._g_get_logHandler));
+            Utils.RegisterFunc(L, -2, "logEnabled", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._g_get_logEnabled));
+            Utils.RegisterFunc(L, -2, "filterLogType", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._g_get_filterLogType));
+            Utils.RegisterFunc(L, -1, "logHandler", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._s_set_logHandler));
+            Utils.RegisterFunc(L, -1, "logEnabled", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._s_set_logEnabled));
+            Utils.RegisterFunc(L, -1, "filterLogType", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._s_set_filterLogType));
+            Utils.EndObjectRegister(type, L, translator, null, null, null, null, null);
+            Utils.BeginClassRegister(type, L, new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap.__CreateInstance), 1, 0, 0);
+            Utils.EndClassRegister(type, L, translator);
+        }
+
+        [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
+        private static int __CreateInstance(IntPtr L)
+        {
+            return XLua.LuaDLL.Lua.luaL_error(L, "UnityEngine.ILogger does not have a constructor!");
+        }
+
+        [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
+        private static int _m_Log(IntPtr L)
+        {
+            try
+            {
+                ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+                UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
+                int num = XLua.LuaDLL.Lua.lua_gettop(L);
+                if ((num == 2) && translator.Assignable<object>(L, 2))
+                {
+                    object message = translator.GetObject(L, 2, typeof(object));
+                    iLogger.Log(message);
+                    return 0;
+                }
+                if (((num == 3) && translator.Assignable<UnityEngine.LogType>(L, 2)) && translator.Assignable<object>(L, 3))
+                {
+                    UnityEngine.LogType logType;
+                    translator.Get<UnityEngine.LogType>(L, 2, out logType);
+                    object obj3 = translator.GetObject(L, 3, typeof(object));
+                    iLogger.Log(logType, obj3);
+                    return 0;
+                }
+                if (((num == 3) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3))
+                {
+                    string str = XLua.LuaDLL.Lua.lua_tostring(L, 2);
+                    object obj4 = translator.GetObject(L, 3, typeof(object));
+                    iLogger.Log(str, obj4);
+                    return 0;
+                }
+                if ((((num == 4) && translator.Assignable<UnityEngine.LogType>(L, 2)) && translator.Assignable<object>(L, 3)) && translator.Assignable<UnityEngine.Object>(L, 4))
+                {
+                    UnityEngine.LogType type;
+                    translator.Get<UnityEngine.LogType>(L, 2, out type);
+                    object obj5 = translator.GetObject(L, 3, typeof(object));
+                    UnityEngine.Object obj6 = (UnityEngine.Object) translator.GetObject(L, 4, typeof(UnityEngine.Object));
+                    iLogger.Log(type, obj5, obj6);
+                    return 0;
+                }
+                if (((num == 4) && translator.Assignable<UnityEngine.LogType>(L, 2)) && ((XLua.LuaDLL.Lua.lua_isnil(L, 3) || (XLua.LuaDLL.Lua.lua_type(L, 3) == LuaTypes.LUA_TSTRING)) && translator.Assignable<object>(L, 4)))
+                {
+                    UnityEngine.LogType logType = UnityEngine.LogType.Log;
+                    translator.Get<UnityEngine.LogType>(L, 2, out logType);
+                    string str3 = XLua.LuaDLL.Lua.lua_tostring(L, 3);
+                    object obj8 = translator.GetObject(L, 4, typeof(object));
+                    iLogger.Log(logType, str3, obj8);
+                    return 0;
+                }
+                if ((((num == 4) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3)) && translator.Assignable<UnityEngine.Object>(L, 4))
+                {
+                    string str4 = XLua.LuaDLL.Lua.lua_tostring(L, 2);
+                    object obj9 = translator.GetObject(L, 3, typeof(object));
+                    UnityEngine.Object obj10 = (UnityEngine.Object) translator.GetObject(L, 4, typeof(UnityEngine.Object));
+                    iLogger.Log(str4, obj9, obj10);
+                    return 0;
+                }
+                if (((((num == 5) && translator.Assignable<UnityEngine.LogType>(L, 2)) && (XLua.LuaDLL.Lua.lua_isnil(L, 3) || (XLua.LuaDLL.Lua.lua_type(L, 3) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 4)) && translator.Assignable<UnityEngine.Object>(L, 5))
+                {
+                    UnityEngine.LogType type3;
+                    translator.Get<UnityEngine.LogType>(L, 2, out type3);
+                    string str5 = XLua.LuaDLL.Lua.lua_tostring(L, 3);
+                    object obj11 = translator.GetObject(L, 4, typeof(object));
+                    UnityEngine.Object obj12 = (UnityEngine.Object) translator.GetObject(L, 5, typeof(UnityEngine.Object));
+                    iLogger.Log(type3, str5, obj11, obj12);
+                    return 0;
+                }
+            }
+            catch (Exception exception)
+            {
+                return XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + exception);
+            }
+            return XLua.LuaDLL.Lua.luaL_error(L, "invalid arguments to UnityEngine.ILogger.Log!");
+        }
+
+        [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
+        private static int _m_IsLogTypeAllowed(IntPtr L)
+        {
+            try
+            {
+                ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+                UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
+                UnityEngine.LogType logType;
+                translator.Get<UnityEngine.LogType>(L, 2, out logType);
+                bool flag = iLogger.IsLogTypeAllowed(logType);
+                XLua.LuaDLL.Lua.lua_pushboolean(L, flag);
+                return 1;
+            }
+            catch (Exception exception)
+            {
+                return XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + exception);
+            }
+        }
+
+        [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
+        private static int _m_LogError(IntPtr L)
+        {
+            try
+            {
+                ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+                UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
+                int num = XLua.LuaDLL.Lua.lua_gettop(L);
+                if (((num == 3) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3))
+                {
+                    string str = XLua.LuaDLL.Lua.lua_tostring(L, 2);
+                    object context = translator.GetObject(L, 3, typeof(object));
+                    iLogger.LogError(str, context);
+                    return 0;
+                }
+                if ((((num == 4) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3)) && translator.Assignable<UnityEngine.Object>(L, 4))
+                {
+                    string str2 = XLua.LuaDLL.Lua.lua_tostring(L, 2);
+                    object obj2 = translator.GetObject(L, 3, typeof(object));
+                    UnityEngine.Object obj3 = (UnityEngine.Object) translator.GetObject(L, 4, typeof(UnityEngine.Object));
+                    iLogger.LogError(str2, obj2, obj3);
+                    return 0;
+                }
+            }
+            catch (Exception exception)
+            {
+                return XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + exception);
+            }
+            return XLua.LuaDLL.Lua.luaL_error(L, "invalid arguments to UnityEngine.ILogger.LogError!");
+        }
+
+        [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
+        private static int _m_LogException(IntPtr L)
+        {
+            try
+            {
+                ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+                UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
+                Exception exception = (Exception) translator.GetObject(L, 2, typeof(Exception));
+                iLogger.LogException(exception);
+                return 0;
+            }
+            catch (Exception exception2)
+            {
+                return XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + exception2);
+            }
+        }
+
+        [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
+        private static int _m_LogFormat(IntPtr L)
+        {
+            try
+            {
+                ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+                UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
+                UnityEngine.LogType logType;
+                translator.Get<UnityEngine.LogType>(L, 2, out logType);
+                string messageFormat = XLua.LuaDLL.Lua.lua_tostring(L, 3);
+                object[] args = translator.GetParams<object>(L, 4);
+                iLogger.LogFormat(logType, messageFormat, args);
+                return 0;
+            }
+            catch (Exception exception)
+            {
+                return XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + exception);
+            }
+        }
+
+        [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
+        private static int _m_LogWarning(IntPtr L)
+        {
+            try
+            {
+                ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+                UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
+                int num = XLua.LuaDLL.Lua.lua_gettop(L);
+                if (((num == 3) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3))
+                {
+                    string str = XLua.LuaDLL.Lua.lua_tostring(L, 2);
+                    object context = translator.GetObject(L, 3, typeof(object));
+                    iLogger.LogWarning(str, context);
+                    return 0;
+                }
+                if ((((num == 4) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3)) && translator.Assignable<UnityEngine.Object>(L, 4))
+                {
+                    string str2 = XLua.LuaDLL.Lua.lua_tostring(L, 2);
+                    object obj2 = translator.GetObject(L, 3, typeof(object));
+                    UnityEngine.Object obj3 = (UnityEngine.Object) translator.GetObject(L, 4, typeof(UnityEngine.Object));
+                    iLogger.LogWarning(str2, obj2, obj3);
+                    return 0;
+                }
+            }
+            catch (Exception exception)
+            {
+                return XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + exception);
+            }
+            return XLua.LuaDLL.Lua.luaL_error(L, "invalid arguments to UnityEngine.ILogger.LogWarning!");
+        }
+
+        [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
+        private static int _s_set_filterLogType(IntPtr L)
+        {
+            try
+            {
+                ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+                UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
+                UnityEngine.LogType type;
+                translator.Get<UnityEngine.LogType>(L, 2, out type);
+                iLogger.filterLogType = type;
+            }
+            catch (Exception exception)
+            {
+                return XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + exception);
+            }
+            return 0;
+        }
+
+        [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
+        private static int _s_set_logEnabled(IntPtr L)
+        {
+            try
+            {
+                ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+                UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
+                iLogger.logEnabled = XLua.LuaDLL.Lua.lua_toboolean(L, 2);
+            }
+            catch (Exception exception)
+            {
+                return XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + exception);
+            }
+            return 0;
+        }
+
+        [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
+        private static int _s_set_logHandler(IntPtr L)
+        {
+            try
+            {
+                ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+                UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
+                UnityEngine.ILogHandler objectToSet = (UnityEngine.ILogHandler) translator.GetObject(L, 2, typeof(UnityEngine.ILogHandler));
+                iLogger.logHandler = objectToSet;
+            }
+            catch (Exception exception)
+            {
+                return XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + exception);
+            }
+            return 0;
+        }
+
+        [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
+        private static int _g_get_filterLogType(IntPtr L)
+        {
+            try
+            {
+                ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+                UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
+                translator.Push(L, iLogger.filterLogType);
+            }
+            catch (Exception exception)
+            {
+                return XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + exception);
+            }
+            return 1;
+        }
+
+        [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
+        private static int _g_get_logEnabled(IntPtr L)
+        {
+            try
+            {
+                ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+                UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
+                XLua.LuaDLL.Lua.lua_pushboolean(L, iLogger.logEnabled);
+            }
+            catch (Exception exception)
+            {
+                return XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + exception);
+            }
+            return 1;
+        }
+
+        [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
+        private static int _g_get_logHandler(IntPtr L)
+        {
+            try
+            {
+                ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+                UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
+                translator.PushAny(L, iLogger.logHandler);
+            }
+            catch (Exception exception)
+            {
+                return XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + exception);
+            }
+            return 1;
+        }
+    }
+}
