@@ -5,5 +5,6 @@ public enum PlatformType
 	/// </summary>
 	None,
 	DRADERA,
-	ZenmeVex
+	ZenmeVex,
+	XFL
 }

@@ -448,7 +448,7 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
         {
             Logger.Log("SyncLoadAsset error ", m_item_prefab_name);
         }
-        GameObject item = (GameObject)GameObject.Instantiate(m_ResReq.obj);
+        GameObject item = (GameObject)GameObject.Instantiate((UnityEngine.Object)m_ResReq.obj);
         if (itemSize != new Vector2(0f, 0f))
         {
             (item.transform as RectTransform).sizeDelta = itemSize;

@@ -332,7 +332,7 @@ namespace AlteZo
 
         internal string GetAssetBundleName()
         {
-            SlotInfo slotInfo = Singleton<ResourceManager>.Instance.manifest.GetSlotByPath(path);
+            IManifestSlot slotInfo = Singleton<ResourceManager>.Instance.manifest.GetSlotByPath(path);
             return slotInfo.GetABNameByPath(path);
         }
 

@@ -98,6 +98,13 @@ namespace AlteZo
                                     JobManager.Instance.AddFinishJob(job);
                                 }
                                 break;
+                            case JobKind.COPYAPK:
+                                {
+                                    CopyAPK(job.longName);
+                                    job.state = JobState.FINISH;
+                                    JobManager.Instance.AddFinishJob(job);
+                                }
+                                break;
                             case JobKind.DESFILE:
                                 {
                                     DesSaveFile(job.path, job.cont, job.des);
@@ -206,6 +213,18 @@ namespace AlteZo
             return null;
         }
 
+        // Copies a bundle shipped in the stream assets into the persistent bundle folder.
+        private void CopyAPK(string longName)
+        {
+            var fullPath = AppConst.ABPath + "/" + longName;
+            File.Copy(AppConst.StreamABPath + "/" + longName, fullPath + ".tmp", true);
+            if (File.Exists(fullPath))
+            {
+                File.Delete(fullPath);
+            }
+            Core.FileStreamNI.fsni_rename(fullPath + ".tmp", fullPath);
+        }
+
         private byte[] ReadFile(string path)
         {
             byte[] bys = File.ReadAllBytes(path);
@@ -280,9 +299,9 @@ namespace AlteZo
 
         public void Stop()
         {
-            autoEvent.Dispose();
-            thread.Abort();
+            autoEvent.Set();
             thread.Join();
+            autoEvent.Dispose();
         }
 
         public void Dispose()

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LoadType = AlteZo.ResourceManager.LoadType;
+using LoadType = AlteZo.LoadType;
 using System.Runtime.CompilerServices;
 
 namespace AlteZo

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using System.Runtime.CompilerServices;
 using AlteZo.PB;
 using AlteZo.PB.Property;
-using LoadType = AlteZo.ResourceManager.LoadType;
+using LoadType = AlteZo.LoadType;
 
 namespace AlteZo
 {

@@ -196,7 +196,7 @@ namespace AlteZo
                 var name_path = lines[startn + i].Split('=');
                 if (name_path.Length > 1)
                 {
-                    Logger.Assert(name_path[0].ToLower() == name_path[0]);
+                    Logger.Assert(name_path[0].ToLower() == name_path[0], "name {0} must be lower case", name_path[0]);
                     file2path.Add(name_path[0], name_path[1].ToString());
                 }
             }

@@ -319,7 +319,7 @@ namespace AlteZo
             img.color = new Color(r, g, b, alpha);
         }
 
-        public static string StringReplaceEx(string value, params object[] param)
+        public static string StringReplaceEx(this string value, params object[] param)
         {
             if (CollectionExtension.IsNullOrEmpty(param))
             {

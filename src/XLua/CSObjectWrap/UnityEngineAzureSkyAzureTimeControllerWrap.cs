@@ -2,6 +2,8 @@
 using UnityEngine;
 using System;
 using XLua;
+using LuaAPI = XLua.LuaDLL.Lua;
+using RealStatePtr = System.IntPtr;
 namespace XLua.CSObjectWrap
 {
     /// <summary>

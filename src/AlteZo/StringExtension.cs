@@ -1,0 +1,10 @@
+namespace AlteZo
+{
+    public static class StringExtension
+    {
+        public static bool IsNullOrEmpty(this string s)
+        {
+            return string.IsNullOrEmpty(s);
+        }
+    }
+}
