@@ -157,7 +157,7 @@ public class CCameraStateMachine
 
             if (asyncToLua)
             {
-                LuaEngine.Instance.GetEnv().Global.Get<XLua.LuaFunction>("LCameraManager.CurStateOver");
+                LuaEngine.Instance.GetEnv().Global.Get<XLua.LuaFunction>("LCameraManager.CurStateOver")?.Call();
             }
         }
     }

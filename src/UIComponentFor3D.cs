@@ -48,6 +48,16 @@ public class UIComponentFor3D : EventTrigger
     bool m_isPressed;
     bool m_BDrag = false;
 
+    public override void OnPointerDown(PointerEventData eventData)
+    {
+        m_isPressed = true;
+    }
+
+    public override void OnPointerUp(PointerEventData eventData)
+    {
+        m_isPressed = false;
+    }
+
     public override void OnEndDrag(PointerEventData eventData)
     {
         m_BDrag = false;
@@ -56,6 +66,12 @@ public class UIComponentFor3D : EventTrigger
     public override void OnDrag(PointerEventData eventData)
     {
         m_BDrag = true;
+        if (Input.touchCount > 1)
+            return;
+        if (isCanUpDown && onPlayerUpDown != null && Mathf.Abs(eventData.delta.y) > Mathf.Abs(eventData.delta.x))
+            onPlayerUpDown(eventData.delta.y);
+        else if (isCanRot && onDrag != null)
+            onDrag(eventData.delta);
     }
     Vector2 oldPosition1 = new Vector2();
     Vector2 oldPosition2 = new Vector2();
@@ -73,6 +89,7 @@ public class UIComponentFor3D : EventTrigger
                 {
                     if (onPlayerScale != null)
                     {
+                        onPlayerScale(Input.mouseScrollDelta.y);
                     }
                 }
             }
@@ -111,6 +128,8 @@ public class UIComponentFor3D : EventTrigger
                         //获取这一次两个手指的位置
                         Vector2 tempPosition1 = Input.GetTouch(0).position;
                         Vector2 tempPosition2 = Input.GetTouch(1).position;
+                        if (onPlayerScale != null)
+                            onPlayerScale(Vector2.Distance(tempPosition1, tempPosition2) - Vector2.Distance(oldPosition1, oldPosition2));
                         oldPosition1 = tempPosition1;
                         oldPosition2 = tempPosition2;
                         return;

@@ -470,11 +470,11 @@ public class UIDynamicPageScrollView : UIDynamicScrollView
     #region 获取尺寸
     public float RealWidth()
     {
-        return 0;
+        return ((RectTransform)transform).rect.width;
     }
     public float RealHeight()
     {
-        return 0;
+        return ((RectTransform)transform).rect.height;
     }
     #endregion
 

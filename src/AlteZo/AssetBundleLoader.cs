@@ -148,6 +148,7 @@ namespace AlteZo
                 }
                 Singleton<ResourceManager>.Instance.dmanager.ReDownLoad(manifest.GetFileMeta(abName));
                 manifest.DelAB(abName);
+                Singleton<ResourceManager>.Instance.onLoadAsset(abInfo, true);
             }
             else
             {

@@ -128,7 +128,7 @@ namespace AlteZo
                 foreach (Sprite item in sps)
                 {
                     string name = item.name;
-                    sprites.Add(name.Substring(0,name.Length- "(clone)".Length).ToLower(), item);
+                    sprites.Add(name.ToLower(), item);
                 }
             }
             if (AppConst.FixShader)

@@ -108,7 +108,7 @@ namespace AlteZo
                         {
                             yield return abInfo.LoadAtlasAsync<Sprite>(assetPath);
                         }
-                        assetInfo.SetAsset(abInfo.GetAsset(assetPath));
+                        assetInfo.SetAsset(abInfo.ab.LoadAssetWithSubAssets<Sprite>(assetPath));
                     }
                     break;
                 case LoadType.Sprite:
@@ -153,7 +153,7 @@ namespace AlteZo
                     {
                         yield return abInfo.LoadAsync<TextAsset>(assetPath);
                     }
-                    assetInfo.SetAsset((abInfo.GetAsset(assetPath) as TextAsset).bytes);
+                    assetInfo.SetAsset(abInfo.GetAsset(assetPath));
                 }
                 break;
                 case LoadType.Lua:
@@ -308,7 +308,7 @@ namespace AlteZo
                     break;
                 case LoadType.Atlas:
                     {
-                        assetInfo.SetAsset(abInfo.LoadAtlas<Sprite>(assetPath));
+                        assetInfo.SetAsset(abInfo.ab.LoadAssetWithSubAssets<Sprite>(assetPath));
                     }
                     break;
                 case LoadType.Font:
@@ -328,7 +328,7 @@ namespace AlteZo
                     break;
                 case LoadType.Bytes:
                     {
-                        assetInfo.SetAsset((abInfo.ab.LoadAsset(assetPath) as TextAsset).bytes);
+                        assetInfo.SetAsset(abInfo.ab.LoadAsset(assetPath) as TextAsset);
                     }
                     break;
                 case LoadType.Lua:

@@ -24,7 +24,7 @@ namespace AlteZo
         }
         void OnGUI()
         {
-
+            GUI.Label(new Rect(10, 10, 200, 40), "FPS: " + f_Fps.ToString("F1"), guiStyle);
         }
 
         void Update()

@@ -61,8 +61,8 @@ namespace AlteZo
             job.state = JobState.WAIT;
             job.seq = true;
 
-            int kind = Convert.ToInt32(job.kind);
-            seqs.AddOrUpdate(kind, job, (_, __) => { return job; });
+            int key = (job.kind + job.path).GetHashCode();
+            seqs.AddOrUpdate(key, job, (_, __) => { return job; });
         }
 
         private Job FetchSeq()

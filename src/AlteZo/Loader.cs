@@ -183,7 +183,7 @@ namespace AlteZo
 			foreach (var kv in hash)
 			{
 				var handle = ResourceManager.Instance.AsyncLoadAsset(kv.Key);
-				handles.Add(handle, 1);
+				handles[handle] = 1;
 				list.Add(handle);
 				if (handle.Ready())
 					finishs.Add(handle, 1);
@@ -208,7 +208,7 @@ namespace AlteZo
 			foreach (var kv in hash)
 			{
 				var handle = ResourceManager.Instance.AsyncLoadAsset(kv.Key);
-				handles.Add(handle, 1);
+				handles[handle] = 1;
 				list.Add(handle);
 				if (handle.Ready())
 					finishs.Add(handle, 1);

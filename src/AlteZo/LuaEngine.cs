@@ -80,6 +80,7 @@ namespace AlteZo
             if (m_bStarted && m_Env != null)
             {
                 AlteZoLuaEnvironment.Dispose();
+                mHandleNetworkEvent = null;
                 m_bStarted = false;
                 Start();
             }

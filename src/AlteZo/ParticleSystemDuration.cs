@@ -6,9 +6,17 @@ namespace AlteZo
     {
         public float ParticleDuration;
 
+        /// <summary>
+        /// Records t as the effect's duration and gives it to every particle system of the effect.
+        /// </summary>
         public void Bind(float t)
         {
-
+            ParticleDuration = t;
+            foreach (var ps in GetComponentsInChildren<ParticleSystem>(true))
+            {
+                var main = ps.main;
+                main.duration = t;
+            }
         }
     }
 }

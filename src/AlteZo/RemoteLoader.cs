@@ -139,7 +139,7 @@ namespace AlteZo
 			remoteinfos.Remove(abName);
 			remoteInfo.asset = asset;
 			remoteInfo.DecRef();
-			ResourceManager.Instance.onLoadAsset(remoteInfo, false);
+			ResourceManager.Instance.onLoadAsset(remoteInfo, true);
 		}
 
 		public int LoadSynNum(int num)

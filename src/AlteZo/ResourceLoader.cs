@@ -187,7 +187,7 @@ namespace AlteZo
                         break;
                     case LoadType.Bytes:
                         {
-                            asset = Resources.Load<TextAsset>(filePath).bytes;
+                            asset = Resources.Load<TextAsset>(filePath);
                             break;
                         }
                     case LoadType.Audio:

@@ -339,7 +339,7 @@ namespace AlteZo
         {
             assetBundleLoader.LoadAssetBundleImm(abName);
             var depends = manifest.GetDepend(abName);
-            foreach (var depend in depends)
+            foreach (var depend in depends ?? Const.string0)
             {
                 assetBundleLoader.LoadAssetBundleImm(depend);
             }

@@ -66,9 +66,24 @@ namespace AlteZo
             dirty = DateTime.MinValue;
         }
 
+        /// <summary>
+        /// The index of local resources: Resources/abfiles.txt, a header "ABFILES|1|version|0" and the slots as
+        /// ReadIndexSlot reads them (ToString of the manifest it makes).
+        /// </summary>
         public static ResourceManifest LoadFromIndex()
         {
-            return null;
+            var index = UnityEngine.Resources.Load<UnityEngine.TextAsset>(AppConst.ManifestName);
+            if (index == null)
+            {
+                Logger.LogError("Can Not Load Index {0} From Resources", AppConst.ManifestName);
+                return null;
+            }
+            var lines = index.text.Split(Const.linesep, StringSplitOptions.RemoveEmptyEntries);
+            int startn = 1;
+            var slots = new Dictionary<string, ResourceManifestSlot>();
+            for (var slot = ReadIndexSlot(lines, ref startn); slot != null; slot = ReadIndexSlot(lines, ref startn))
+                slots.Add(slot.GetLanguage(), slot);
+            return new ResourceManifest(long.Parse(lines[0].Split('|')[2]), slots);
         }
 
         public void SetCurrentLanguage(string lang)
@@ -555,7 +570,7 @@ namespace AlteZo
                 sizeTotal += ft.size;
                 if (sizeTotal > maxSize)
                 {
-                    needDel = i;
+                    needDel = i + 1;
                     break;
                 }
             }

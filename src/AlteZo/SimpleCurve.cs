@@ -109,14 +109,23 @@ namespace AlteZo
             }
         }
 
+        /// <summary>
+        /// The position the curves give at time (seconds since Init), as Play moves the object.
+        /// </summary>
         public Vector3 GetValue(float time)
         {
-            return new Vector3(0f, 0f, 0f);
+            vec.x = EnableX ? XCurve.Evaluate(time) : 0f;
+            vec.y = EnableY ? YCurve.Evaluate(time) : 0f;
+            vec.z = EnableZ ? ZCurve.Evaluate(time) : 0f;
+            return matrix.MultiplyPoint3x4(vec) + m_start;
         }
 
+        /// <summary>
+        /// The position at the current time.
+        /// </summary>
         public Vector3 GetValue()
         {
-            return new Vector3(0f, 0f, 0f);
+            return GetValue(totalTime);
         }
     }
 }

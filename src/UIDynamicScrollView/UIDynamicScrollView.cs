@@ -478,7 +478,8 @@ public class UIDynamicScrollView : MonoBehaviour, IBeginDragHandler, IDragHandle
     }
 
     /// <summary>
-    /// Aims the snap at the nearest item: a new nearest item restarts the move towards it.
+    /// Aims the snap at the nearest item: a new nearest item restarts the move towards it, but a move
+    /// dropped to NoTargetSet (out of range) is not restarted towards the same item.
     /// </summary>
     protected void UpdateCurSnapData()
     {
@@ -496,7 +497,7 @@ public class UIDynamicScrollView : MonoBehaviour, IBeginDragHandler, IDragHandle
         }
         if (data.mSnapStatus == SnapStatus.NoTargetSet)
         {
-            if (GetShownItemByItemIndex(mCurSnapNearestItemIndex) == null)
+            if (GetShownItemByItemIndex(mCurSnapNearestItemIndex) == null || data.mSnapTargetIndex == mCurSnapNearestItemIndex)
                 return;
             data.mSnapTargetIndex = mCurSnapNearestItemIndex;
             data.mSnapStatus = SnapStatus.TargetHasSet;

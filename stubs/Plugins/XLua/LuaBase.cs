@@ -119,7 +119,7 @@ namespace XLua
                 luaEnv.ThrowExceptionFromError(oldTop);
             var ret = new object[returnType == null ? LuaAPI.lua_gettop(L) - errFunc : 1];
             for (int i = 0; i < ret.Length; i++)
-                ret[i] = translator.GetObject(L, errFunc + 1 + i, returnType ?? typeof(object));
+                ret[i] = translator.GetObject(L, errFunc + 1 + i, returnType ?? typeof(object)) ?? (returnType != null && returnType.IsValueType ? Activator.CreateInstance(returnType) : null);
             LuaAPI.lua_settop(L, oldTop);
             return ret;
         }

@@ -53,7 +53,7 @@ namespace XLua
         object[] Run(string chunk, int nargs, string chunkName = "chunk")
         {
             int oldTop = LuaAPI.lua_gettop(L) - nargs;
-            int errFunc = LuaAPI.load_error_func(L, errorFuncRef);
+            LuaAPI.load_error_func(L, errorFuncRef);
             if (LuaAPI.luaL_loadbuffer(L, Encoding.UTF8.GetBytes(chunk), chunkName) != 0)
                 ThrowExceptionFromError(oldTop);
             LuaAPI.lua_rotate(L, oldTop + 1, 2);

@@ -108,6 +108,17 @@ namespace UnityEngine
         public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets(typeof(T)).Cast<T>().ToArray();
         public Object[] LoadAllAssets(Type type) => source.entries.Keys.Select(p => source.LoadPath(p, type)).Where(o => o != null).ToArray();
         public AssetBundleRequest LoadAllAssetsAsync<T>() => new AssetBundleRequest(LoadAllAssets(typeof(T)));
+        /// <summary>The T sub-assets of the asset at name: a texture's sprite (one, named after the file).</summary>
+        public T[] LoadAssetWithSubAssets<T>(string name) where T : Object => source.Find(name).Select(p => source.LoadPath(p, typeof(T))).OfType<T>().Take(1).ToArray();
+
+        /// <summary>An asset by name from any loaded bundle, as references into a dependency resolve once it is loaded.</summary>
+        internal static Object FindLoaded(string name, Type want)
+        {
+            AssetBundle[] all;
+            lock (loaded)
+                all = loaded.ToArray();
+            return all.Select(b => b.source.Load(name, want)).FirstOrDefault(o => o != null);
+        }
 
         /// <summary>The path of the scene (.unity) entry that name matches, or null.</summary>
         internal string FindScene(string name) => source.Find(name).FirstOrDefault(p => p.EndsWith(".unity"));

@@ -74,11 +74,12 @@ namespace UnityEngine
                 }
         }
 
-        /// <summary>Another asset named from inside this one: first beside it, then by its own name.</summary>
+        /// <summary>Another asset named from inside this one: first beside it, then by its own name, then (bundles) in the other loaded bundles.</summary>
         internal Object LoadRelated(string from, string name, Type want)
         {
             string dir = Path.GetDirectoryName(from)?.Replace('\\', '/');
-            return (string.IsNullOrEmpty(dir) ? null : Load(dir + "/" + name, want)) ?? Load(name, want);
+            return (string.IsNullOrEmpty(dir) ? null : Load(dir + "/" + name, want)) ?? Load(name, want)
+                ?? (this is AssetBundle.BundleSource ? AssetBundle.FindLoaded(name, want) : null);
         }
 
         Object Decode(string path, byte[] data, Type kind)
@@ -117,9 +118,11 @@ namespace UnityEngine
                 }
                 return new SpriteAtlas { sprites = sprites.ToArray() };
             }
-            // .mat: {"shader":"name","properties":{"_Color":[1,1,1,1],"_Glossiness":0.5,"_MainTex":"texture name"}}
+            // .mat: {"shader":"name","passes":1,"properties":{"_Color":[1,1,1,1],"_Glossiness":0.5,"_MainTex":"texture name"}}
             var root = doc.RootElement;
             var mat = new Material(root.TryGetProperty("shader", out var sh) ? Shader.Get(sh.GetString()) : null);
+            if (mat.shader != null && root.TryGetProperty("passes", out var passes))
+                mat.shader.passCount = passes.GetInt32();
             if (root.TryGetProperty("properties", out var ps))
                 foreach (var p in ps.EnumerateObject())
                 {

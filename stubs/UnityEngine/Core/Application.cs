@@ -40,7 +40,7 @@ namespace UnityEngine
         public static string dataPath => Setting("UNITY_DATA_PATH", Path.Combine(AppContext.BaseDirectory, "Data"));
         public static string streamingAssetsPath => Setting("UNITY_STREAMING_ASSETS_PATH", dataPath + "/StreamingAssets");
         public static RuntimePlatform platform => Enum.TryParse(Setting("UNITY_PLATFORM", ""), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
+        public static bool isEditor => Setting("UNITY_IS_EDITOR", "false") == "true";
         public static bool isPlaying { get; internal set; } = true;
 
         public static NetworkReachability internetReachability => System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable()

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Instantiate: a GameObject hierarchy is copied component by component; instance fields are copied
-    /// (values, strings, object references, arrays, lists and [Serializable] classes), references into the
+    /// (values, strings, object references, arrays, lists and [Serializable] classes and structs), references into the
     /// copied hierarchy are remapped, and other reference fields keep the value the new component was built with.
     /// </summary>
     internal static class Clone
@@ -64,6 +64,8 @@ namespace UnityEngine
                     CopyFields(c, (Component)pair.Value, map);
                     (pair.Value as ISerializationCallbackReceiver)?.OnAfterDeserialize();
                 }
+            if (rt is RectTransform rect && parent != null && !worldSpace && !at.HasValue)
+                rect.anchoredPosition = ((RectTransform)st).anchoredPosition;
             if (root.activeInHierarchy)
                 root.ActivationChanged(true);
             return root;
@@ -121,13 +123,22 @@ namespace UnityEngine
 
         static object CopyValue(object v, Dictionary<object, object> map)
         {
-            if (v == null || v is string || v.GetType().IsValueType)
+            if (v == null || v is string)
                 return v;
+            var type = v.GetType();
+            if (type.IsValueType)
+            {
+                // A [Serializable] struct is copied field by field (a fresh box), so its references get remapped too.
+                if (type.IsPrimitive || type.IsEnum || !type.IsDefined(typeof(SerializableAttribute), false) || (type.Namespace ?? "").StartsWith("System"))
+                    return v;
+                var s = RuntimeHelpers.GetObjectValue(v);
+                CopyDeclaredFields(type, v, s, map);
+                return s;
+            }
             if (map.TryGetValue(v, out var mapped))
                 return mapped;
             if (v is Object)
                 return v;
-            var type = v.GetType();
             if (v is Array a)
             {
                 var na = Array.CreateInstance(type.GetElementType(), a.Length);

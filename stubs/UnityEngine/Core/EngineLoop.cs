@@ -18,7 +18,7 @@ namespace UnityEngine
         /// <summary>Raised at the end of Reset, after everything is destroyed, so stand-ins can clear their own state.</summary>
         public static event Action Resetting;
 
-        /// <summary>One frame: Time, finished operations, Start, Update, coroutines, LateUpdate, end-of-frame coroutines, Destroy queue.</summary>
+        /// <summary>One frame: Time, finished operations, Start, Update, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, Destroy queue.</summary>
         public static void RunFrame()
         {
             Time.NextFrame();
@@ -34,6 +34,8 @@ namespace UnityEngine
             foreach (var co in coroutines.ToArray())
                 co.Step();
             Send("LateUpdate");
+            GUI.labels.Clear();
+            Send("OnGUI");
             foreach (var co in coroutines.ToArray())
                 if (co.atEndOfFrame)
                     co.Step();

@@ -71,6 +71,8 @@ namespace UnityEngine
             var oldRoot = root.gameObject;
             Vector3 p = position, s = lossyScale;
             Quaternion r = rotation;
+            // A RectTransform keeps its anchoredPosition (not localPosition) when the world position need not stay.
+            Vector2? ap = !worldPositionStays && this is RectTransform rect ? rect.anchoredPosition : null;
             m_Parent?.children.Remove(this);
             m_Parent = parent;
             if (parent != null)
@@ -87,6 +89,8 @@ namespace UnityEngine
                 var ps = parent == null ? Vector3.one : parent.lossyScale;
                 localScale = new Vector3(ps.x != 0 ? s.x / ps.x : 0, ps.y != 0 ? s.y / ps.y : 0, ps.z != 0 ? s.z / ps.z : 0);
             }
+            else if (ap.HasValue)
+                ((RectTransform)this).anchoredPosition = ap.Value;
             if (wasActive != go.activeInHierarchy)
                 go.ActivationChanged(!wasActive);
         }

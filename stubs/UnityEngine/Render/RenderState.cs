@@ -15,6 +15,7 @@ namespace UnityEngine
             LightmapSettings.lightmapsMode = LightmapsMode.CombinedDirectional;
             Graphics.blits.Clear();
             GL.lastClear = null;
+            GUI.labels.Clear();
             StaticBatchingUtility.combinedRoots.Clear();
             RenderTexture.s_Free.Clear();
             Physics.ResetState();

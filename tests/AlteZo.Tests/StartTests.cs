@@ -1,0 +1,288 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using HedgehogTeam.EasyTouch;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace AlteZo.Tests
+{
+    /// <summary>Boot started in the scene the player example builds, against the stand-in resource server, frame by frame.</summary>
+    public sealed class StartTests : IDisposable
+    {
+        const string Launch = @"
+function GameMain_Update() if trace then CS.UnityEngine.Debug.Log('update') end end
+function GameMain_LateUpdate()
+    if trace then CS.UnityEngine.Debug.Log('lateupdate') end
+    if trace == 'clear' then CS.AlteZo.GamePrecedure.Instance:Restart(CS.AlteZo.RestartOption.Clear) end
+end
+function GameMain_Exit() CS.UnityEngine.Debug.Log('GameMain_Exit') end
+function TouchProxy_OnCSEvent(kind, gesture) CS.UnityEngine.Debug.Log('touch ' .. kind) end
+CS.AlteZo.EasyTouchController.Instance:InitEasyTouch(CS.UnityEngine.GameObject.Find('Root'))
+CS.UnityEngine.Debug.Log('launch ran')";
+
+        readonly ResourceFixture res;
+        readonly List<string> log = new List<string>();
+        Boot boot;
+
+        public StartTests()
+        {
+            res = new ResourceFixture("common/launch.lua", Launch, "common/languageSettings.txt",
+                "{\"currentLanguage\":\"\",\"baseDictionary\":{\"languageName\":\"\"},\"multiLanguageSets\":[]}");
+            string bundle = Path.Combine(Repo(), "assets", "common", AppConst.SplashABName);
+            foreach (var f in Directory.GetFiles(bundle))
+                res.Write(Path.Combine("common", AppConst.SplashABName, Path.GetFileName(f)), File.ReadAllText(f));
+            Application.logMessageReceivedThreaded += OnLog;
+            EngineLoop.FixedStep = 0.02f;
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Quit();
+            Application.logMessageReceivedThreaded -= OnLog;
+            Singleton<MultiLanguageManager>.DestroyInstance();
+            AppConst.UniqSceneKey = "";
+            res.Dispose();
+        }
+
+        static string Repo([CallerFilePath] string file = "") => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
+
+        void OnLog(string text, string stack, LogType type)
+        {
+            lock (log)
+                log.Add(text);
+        }
+
+        bool Logged(string text)
+        {
+            lock (log)
+                return log.Contains(text);
+        }
+
+        /// <summary>The scene as player/Program.cs makes it, then Boot's Awake (Root set first, as Unity does).</summary>
+        Boot Run()
+        {
+            new GameObject("PlatformManager").AddComponent<PlatformManager>();
+            new GameObject("MaskCamera").AddComponent<Camera>();
+            new GameObject("Hidden");
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            var root = new GameObject("Root");
+            root.SetActive(false);
+            root.AddComponent<EasyTouch>();
+            boot = root.AddComponent<Boot>();
+            boot.Root = root.transform;
+            root.SetActive(true);
+            return boot;
+        }
+
+        /// <summary>Quits as the player does and starts a fresh engine; the persistent folder stays.</summary>
+        void Relaunch()
+        {
+            EngineLoop.Quit();
+            EngineLoop.Reset();
+            EngineLoop.FixedStep = 0.02f;
+            lock (log)
+                log.Clear();
+        }
+
+        /// <summary>A first start that downloads the splash bundle and starts Lua, then quits.</summary>
+        void Install()
+        {
+            Run();
+            Pump(() => Logged("launch ran") && ResourceManager.Instance.IsLoaded(AppConst.SplashABName));
+            Relaunch();
+        }
+
+        void Pump(Func<bool> done) => TestEnv.Pump(done, EngineLoop.RunFrame);
+
+        void Frames(float seconds)
+        {
+            float end = Time.time + seconds;
+            Pump(() => Time.time >= end);
+        }
+
+        Transform Child(string name) => boot.Root.Find(name + "(Clone)");
+
+        static string Text(Transform pop, string child) => pop.gameObject.GetChildByName(child).GetComponent<Text>().text;
+
+        static void Click(Transform pop) => pop.gameObject.GetChildByName("m_Btn").GetComponent<AlteZoButton>().onClick.Invoke();
+
+        [Fact]
+        public void StartShowsSplashUntilRemovedAndItsTimeIsOver()
+        {
+            Run();
+            Assert.True(Logged("Game Start"));
+            Assert.True(Logged("Target asset bundle ui.ab not found!"));
+            Assert.Null(Child("splashpage"));
+            Pump(() => Logged("launch ran") && ResourceManager.Instance.IsLoaded(AppConst.SplashABName));
+            Relaunch();
+
+            Run();
+            Assert.Equal(10, Child("splashpage").GetComponent<Canvas>().sortingOrder);
+            GamePrecedure.Instance.RemoveSplash();
+            Frames(2.9f);
+            Assert.NotNull(Child("splashpage"));
+            Frames(0.2f);
+            Assert.Null(Child("splashpage"));
+            Pump(() => Logged("launch ran"));
+            Relaunch();
+
+            Run();
+            Frames(3.5f);
+            Assert.NotNull(Child("splashpage"));
+            GamePrecedure.Instance.RemoveSplash();
+            EngineLoop.RunFrame();
+            Assert.Null(Child("splashpage"));
+        }
+    
+        [Fact]
+        public void FrameTicksInOrderAndNothingWhileReleased()
+        {
+            Run();
+            Pump(() => Logged("launch ran"));
+            LuaEngine.Instance.GetEnv().Global.Set("trace", "clear");
+            GamePrecedure.Instance.OnReleaseEnd = () => Debug.Log("released");
+            Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(10, 10), phase = TouchPhase.Began });
+            lock (log)
+                log.Clear();
+            EngineLoop.RunFrame();
+            Assert.Equal(new[] { "touch OnFingerDown", "update", "lateupdate", "GameMain_Exit", "released" }, log.ToArray());
+            Assert.True(GamePrecedure.Instance.BReleased);
+
+            ErrorSystem.Set(ErrorSystemOption.JobErr, "late");
+            Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(10, 10), phase = TouchPhase.Ended });
+            Frames(1f);
+            Assert.Equal(5, log.Count);
+            Assert.Equal("JobErr: late", ResourceFixture.TakeError());
+            Assert.False(EasyTouchController.HasInstance() || LuaEngine.HasInstance() || JobManager.HasInstance()
+                || ResourceManager.HasInstance() || CCameraManager.HasInstance());
+        }
+
+        [Fact]
+        public void NewMajorVersionShowsForcedUpdateWhoseButtonOpensAppUrl()
+        {
+            Install();
+            res.Write("version.json", "{\"FullVersion\":\"1.0.0.1.1\",\"AppUrl\":\"https://store.example/altezo\"}");
+            PlayerPrefs.SetString(MultiLanguageManager.SETTINT_PLAYERPRFAB_CURRENTLANGUAGE, "ChineseSimplified");
+            Run();
+            Pump(() => Child("forceupdatepopup") != null);
+            var pop = Child("forceupdatepopup");
+            Assert.Equal(11, pop.GetComponent<Canvas>().sortingOrder);
+            Assert.Equal("有新版本，请更新游戏。", Text(pop, "m_Text"));
+            Assert.Equal("更新", Text(pop, "m_BtnText"));
+            Frames(0.5f);
+            Assert.False(Logged("launch ran") || LuaEngine.HasInstance());
+            Click(pop);
+            Assert.Equal("https://store.example/altezo", Application.LastOpenedURL);
+        }
+
+        [Fact]
+        public void FailedUpdateShowsErrorPopWhoseButtonQuits()
+        {
+            Install();
+            res.Server.Dispose();
+            Run();
+            Pump(() => Child("ErrorPop") != null);
+            var pop = Child("ErrorPop");
+            Assert.StartsWith("NetWorkErr: ", Text(pop, "m_Text"));
+            Assert.Equal(32767, pop.GetComponent<Canvas>().sortingOrder);
+            Assert.NotNull(GameObject.Find("MaskCamera"));
+            Assert.False(Application.QuitRequested);
+            Click(pop);
+            Assert.True(Application.QuitRequested);
+            Relaunch();
+
+            int port = ResourceFixture.FreePort();
+            res.Server = ResourceServer.Server.Start(port, res.Content);
+            res.Write("bad/main/abfiles", "not an LZ4 block");
+            Environment.SetEnvironmentVariable("ALTEZO_RESOURCE_SERVER", "http://127.0.0.1:" + port + "/bad");
+            Run();
+            Pump(() => Child("ErrorPop") != null);
+            Assert.StartsWith("ManifestParseErr: ", Text(Child("ErrorPop"), "m_Text"));
+            Assert.False(Logged("launch ran"));
+        }
+
+        [Fact]
+        public void RestartAndSceneChangeReleaseAndStartAgain()
+        {
+            Run();
+            Pump(() => Logged("launch ran"));
+            CacheHelper.GetRoot();
+            bool ended = false;
+            GamePrecedure.Instance.OnReleaseEnd = () => ended = true;
+            GamePrecedure.Instance.ChangeScene("scene-2");
+            Assert.Equal("scene-2", AppConst.UniqSceneKey);
+            log.Clear();
+            EngineLoop.RunFrame();
+            Assert.True(ended && GamePrecedure.Instance.BReleased && Logged("GameMain_Exit"));
+            Assert.Equal(0, boot.Root.childCount);
+            Assert.NotNull(GameObject.Find("MaskCamera"));
+            Assert.False(LuaEngine.HasInstance() || ResourceManager.HasInstance() || JobManager.HasInstance()
+                || VersionManager.HasInstance() || MultiLanguageManager.HasInstance() || EasyTouchController.HasInstance());
+            Frames(2.9f);
+            Assert.True(GamePrecedure.Instance.BReleased);
+            Pump(() => Logged("launch ran"));
+            Assert.False(GamePrecedure.Instance.BReleased);
+            Assert.Null(GameObject.Find("MaskCamera"));
+
+            GamePrecedure.Instance.Restart(RestartOption.Clear);
+            EngineLoop.RunFrame();
+            Assert.True(GamePrecedure.Instance.BReleased);
+            log.Clear();
+            Frames(4f);
+            Assert.True(GamePrecedure.Instance.BReleased);
+            Assert.False(LuaEngine.HasInstance() || Logged("launch ran"));
+
+            boot.ReEnter("scene-3");
+            Assert.Equal("scene-3", AppConst.UniqSceneKey);
+            Pump(() => Logged("launch ran"));
+            Assert.False(GamePrecedure.Instance.BReleased);
+        }
+
+        [Fact]
+        public void QuitDestroysSingletonsDisposesLuaAndLogsGameEnd()
+        {
+            Run();
+            Pump(() => Logged("launch ran"));
+            EngineLoop.Quit();
+            Assert.False(JobManager.HasInstance() || ResourceManager.HasInstance() || LuaEngine.HasInstance()
+                || GamePrecedure.HasInstance());
+            Assert.True(log.IndexOf("GameMain_Exit") >= 0 && log.IndexOf("GameMain_Exit") < log.IndexOf("Game End"));
+        }
+
+        [Fact]
+        public void PlatformManagerChannelCacheRootAndOsLanguage()
+        {
+            Run();
+            EngineLoop.RunFrame();
+            Assert.Equal(PlatformType.XFL, PlatformManager.Instance.GetPlatformType());
+            var channel = typeof(PlatformManager).GetField("m_PlatformCall", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.IsType<AndroidXFLChannel>(channel);
+            var cache = CacheHelper.GetRoot();
+            Assert.Equal("Cache", cache.name);
+            Assert.Same(boot.Root, cache.parent);
+
+            var culture = CultureInfo.CurrentUICulture;
+            try
+            {
+                CultureInfo.CurrentUICulture = new CultureInfo("zh-CN");
+                Assert.Equal("ChineseSimplified", DeviceUtils.GetOSLanguage());
+                CultureInfo.CurrentUICulture = new CultureInfo("ko-KR");
+                Assert.Equal("Korean", DeviceUtils.GetOSLanguage());
+                CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
+                Assert.Equal("Unknown", DeviceUtils.GetOSLanguage());
+                Assert.True(Logged("System Language Unknown"));
+            }
+            finally
+            {
+                CultureInfo.CurrentUICulture = culture;
+            }
+            ((AndroidXFLChannel)channel).QuitApp();
+            Assert.True(Application.QuitRequested);
+        }
+    }
+}
