@@ -40,7 +40,7 @@ static class Program
     }
 
     /// <summary>The scene: PlatformManager, MaskCamera, Hidden, the main camera, and Root with EasyTouch and Boot (Root set before Awake).</summary>
-    public static Boot BuildScene()
+    static void BuildScene()
     {
         new GameObject("PlatformManager").AddComponent<PlatformManager>();
         new GameObject("MaskCamera").AddComponent<Camera>();
@@ -54,6 +54,5 @@ static class Program
         var boot = root.AddComponent<Boot>();
         boot.Root = root.transform;
         root.SetActive(true);
-        return boot;
     }
 }

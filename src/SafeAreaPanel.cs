@@ -94,9 +94,8 @@ public class SafeAreaPanel : MonoBehaviour
         if (anchorInfo != Vector4.zero)
         {
             m_Target.anchorMin = new Vector2(anchorInfo.x, anchorInfo.y);
+            m_Target.anchorMax = new Vector2(anchorInfo.z, anchorInfo.w);
         }
-
-        m_Target.anchorMax = new Vector2(anchorInfo.z, anchorInfo.w);
 
         if (IsEnabledDeubgLog())
             AlteZo.Logger.Log("[UIResolution]New safe area applied to ", GetComponentInParent<UIView>().name, " anchorMin.x=", anchorInfo.x, " anchorMin.y=", anchorInfo.y, " anchorMax.x=", anchorInfo.z, " anchorMax.y=", anchorInfo.w);
@@ -112,6 +111,8 @@ public class SafeAreaPanel : MonoBehaviour
         {
             m_SafeAreaInfoLuaFunc = LuaEngine.Instance.GetEnv().Global.Get<LuaFunction>("ResolutionManager.GeAnchorInfoBySafeArea");
         }
+        if (m_SafeAreaInfoLuaFunc != null)
+            return (Vector4)m_SafeAreaInfoLuaFunc.Call(uiBangWidth)[0];
 
         return Vector4.zero;
     }

@@ -88,7 +88,7 @@ public static class UIHelper
 
     public static bool HasResource(string name)
     {
-        return AlteZo.Singleton<AlteZo.ResourceManager>.Instance.GetPath(name) != null;
+        return AlteZo.Singleton<AlteZo.ResourceManager>.Instance.manifest.Contains(name.ToLower());
     }
 
     public static void DestroyGameObject(GameObject o)

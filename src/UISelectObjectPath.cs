@@ -84,6 +84,7 @@ public class UISelectObjectPath : MonoBehaviour
                         return;
                     }
                     go = GameTool.AddChild(GetSpawnParentGo(), inst);
+                    OnSpawned(go);
                 });
                 break;
             case SelectType.selectByObject:
@@ -91,12 +92,18 @@ public class UISelectObjectPath : MonoBehaviour
                 {
                     UnityEngine.Object obj = UnityEngine.GameObject.Instantiate(selectObj);
                     go = GameTool.AddChild(GetSpawnParentGo(), obj as GameObject);
+                    OnSpawned(go);
                 }
                 break;
             default:
                 break;
         }
+        return go;
+    }
 
+    // A path load finishes later, so its object is recorded from the load's callback.
+    void OnSpawned(GameObject go)
+    {
         if (null != go)
         {
             UIHelper.SetRectTransformToFillFullScreen(go.GetComponent<RectTransform>());
@@ -104,7 +111,6 @@ public class UISelectObjectPath : MonoBehaviour
 
             spawnGoList.Add(go);
         }
-        return go;
     }
 
     //调用已有的go进行隐藏加载

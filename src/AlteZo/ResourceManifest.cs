@@ -297,7 +297,8 @@ namespace AlteZo
         {
             foreach (var kv in slots)
             {
-                kv.Value.DelAB(abName);
+                if (kv.Value.ContainsAB(abName))
+                    kv.Value.DelAB(abName);
             }
             this.dirty = DateTime.Now - AppConst.ManifestSaveTime;
             Save();

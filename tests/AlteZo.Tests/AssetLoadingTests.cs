@@ -122,7 +122,7 @@ namespace AlteZo.Tests
         [Fact]
         public void ABundleThatFailsToOpenIsFetchedAgainOrRetried()
         {
-            using var fx = Fixture("en/hello.txt", "hello");
+            using var fx = Fixture();
             var rm = Started(fx);
             string file = rm.manifest.GetFullPathByABName("misc.ab");
             var good = File.ReadAllBytes(file);

@@ -183,9 +183,10 @@ namespace AlteZo.Tests
                 Assert.Equal(7, Singleton<VersionManager>.Instance.GetLocalVersions()[1]);
                 Assert.Equal("return 1", rm.LoadStringFromFile("launch.lua"));
                 UnityEngine.GameObject go = null;
-                rm.LoadPrefab("splashpage.prefab", h => go = h.obj as UnityEngine.GameObject);
+                var h = rm.LoadPrefab("splashpage.prefab", h => go = h.obj as UnityEngine.GameObject);
                 fx.Pump(() => go != null);
                 Assert.Same(rm.GetHidden(), go.transform.parent);
+                h.Dispose();
             }
             finally
             {
@@ -212,7 +213,7 @@ namespace AlteZo.Tests
                 Assert.Equal(0, rm.GetDownSpeed());
 
                 object prefab = null;
-                rm.LoadPrefab("splashpage.prefab", h => prefab = h.obj);
+                var hp = rm.LoadPrefab("splashpage.prefab", h => prefab = h.obj);
                 fx.Pump(() => prefab != null);
                 var infos = (System.Collections.IDictionary)typeof(ResourceProfile).GetField("infos", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                     .GetValue(Singleton<ResourceProfile>.Instance);
@@ -225,9 +226,11 @@ namespace AlteZo.Tests
                 Assert.Equal((1u, 1u, 1u), (Count("AssetBundle.LoadAsyn", "ui.ab"), Count("AssetBundle.LoadAsyn", "dep.ab"), Count("Asset.LoadAsyn", "assets/ui/splashpage.prefab")));
                 AppConst.EnableProfile = false;
                 object text = null;
-                rm.AsyncLoadAsset("b.txt", h => text = h.obj);
+                var ht = rm.AsyncLoadAsset("b.txt", h => text = h.obj);
                 fx.Pump(() => text != null);
                 Assert.Equal(0u, Count("Asset.LoadAsyn", "assets/dep/b.txt"));
+                hp.Dispose();
+                ht.Dispose();
             }
             finally
             {

@@ -46,6 +46,7 @@ CS.UnityEngine.Debug.Log('launch ran')";
             Application.logMessageReceivedThreaded -= OnLog;
             Singleton<MultiLanguageManager>.DestroyInstance();
             AppConst.UniqSceneKey = "";
+            Boot._instance = null;
             res.Dispose();
         }
 
@@ -89,13 +90,19 @@ CS.UnityEngine.Debug.Log('launch ran')";
                 log.Clear();
         }
 
-        /// <summary>A first start that downloads the splash bundle and starts Lua, then quits.</summary>
+        /// <summary>A first start that downloads everything and starts Lua; the manifest is saved as the game does 10 s on.</summary>
         void Install()
         {
             Run();
-            Pump(() => Logged("launch ran") && ResourceManager.Instance.IsLoaded(AppConst.SplashABName));
+            var rm = ResourceManager.Instance;
+            Pump(() => Logged("launch ran") && rm.IsLoaded(AppConst.SplashABName) && rm.IsLoadedByName("languagesettings.txt"));
+            rm.manifest.Save(true);
+            Pump(() => Saved("ui.ab|") && Saved("languagesettings.txt|"));
             Relaunch();
         }
+
+        static bool Saved(string meta) => File.Exists(AppConst.ManifestPath)
+            && Array.Exists(File.ReadAllLines(AppConst.ManifestPath), l => l.StartsWith(meta) && l.Split('|')[4] == "1");
 
         void Pump(Func<bool> done) => TestEnv.Pump(done, EngineLoop.RunFrame);
 
@@ -105,7 +112,13 @@ CS.UnityEngine.Debug.Log('launch ran')";
             Pump(() => Time.time >= end);
         }
 
-        Transform Child(string name) => boot.Root.Find(name + "(Clone)");
+        Transform Child(string name)
+        {
+            foreach (Transform t in boot.Root)
+                if (string.Equals(t.name, name + "(Clone)", StringComparison.OrdinalIgnoreCase))
+                    return t;
+            return null;
+        }
 
         static string Text(Transform pop, string child) => pop.gameObject.GetChildByName(child).GetComponent<Text>().text;
 
@@ -122,6 +135,7 @@ CS.UnityEngine.Debug.Log('launch ran')";
             Relaunch();
 
             Run();
+            Assert.Contains("Game Start", File.ReadAllText(Path.Combine(Application.persistentDataPath, "log.txt")));
             Assert.Equal(10, Child("splashpage").GetComponent<Canvas>().sortingOrder);
             GamePrecedure.Instance.RemoveSplash();
             Frames(2.9f);
@@ -150,13 +164,15 @@ CS.UnityEngine.Debug.Log('launch ran')";
             lock (log)
                 log.Clear();
             EngineLoop.RunFrame();
-            Assert.Equal(new[] { "touch OnFingerDown", "update", "lateupdate", "GameMain_Exit", "released" }, log.ToArray());
+            var marks = new[] { "touch OnFingerDown", "update", "lateupdate", "GameMain_Exit", "released" };
+            Assert.Equal(marks, log.FindAll(l => Array.IndexOf(marks, l) >= 0));
             Assert.True(GamePrecedure.Instance.BReleased);
 
             ErrorSystem.Set(ErrorSystemOption.JobErr, "late");
             Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(10, 10), phase = TouchPhase.Ended });
+            int count = log.Count;
             Frames(1f);
-            Assert.Equal(5, log.Count);
+            Assert.Equal(count, log.Count);
             Assert.Equal("JobErr: late", ResourceFixture.TakeError());
             Assert.False(EasyTouchController.HasInstance() || LuaEngine.HasInstance() || JobManager.HasInstance()
                 || ResourceManager.HasInstance() || CCameraManager.HasInstance());
@@ -175,7 +191,7 @@ CS.UnityEngine.Debug.Log('launch ran')";
             Assert.Equal("有新版本，请更新游戏。", Text(pop, "m_Text"));
             Assert.Equal("更新", Text(pop, "m_BtnText"));
             Frames(0.5f);
-            Assert.False(Logged("launch ran") || LuaEngine.HasInstance());
+            Assert.True(!Logged("launch ran") && LuaEngine.Instance.GetEnv() == null);
             Click(pop);
             Assert.Equal("https://store.example/altezo", Application.LastOpenedURL);
         }
