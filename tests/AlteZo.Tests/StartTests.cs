@@ -65,7 +65,7 @@ CS.UnityEngine.Debug.Log('launch ran')";
         }
 
         /// <summary>The scene as player/Program.cs makes it, then Boot's Awake (Root set first, as Unity does).</summary>
-        Boot Run()
+        void Run()
         {
             new GameObject("PlatformManager").AddComponent<PlatformManager>();
             new GameObject("MaskCamera").AddComponent<Camera>();
@@ -77,7 +77,6 @@ CS.UnityEngine.Debug.Log('launch ran')";
             boot = root.AddComponent<Boot>();
             boot.Root = root.transform;
             root.SetActive(true);
-            return boot;
         }
 
         /// <summary>Quits as the player does and starts a fresh engine; the persistent folder stays.</summary>

@@ -150,5 +150,52 @@ namespace AlteZo.Tests
                 Assert.Equal("1,0", Joined(env, "done"));
             }
         }
+
+        [Fact]
+        public void UiDragForwardsDragsAndKeepsThemFromClicking()
+        {
+            var list = List<UIDynamicScrollViewWithSnapCondition>(800, out var prefab);
+            list.mItemSnapEnable = true;
+            list.mViewPortSnapPivot = list.mItemSnapPivot = new Vector2(0, 1);
+            int clicks = 0, handled = 0, finished = 0;
+            prefab.AddComponent<Image>();
+            prefab.AddComponent<Button>();
+            var handler = new GameObject("Handler").AddComponent<UIEventTriggerListener>();
+            handler.onBeginDrag += e => handled++;
+            handler.onDrag += e => handled++;
+            handler.onEndDrag += e => handled++;
+            var drag = prefab.AddComponent<UIDrag>();
+            drag.mBeginDrag = handler;
+            drag.mDrag = handler;
+            drag.mEndDrag = handler;
+            list.mOnSnapItemFinished = (l, item) => finished++;
+            list.InitListView(5, (l, i) => l.NewListViewItem("Item"), null);
+            var content = list.GetComponent<ScrollRect>().content;
+            void CountClicks()
+            {
+                foreach (var b in content.GetComponentsInChildren<Button>(true))
+                {
+                    b.onClick.RemoveAllListeners();
+                    b.onClick.AddListener(() => clicks++);
+                }
+            }
+            CountClicks();
+            EngineLoop.RunFrame();
+            // The drag starts on an item: the scroll rect moves, the list snaps on to the next item, the handler sees it all.
+            Drag(new Vector2(960, 300), new Vector2(960, 500), 10);
+            Assert.Equal(0, clicks);
+            Assert.Equal(12, handled);
+            Frames(150, () => finished > 0);
+            Assert.Equal(1, finished);
+            Assert.Equal(800, content.anchoredPosition.y, 1);
+            // A press without a move clicks; with EnableClickWhenDrag a drag that ends on the item clicks too.
+            CountClicks();
+            Drag(new Vector2(960, 300), new Vector2(960, 300), 0);
+            Assert.Equal(1, clicks);
+            foreach (var d in content.GetComponentsInChildren<UIDrag>())
+                d.EnableClickWhenDrag = true;
+            Drag(new Vector2(960, 300), new Vector2(960, 200), 10);
+            Assert.Equal(2, clicks);
+        }
     }
 }
