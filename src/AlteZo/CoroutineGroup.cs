@@ -11,10 +11,10 @@ namespace AlteZo
     {
         private bool disposed;
 
-        public void StartCoroutine(IEnumerator routine, bool immediate = true)
+        public void StartCoroutine(IEnumerator routine, bool nextFrame = false)
         {
             if (!disposed)
-                CoroutineManager.Instance.StartCoroutineRequestInternal(Guard(routine), immediate);
+                CoroutineManager.Instance.StartCoroutineRequestInternal(Guard(routine), nextFrame);
         }
 
         private IEnumerator Guard(IEnumerator routine)

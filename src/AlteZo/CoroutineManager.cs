@@ -22,12 +22,12 @@ namespace AlteZo
         }
 
         /// <summary>
-        /// immediate runs the first step now, as StartCoroutine does; otherwise the routine
-        /// starts on the next frame.
+        /// Runs the first step now, as StartCoroutine does; with nextFrame the routine starts on
+        /// the next frame.
         /// </summary>
-        public Coroutine StartCoroutineRequestInternal(IEnumerator routine, bool immediate)
+        public Coroutine StartCoroutineRequestInternal(IEnumerator routine, bool nextFrame)
         {
-            return StartCoroutine(immediate ? routine : NextFrame(routine));
+            return StartCoroutine(nextFrame ? NextFrame(routine) : routine);
         }
 
         private static IEnumerator NextFrame(IEnumerator routine)

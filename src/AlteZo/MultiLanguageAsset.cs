@@ -93,7 +93,7 @@ namespace AlteZo
 
         public void init(string language = null)
         {
-            if (language == null && baseDictionary.getItemCount() == 0)
+            if (baseDictionary.getItemCount() == 0)
             {
                 baseDictionary.loadPrefabDictionary(true);
 

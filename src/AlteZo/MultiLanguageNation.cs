@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
 using System;
+using System.Linq;
 
 namespace AlteZo
 {
@@ -267,6 +268,21 @@ namespace AlteZo
             }
 
             items.Clear();
+            foreach (var kv in dictionaryFiles)
+            {
+                string file = getDictionaryFile(kv.Key, isBase);
+                if (!ResourceManager.Instance.manifest.Contains(file))
+                    continue;
+                foreach (var item in JsonMapper.ToObject<MultiLanguageItem[]>(ResourceManager.Instance.LoadStringFromFile(file)))
+                    setItem(item.LID, kv.Key, item.value, item.plusInfo);
+            }
+            saveDirty = false;
+        }
+
+        /// <summary>A dictionary's file: "english_textdict.txt", the base's "languagedictbase_textdict.txt".</summary>
+        private string getDictionaryFile(MultiLanguageItem.TYPE type, bool isBase)
+        {
+            return ((isBase ? MultiLanguageManager.SETTINT_DICT_BASE : languageName) + "_" + dictionaryFiles[type] + ".txt").ToLower();
         }
 
         public void saveAllDictionary(bool forceSave = false, bool isBase = false)
@@ -276,8 +292,14 @@ namespace AlteZo
             saveDictionary(MultiLanguageItem.TYPE.CODE, forceSave, isBase);
         }
 
+        /// <summary>Writes the items of a type, in the form loadPrefabDictionary reads, under SETTINT_PATH.</summary>
         public void saveDictionary(MultiLanguageItem.TYPE type, bool forceSave = false, bool isBase = false)
         {
+            if (!saveDirty && !forceSave)
+                return;
+            string path = Application.dataPath + "/../" + MultiLanguageManager.SETTINT_PATH + getDictionaryFile(type, isBase);
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+            items.Values.Where(i => i.type == type).ToArray().SaveToFile(path);
         }
 
 

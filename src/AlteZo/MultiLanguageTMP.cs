@@ -68,6 +68,7 @@ namespace AlteZo
 
         public override void refresh()
         {
+            base.refresh();
             if (!fontKey.IsNullOrEmpty())
             {
                 var fonts = MultiLanguageManager.Instance.getAsset().getCurrentNation()?.getfontsTMP();

@@ -30,6 +30,7 @@ namespace AlteZo
         string _loadFont;
         public override void refresh()
         {
+            base.refresh();
             bool needLoadFont = GetComponent<Text>().font != null;
             if (!fontKey.IsNullOrEmpty())
             {

@@ -241,13 +241,13 @@ namespace AlteZo.Tests
                 batch.OnFinish(() => finished++);
                 Assert.Equal((1, 0), (finished, batch.GetTotalCount()));
 
-                // a handle taken out of the batch, or disposed, no longer holds it back
+                // a handle taken out of the batch before it is ready, or disposed, no longer holds it back
                 var rest = New();
-                var sword = rest.Load("sword.png");
-                hs.Add(sword);
+                var font = rest.Load("body.ttf");
+                hs.Add(font);
                 hs.Add(rest.Load("nothing.png"));
                 var shield = rest.Load("shield.png");
-                rest.UnLoad(sword);
+                rest.UnLoad(font);
                 shield.Dispose();
                 Assert.Equal((1, 2, 1.0), (rest.GetTotalCount(), rest.GetFinishedCount(), rest.GetProgress()));
                 rest.OnFinish(() => finished++);

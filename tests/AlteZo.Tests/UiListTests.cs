@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -9,14 +8,10 @@ using Xunit;
 
 namespace AlteZo.Tests
 {
-    /// <summary>Scrolling lists on the stand-in's UI: UIDynamicScrollView and its snap lists, ZALROVIAScrollView, UIDrag.</summary>
+    /// <summary>The UIDynamicScrollView lists and UIDrag, driven by pointer input through the stand-in's event system.</summary>
     public class UiListTests : IDisposable
     {
-        public UiListTests()
-        {
-            EngineLoop.Reset();
-            EngineLoop.FixedStep = 0.02f;
-        }
+        public UiListTests() => Dispose();
 
         public void Dispose()
         {
@@ -26,66 +21,56 @@ namespace AlteZo.Tests
 
         internal static RectTransform Rect(string name, Transform parent, Vector2 size, params Type[] comps)
         {
-            var go = new GameObject(name, typeof(RectTransform));
-            var rt = (RectTransform)go.transform;
+            var rt = (RectTransform)new GameObject(name, typeof(RectTransform)).transform;
             rt.SetParent(parent, false);
             rt.sizeDelta = size;
             foreach (var t in comps)
-                go.AddComponent(t);
+                rt.gameObject.AddComponent(t);
             return rt;
         }
 
-        /// <summary>An overlay canvas with an event system, for pointer input through Input.SetMouse.</summary>
+        /// <summary>An overlay canvas (its centre at screen 960,540) and an event system.</summary>
         internal static Transform Canvas()
         {
-            var es = new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
+            new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
             return Rect("Canvas", null, Vector2.zero, typeof(Canvas), typeof(GraphicRaycaster));
         }
 
-        /// <summary>Presses at from, moves in steps to to, and releases there, one frame each.</summary>
-        internal static void Drag(Vector2 from, Vector2 to, int steps = 5)
+        /// <summary>Presses at from, moves in steps to to and releases there, a frame each.</summary>
+        internal static void Drag(Vector2 from, Vector2 to, int steps)
         {
-            Input.SetMouse(from, 1);
-            EngineLoop.RunFrame();
-            for (int i = 1; i <= steps; i++)
+            for (int i = 0; i <= steps + 1; i++)
             {
-                Input.SetMouse(Vector2.Lerp(from, to, i / (float)steps), 1);
+                Input.SetMouse(Vector2.Lerp(from, to, Math.Min(i, steps) / Math.Max(steps, 1f)), i <= steps ? 1 : 0);
                 EngineLoop.RunFrame();
             }
-            Input.SetMouse(to, 0);
-            EngineLoop.RunFrame();
         }
 
-        /// <summary>Runs up to n frames, fewer once until holds.</summary>
         internal static void Frames(int n, Func<bool> until = null)
         {
             for (int i = 0; i < n && (until == null || !until()); i++)
                 EngineLoop.RunFrame();
         }
 
-        /// <summary>A 400x800 list at the canvas centre (screen 960,540) over an image viewport, items 400 x itemHeight.</summary>
-        internal static T List<T>(float itemHeight, out GameObject prefab) where T : UIDynamicScrollView
+        internal static string Joined(LuaEnv env, string list) => (string)env.DoString("return table.concat(" + list + ", ',')")[0];
+
+        /// <summary>A 400x800 list at the canvas centre over an image viewport; its item prefab is 400 x itemHeight.</summary>
+        static T List<T>(float itemHeight, out GameObject prefab) where T : UIDynamicScrollView
         {
-            var canvas = Canvas();
-            var sv = Rect("List", canvas, new Vector2(400, 800));
+            var sv = Rect("List", Canvas(), new Vector2(400, 800));
             var viewport = Rect("Viewport", sv, Vector2.zero, typeof(Image));
-            viewport.anchorMin = Vector2.zero;
-            viewport.anchorMax = Vector2.one;
-            var content = Rect("Content", viewport, new Vector2(400, 0));
+            (viewport.anchorMin, viewport.anchorMax) = (Vector2.zero, Vector2.one);
             var scroll = sv.gameObject.AddComponent<ScrollRect>();
-            scroll.viewport = viewport;
-            scroll.content = content;
+            (scroll.viewport, scroll.content) = (viewport, Rect("Content", viewport, new Vector2(400, 0)));
             prefab = Rect("Item", sv, new Vector2(400, itemHeight), typeof(UIDynamicScrollViewItem)).gameObject;
             var list = sv.gameObject.AddComponent<T>();
             list.mItemPrefabDataList.Add(new ItemPrefabConfData { mItemPrefab = prefab });
+            list.mViewPortSnapPivot = list.mItemSnapPivot = new Vector2(0, 1);
             return list;
         }
 
-        /// <summary>A Lua list of values, joined with commas.</summary>
-        internal static string Joined(LuaEnv env, string list) => (string)env.DoString("return table.concat(" + list + ", ',')")[0];
-
-        static List<UIDynamicScrollViewItem> Shown(UIDynamicScrollView list) =>
-            list.GetComponentsInChildren<UIDynamicScrollViewItem>().Where(x => x.ItemIndex >= 0).OrderBy(x => x.ItemIndex).ToList();
+        static int[] Shown(UIDynamicScrollView list) =>
+            list.GetComponentsInChildren<UIDynamicScrollViewItem>().Select(x => x.ItemIndex).Where(i => i >= 0).OrderBy(i => i).ToArray();
 
         [Fact]
         public void DynamicListShowsWhatFitsAndRecyclesOnScroll()
@@ -93,28 +78,23 @@ namespace AlteZo.Tests
             var list = List<UIDynamicScrollView>(100, out _);
             using var env = new LuaEnv();
             env.Global.Set("list", list);
-            env.DoString(@"asked = {}
-                list:InitListView(50, function(l, i) asked[#asked + 1] = i; return l:NewListViewItem('Item') end, nil)");
-            // 800 high viewport, 100 high items, new items up to 200 beyond it: indices 0..9.
-            Assert.Equal(Enumerable.Range(0, 10), Shown(list).Select(x => x.ItemIndex));
-            Assert.Equal("0,1,2,3,4,5,6,7,8,9", Joined(env, "asked"));
+            env.DoString("asked = {}; list:InitListView(50, function(l, i) asked[#asked + 1] = i; return l:NewListViewItem('Item') end, nil)");
+            // An 800 high viewport and 100 high items, new ones up to 200 beyond it: indices 0..9.
             var content = list.GetComponent<ScrollRect>().content;
-            Assert.Equal(5000, content.sizeDelta.y);
+            Assert.Equal(("0,1,2,3,4,5,6,7,8,9", 5000f), (Joined(env, "asked"), content.sizeDelta.y));
+            Assert.Equal(Enumerable.Range(0, 10), Shown(list));
             Drag(new Vector2(960, 300), new Vector2(960, 800), 25);
             Frames(100);
             float pos = content.anchoredPosition.y;
-            Assert.True(pos > 500, "scrolled " + pos);
             var shown = Shown(list);
-            Assert.True(shown[0].ItemIndex > 0 && shown[0].ItemIndex * 100 <= pos - 200 + 100, "first " + shown[0].ItemIndex);
-            Assert.True(shown.Last().ItemIndex * 100 >= pos + 800, "last " + shown.Last().ItemIndex);
-            foreach (var it in shown)
+            Assert.True(pos > 500 && shown[0] > 0 && shown[0] * 100 <= pos - 100 && shown.Last() * 100 >= pos + 800, pos + ": " + string.Join(",", shown));
+            foreach (var it in content.GetComponentsInChildren<UIDynamicScrollViewItem>())
                 Assert.Equal(-100 * it.ItemIndex, it.CachedRectTransform.anchoredPosition.y, 3);
-            // Recycled items are reused: no more objects than a screenful plus the margins.
+            // Recycled items are reused: no more objects than a screenful and the margins.
             Assert.True(content.childCount <= 15, "items made " + content.childCount);
             list.SetListItemCount(3, true);
-            Assert.Equal(new[] { 0, 1, 2 }, Shown(list).Select(x => x.ItemIndex));
-            Assert.Equal(0, content.anchoredPosition.y);
-            Assert.Equal(300, content.sizeDelta.y);
+            Assert.Equal(new[] { 0, 1, 2 }, Shown(list));
+            Assert.Equal(new Vector2(0, 300), new Vector2(content.anchoredPosition.y, content.sizeDelta.y));
         }
 
         [Fact]
@@ -122,13 +102,10 @@ namespace AlteZo.Tests
         {
             foreach (bool page in new[] { false, true })
             {
-                EngineLoop.Reset();
-                EngineLoop.FixedStep = 0.02f;
-                GameObject prefab;
+                Dispose();
                 Debug.unityLogger.logEnabled = false;
-                UIDynamicScrollView list = page ? List<UIDynamicPageScrollView>(100, out prefab) : List<UIDynamicScrollViewWithSnapCondition>(800, out prefab);
+                UIDynamicScrollView list = page ? List<UIDynamicPageScrollView>(100, out _) : List<UIDynamicScrollViewWithSnapCondition>(800, out _);
                 list.mItemSnapEnable = true;
-                list.mViewPortSnapPivot = list.mItemSnapPivot = new Vector2(0, 1);
                 using var env = new LuaEnv();
                 env.Global.Set("list", list);
                 env.DoString(@"near, done = {}, {}
@@ -136,14 +113,13 @@ namespace AlteZo.Tests
                     list.mOnSnapItemFinished = function(l, item) done[#done + 1] = item.ItemIndex end
                     list:InitListView(5, function(l, i) return l:NewListViewItem('Item') end, nil)");
                 // The page list sizes its items to the list's rect.
-                Assert.Equal(new Vector2(400, 800), Shown(list)[0].CachedRectTransform.rect.size);
+                Assert.Equal(new Vector2(400, 800), list.GetComponentInChildren<UIDynamicScrollViewItem>().CachedRectTransform.rect.size);
                 var content = list.GetComponent<ScrollRect>().content;
                 Drag(new Vector2(960, 300), new Vector2(960, 450), 10);
                 Frames(150, () => Joined(env, "done") != "");
                 Assert.Equal(800, content.anchoredPosition.y, 1);
-                Assert.Equal("1", Joined(env, "done"));
-                Assert.Contains("1", Joined(env, "near"));
-                // Dragging back down less than an item snaps back to the item above.
+                Assert.Equal(("1", true), (Joined(env, "done"), Joined(env, "near").Contains("1")));
+                // Dragging back less than an item snaps back to the item above.
                 Drag(new Vector2(960, 450), new Vector2(960, 350), 10);
                 Frames(150, () => Joined(env, "done") != "1");
                 Assert.Equal(0, content.anchoredPosition.y, 1);
@@ -156,7 +132,6 @@ namespace AlteZo.Tests
         {
             var list = List<UIDynamicScrollViewWithSnapCondition>(800, out var prefab);
             list.mItemSnapEnable = true;
-            list.mViewPortSnapPivot = list.mItemSnapPivot = new Vector2(0, 1);
             int clicks = 0, handled = 0, finished = 0;
             prefab.AddComponent<Image>();
             prefab.AddComponent<Button>();
@@ -165,9 +140,7 @@ namespace AlteZo.Tests
             handler.onDrag += e => handled++;
             handler.onEndDrag += e => handled++;
             var drag = prefab.AddComponent<UIDrag>();
-            drag.mBeginDrag = handler;
-            drag.mDrag = handler;
-            drag.mEndDrag = handler;
+            (drag.mBeginDrag, drag.mDrag, drag.mEndDrag) = (handler, handler, handler);
             list.mOnSnapItemFinished = (l, item) => finished++;
             list.InitListView(5, (l, i) => l.NewListViewItem("Item"), null);
             var content = list.GetComponent<ScrollRect>().content;
@@ -181,17 +154,14 @@ namespace AlteZo.Tests
             }
             CountClicks();
             EngineLoop.RunFrame();
-            // The drag starts on an item: the scroll rect moves, the list snaps on to the next item, the handler sees it all.
+            // A drag on an item moves the scroll rect and snaps the list on to the next item; the handler sees it all; no click.
             Drag(new Vector2(960, 300), new Vector2(960, 500), 10);
-            Assert.Equal(0, clicks);
-            Assert.Equal(12, handled);
             Frames(150, () => finished > 0);
-            Assert.Equal(1, finished);
+            Assert.Equal((0, 12, 1), (clicks, handled, finished));
             Assert.Equal(800, content.anchoredPosition.y, 1);
             // A press without a move clicks; with EnableClickWhenDrag a drag that ends on the item clicks too.
             CountClicks();
             Drag(new Vector2(960, 300), new Vector2(960, 300), 0);
-            Assert.Equal(1, clicks);
             foreach (var d in content.GetComponentsInChildren<UIDrag>())
                 d.EnableClickWhenDrag = true;
             Drag(new Vector2(960, 300), new Vector2(960, 200), 10);

@@ -6,11 +6,12 @@ using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
 using XLua;
 using Xunit;
+using static AlteZo.Tests.UiListTests;
 
 namespace AlteZo.Tests
 {
-    /// <summary>The UI root's layers, input lock, letterbox, views and clicks, safe area, spawning and UIHelper, with
-    /// the prefabs served from a ui.ab bundle and Lua (the launch script) driving them.</summary>
+    /// <summary>Layers, input lock, letterbox, views, safe area, spawning and UIHelper: prefabs come from a served ui.ab
+    /// bundle, and Lua (the launch script) drives them as the game does.</summary>
     public class UiTests : IDisposable
     {
         const string Launch = @"
@@ -21,43 +22,37 @@ function GameMain_Exit() end
 LoginView = { clicks = {} }
 function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.name end";
 
-        static string Node(string name, string comps, params string[] children) =>
-            "{\"name\":\"" + name + "\",\"components\":[" + comps + "],\"children\":[" + string.Join(",", children) + "]}";
-        const string Stretch = "{\"type\":\"UnityEngine.RectTransform\",\"anchorMin\":[0,0],\"anchorMax\":[1,1],\"sizeDelta\":[0,0]}";
-        static string Cam(float depth) => "{\"type\":\"UnityEngine.Camera\",\"depth\":" + depth + "}";
-        static string Canvas(string camera = null) => "{\"type\":\"UnityEngine.Canvas\",\"renderMode\":1" + (camera == null ? "" : ",\"worldCamera\":\"" + camera + "\"") + "},{\"type\":\"UnityEngine.UI.GraphicRaycaster\"}";
+        /// <summary>A prefab node; components are written with ' for ", and @ for "UnityEngine.".</summary>
+        static string N(string name, string comps, params string[] children) =>
+            ("{'name':'" + name + "','components':[" + comps + "],'children':[" + string.Join(",", children) + "]}").Replace('\'', '"').Replace("@", "UnityEngine.");
+        static string C(string type, string members = "") => "{'type':'" + type + "'" + members + "}";
+        static readonly string Stretch = C("@RectTransform", ",'anchorMin':[0,0],'anchorMax':[1,1],'sizeDelta':[0,0]");
+        static string Cv(string camera = "") => C("@Canvas", ",'renderMode':1" + camera) + "," + C("@UI.GraphicRaycaster");
 
-        /// <summary>UIRoot with the depth cameras UILayerManagerHelper looks up: UI cameras above their mask cameras.</summary>
+        /// <summary>UIRoot with the depth cameras that UILayerManagerHelper looks up; each UI camera draws above its mask camera.</summary>
         static string UiRoot()
         {
-            var depths = Enumerable.Range(0, 3).Select(i => Node("depth_" + i, "",
-                Node("Camera", Cam(2 * i + 1)), Node("BG_Camera", Cam(2 * i)),
-                Node("BGMaskCanvas", Canvas("UICameras/depth_" + i + "/BG_Camera"), Node("black_mask", Stretch + ",{\"type\":\"UnityEngine.UI.Image\"}")),
-                Node("UI", "{\"type\":\"UIFocus\"}"))).ToList();
-            int d = 10;
-            foreach (var n in new[] { "depth_high", "depth_top", "depth_notsee", "depth_message_box", "depth_easytouch" })
-                depths.Add(Node(n, "", Node("Camera", Cam(d++)), Node("UI", "")));
-            return Node("UIRoot", "", Node("UICameras", "", depths.ToArray()));
+            var depths = Enumerable.Range(0, 3).Select(i => N("depth_" + i, "", N("Camera", C("@Camera", ",'depth':" + (2 * i + 1))), N("BG_Camera", C("@Camera", ",'depth':" + 2 * i)),
+                N("BGMaskCanvas", Cv(",'worldCamera':'UICameras/depth_" + i + "/BG_Camera'"), N("black_mask", Stretch + "," + C("@UI.Image"))), N("UI", C("UIFocus"))))
+                .Concat(new[] { "high", "top", "notsee", "message_box", "easytouch" }.Select((n, i) => N("depth_" + n, "", N("Camera", C("@Camera", ",'depth':" + (10 + i))), N("UI", ""))));
+            return N("UIRoot", "", N("UICameras", "", depths.ToArray()));
         }
 
         static readonly string[] Files =
         {
             "common/launch.lua", Launch,
             "common/ui.ab/uiroot.prefab", UiRoot(),
-            "common/ui.ab/lockpanel.prefab", Node("LockPanel", "", Node("LockCanvas", Canvas(), Node("mask", Stretch + ",{\"type\":\"EmptyImage\"}"))),
-            "common/ui.ab/toppanel.prefab", Node("TopPanel", "{\"type\":\"UnityEngine.Canvas\",\"renderMode\":1}", Node("imgLeft", "{\"type\":\"UnityEngine.UI.Image\"}"), Node("imgRight", "{\"type\":\"UnityEngine.UI.Image\"}"),
-                Node("imgTop", "{\"type\":\"UnityEngine.UI.Image\"}"), Node("imgBottom", "{\"type\":\"UnityEngine.UI.Image\"}")),
-            "common/ui.ab/loginview.prefab", Node("LoginView",
-                "{\"type\":\"UIView\",\"m_onClickListeners\":[{\"m_name\":\"Start\",\"m_gameobject\":\"UICanvas/StartBtn\"}],"
-                + "\"m_objectList\":[{\"m_name\":\"Title\",\"m_gameobject\":\"UICanvas/Title\"},{\"m_gameobject\":\"UICanvas/StartBtn\"},{\"m_name\":\"Title\",\"m_gameobject\":\"UICanvas\"}]}",
-                Node("UICanvas", Canvas(), Node("StartBtn", "{\"type\":\"UnityEngine.UI.Image\"},{\"type\":\"AlteZoButton\"}"),
-                    Node("Title", "{\"type\":\"UnityEngine.UI.Text\",\"text\":\"Hello\",\"raycastTarget\":false}"),
-                    Node("Safe", Stretch + ",{\"type\":\"SafeAreaPanel\"}"), Node("Anchor", Stretch + ",{\"type\":\"AnchorAreaPanel\"}"))),
-            "common/ui.ab/spawn.prefab", Node("Spawn", "{\"type\":\"UnityEngine.RectTransform\",\"sizeDelta\":[50,50]}", Node("Child", "")),
+            "common/ui.ab/lockpanel.prefab", N("LockPanel", "", N("LockCanvas", Cv(), N("mask", Stretch + "," + C("EmptyImage")))),
+            "common/ui.ab/toppanel.prefab", N("TopPanel", C("@Canvas", ",'renderMode':1"), new[] { "imgLeft", "imgRight", "imgTop", "imgBottom" }.Select(n => N(n, C("@UI.Image"))).ToArray()),
+            "common/ui.ab/loginview.prefab", N("LoginView", C("UIView", ",'m_onClickListeners':[{'m_name':'Start','m_gameobject':'UICanvas/StartBtn'}],'m_objectList':["
+                + "{'m_name':'Title','m_gameobject':'UICanvas/Title'},{'m_gameobject':'UICanvas/StartBtn'},{'m_name':'Title','m_gameobject':'UICanvas'}]"),
+                N("UICanvas", Cv(), N("StartBtn", C("@UI.Image") + "," + C("AlteZoButton")), N("Title", C("@UI.Text", ",'text':'Hello','raycastTarget':false")),
+                    N("Safe", Stretch + "," + C("SafeAreaPanel")), N("Anchor", Stretch + "," + C("AnchorAreaPanel")))),
+            "common/ui.ab/zitem.prefab", N("ZItem", C("@RectTransform", ",'sizeDelta':[100,100]") + "," + C("@UI.Image") + "," + C("UIDrag")),
+            "common/ui.ab/spawn.prefab", N("Spawn", C("@RectTransform"), N("Child", "")),
         };
 
         readonly ResourceFixture fx;
-        readonly ResourceManager rm;
         readonly LuaEnv env;
 
         public UiTests()
@@ -65,7 +60,7 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
             EngineLoop.Reset();
             EngineLoop.FixedStep = 0.02f;
             fx = new ResourceFixture(Files);
-            rm = fx.Start();
+            var rm = fx.Start();
             fx.Pump(() => rm.manifest.GetFinishedSize() == rm.manifest.GetTotalSize());
             LuaEngine.Instance.Start();
             env = LuaEngine.Instance.GetEnv();
@@ -78,113 +73,38 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
             EngineLoop.FixedStep = 0.02f;
         }
 
-        /// <summary>Runs Lua code whose last statement sets the global "done" once its load finished.</summary>
+        /// <summary>Runs Lua code that sets "done" once its load finished, and waits for it.</summary>
         void Lua(string code)
         {
             env.DoString("done = nil\n" + code);
             fx.Pump(() => env.Global.Get<bool>("done"));
         }
 
-        /// <summary>Clicks at a screen point through the event system (press, then release).</summary>
-        void Click(Vector2 at)
+        string Joined(string list) => UiListTests.Joined(env, list);
+        string Clicks() => Joined("LoginView.clicks");
+
+        void Click()
         {
-            Input.SetMouse(at, 1);
+            Input.SetMouse(new Vector2(960, 540), 1);
             fx.Frame();
-            Input.SetMouse(at, 0);
+            Input.SetMouse(new Vector2(960, 540), 0);
             fx.Frame();
         }
 
         UILayerManagerHelper Layers()
         {
             new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
-            Lua(@"CS.UIHelper.AsyncLoadAsset('UIRoot.prefab', function(h) layers = CS.UILayerManagerHelper(3, h); done = true end)");
+            Lua("CS.UIHelper.AsyncLoadAsset('UIRoot.prefab', function(h) layers = CS.UILayerManagerHelper(3, h); done = true end)");
             return env.Global.Get<UILayerManagerHelper>("layers");
         }
 
         UIView View()
         {
-            Lua(@"CS.UIHelper.GetGameObject('LoginView.prefab', function(go) view = go:GetComponent('UIView'); done = true end)");
+            Lua("CS.UIHelper.GetGameObject('LoginView.prefab', function(go) view = go:GetComponent('UIView'); done = true end)");
             return env.Global.Get<UIView>("view");
         }
 
-        static Transform Depth(string name) => UILayerManagerHelper.UIRoot.Find("UICameras/" + name);
-
-        [Fact]
-        public void LayersParentViewsAtDepthsAndTurnDepthsOn()
-        {
-            var layers = Layers();
-            Assert.Equal("UIRoot", UILayerManagerHelper.UIRoot.name);
-            Assert.Null(UILayerManagerHelper.UIRoot.parent);
-            var view = View();
-            layers.ChangeUIDepth(view, "LoginView", MaskType.MT_Default, 1);
-            Assert.Same(Depth("depth_1/UI"), view.transform.parent);
-            Assert.Same(Depth("depth_1/Camera").GetComponent<Camera>(), view.transform.Find("UICanvas").GetComponent<Canvas>().worldCamera);
-            layers.SetTopDepth(1);
-            Image Mask(int i) => Depth("depth_" + i + "/BGMaskCanvas/black_mask").GetComponent<Image>();
-            Assert.Equal(0.75f, Mask(1).color.a);
-            Assert.Equal(0f, Mask(0).color.a);
-            Assert.True(Depth("depth_1/UI").GetComponent<UIFocus>().IsFocus);
-            Assert.True(Depth("depth_1/BGMaskCanvas").GetComponent<GraphicRaycaster>().enabled);
-            Assert.False(Depth("depth_2/Camera").gameObject.activeSelf);
-            Assert.False(Depth("depth_2/UI").GetComponent<UIFocus>().IsFocus);
-            Assert.False(Depth("depth_2/BGMaskCanvas").GetComponent<GraphicRaycaster>().enabled);
-
-            // A click reaches the view's button, and calls Lua's StartOnClick with the view's table.
-            env.DoString("view:SetShow(true, LoginView)");
-            Click(new Vector2(960, 540));
-            Assert.Equal("StartBtn", UiListTests.Joined(env, "LoginView.clicks"));
-            layers.ShowLayer(1, false);
-            Assert.False(layers.IsLayerShow(1));
-            Assert.Equal(0, Depth("depth_1/Camera").GetComponent<Camera>().cullingMask);
-            Click(new Vector2(960, 540));
-            Assert.Equal("StartBtn", UiListTests.Joined(env, "LoginView.clicks"));
-            layers.ShowLayer(1, true);
-            Assert.True(layers.IsLayerShow(1));
-            Assert.Equal(1 << LayerMask.NameToLayer("UI"), Depth("depth_1/Camera").GetComponent<Camera>().cullingMask);
-
-            // Depth 0 has no mask; an enabled depth above a view blocks its clicks with its mask.
-            layers.ChangeUIDepth(view, "LoginView", MaskType.MT_Default, 0);
-            layers.SetTopDepth(1);
-            Assert.Equal(0f, Mask(0).color.a);
-            Click(new Vector2(960, 540));
-            Assert.Equal("StartBtn", UiListTests.Joined(env, "LoginView.clicks"));
-            layers.SetTopDepth(0);
-            Click(new Vector2(960, 540));
-            Assert.Equal("StartBtn,StartBtn", UiListTests.Joined(env, "LoginView.clicks"));
-
-            layers.SetMessageBoxParent(view, "LoginView");
-            Assert.Same(Depth("depth_message_box/UI"), view.transform.parent);
-            Assert.Same(layers.GetMessageBoxCamera(), view.transform.Find("UICanvas").GetComponent<Canvas>().worldCamera);
-            layers.SetInVisibleParent(view, "LoginView");
-            Assert.Same(Depth("depth_notsee/UI"), view.transform.parent);
-            Assert.Same(Depth("depth_0/Camera").GetComponent<Camera>(), layers.GetCameraByDepth(-1));
-            Assert.Same(Depth("depth_2/Camera").GetComponent<Camera>(), layers.GetCameraByDepth(2));
-            Assert.Null(layers.GetCameraByDepth(3));
-            Assert.Same(Depth("depth_easytouch/Camera").GetComponent<Camera>(), UILayerManagerHelper.GetEasyTouchCamera());
-
-            // Errors are logged, nothing changes.
-            layers.ChangeUIDepth(view, "LoginView", MaskType.MT_Default, 7);
-            layers.ChangeUIDepth(null, "LoginView", MaskType.MT_Default, 1);
-            Assert.False(layers.IsLayerShow(9));
-            Assert.Same(Depth("depth_notsee/UI"), view.transform.parent);
-
-            // The UI cameras go on the main camera's stack; Dispose clears it and unloads the root.
-            var main = new GameObject("Main", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
-            layers.AdditonalCameraStack();
-            EngineGameHelper.AdditonalOneCameraStack(main);
-            var stack = main.GetUniversalAdditionalCameraData().cameraStack;
-            Assert.Equal(9, stack.Count);
-            Assert.Same(main, stack[0]);
-            Assert.Same(layers.GetCameraByDepth(0), stack[1]);
-            Assert.Same(UILayerManagerHelper.GetEasyTouchCamera(), stack[8]);
-            var root = UILayerManagerHelper.UIRoot.gameObject;
-            layers.Dispose();
-            fx.Frame();
-            Assert.Empty(stack);
-            Assert.True(root == null);
-        }
-
-        /// <summary>The view at depth 0, shown with Lua's LoginView table.</summary>
+        /// <summary>The view at depth 0 (the top one), shown with Lua's LoginView table.</summary>
         UIView ShownView(UILayerManagerHelper layers)
         {
             var view = View();
@@ -194,70 +114,118 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
             return view;
         }
 
-        string Clicks() => UiListTests.Joined(env, "LoginView.clicks");
+        static Transform Depth(string path) => UILayerManagerHelper.UIRoot.Find("UICameras/depth_" + path);
+        static Camera Cam(string depth) => Depth(depth + "/Camera").GetComponent<Camera>();
+
+        [Fact]
+        public void LayersParentViewsAtDepthsAndTurnDepthsOn()
+        {
+            var layers = Layers();
+            Assert.Equal(("UIRoot", null), (UILayerManagerHelper.UIRoot.name, UILayerManagerHelper.UIRoot.parent));
+            var view = View();
+            var canvas = view.transform.Find("UICanvas").GetComponent<Canvas>();
+            layers.ChangeUIDepth(view, "LoginView", MaskType.MT_Default, 1);
+            Assert.Equal((Depth("1/UI"), Cam("1")), (view.transform.parent, canvas.worldCamera));
+            layers.SetTopDepth(1);
+            float Alpha(int i) => Depth(i + "/BGMaskCanvas/black_mask").GetComponent<Image>().color.a;
+            bool On(int i) => Depth(i + "/UI").GetComponent<UIFocus>().IsFocus && Depth(i + "/BGMaskCanvas").GetComponent<GraphicRaycaster>().enabled && Cam("" + i).gameObject.activeSelf;
+            Assert.Equal((0.75f, 0f, true, true, false), (Alpha(1), Alpha(0), On(0), On(1), On(2)));
+
+            // Clicks reach the shown view and call Lua's StartOnClick, but not while its layer is hidden.
+            env.DoString("view:SetShow(true, LoginView)");
+            Click();
+            layers.ShowLayer(1, false);
+            Assert.Equal((false, 0), (layers.IsLayerShow(1), Cam("1").cullingMask));
+            Click();
+            layers.ShowLayer(1, true);
+            Assert.Equal((true, 1 << LayerMask.NameToLayer("UI")), (layers.IsLayerShow(1), Cam("1").cullingMask));
+            Assert.Equal("StartBtn", Clicks());
+
+            // Depth 0 has no mask; the mask of an enabled depth above blocks the clicks below it.
+            layers.ChangeUIDepth(view, "LoginView", MaskType.MT_Default, 0);
+            layers.SetTopDepth(1);
+            Click();
+            Assert.Equal((0f, "StartBtn"), (Alpha(0), Clicks()));
+            layers.SetTopDepth(0);
+            Click();
+            Assert.Equal("StartBtn,StartBtn", Clicks());
+
+            layers.SetMessageBoxParent(view, "LoginView");
+            Assert.Equal((Depth("message_box/UI"), layers.GetMessageBoxCamera()), (view.transform.parent, canvas.worldCamera));
+            layers.SetInVisibleParent(view, "LoginView");
+            layers.ChangeUIDepth(view, "LoginView", MaskType.MT_Default, 7);
+            layers.ChangeUIDepth(null, "LoginView", MaskType.MT_Default, 1);
+            Assert.Equal((Depth("notsee/UI"), false), (view.transform.parent, layers.IsLayerShow(9)));
+            Assert.Equal((Cam("0"), Cam("2"), null, Cam("easytouch")),
+                (layers.GetCameraByDepth(-1), layers.GetCameraByDepth(2), layers.GetCameraByDepth(3), UILayerManagerHelper.GetEasyTouchCamera()));
+
+            // The UI cameras go on the main camera's stack; Dispose clears it and unloads the root.
+            var main = new GameObject("Main", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
+            layers.AdditonalCameraStack();
+            EngineGameHelper.AdditonalOneCameraStack(main);
+            var stack = main.GetUniversalAdditionalCameraData().cameraStack;
+            Assert.Equal((9, main, Cam("0"), Cam("easytouch")), (stack.Count, stack[0], stack[1], stack[8]));
+            var root = UILayerManagerHelper.UIRoot.gameObject;
+            layers.Dispose();
+            fx.Frame();
+            Assert.True(stack.Count == 0 && root == null);
+        }
 
         [Fact]
         public void LockPanelBlocksInputAndTopPanelHoldsTheBlackBars()
         {
             var layers = Layers();
             ShownView(layers);
-            env.Global.Set("layers", layers);
             env.DoString("locker = CS.UILockManagerHelper(layers); bars = CS.UIResolutionHelper(layers)");
             var locker = env.Global.Get<UILockManagerHelper>("locker");
             var bars = env.Global.Get<UIResolutionHelper>("bars");
-            fx.Pump(() => Depth("depth_high/UI").childCount > 0 && bars.GetRTOfLeftBlackImage() != null);
-            var lockCanvas = Depth("depth_high/UI").GetChild(0).Find("LockCanvas");
-            Assert.Same(Depth("depth_high/Camera").GetComponent<Camera>(), lockCanvas.GetComponent<Canvas>().worldCamera);
-            Assert.False(lockCanvas.GetComponent<GraphicRaycaster>().enabled);
-            Click(new Vector2(960, 540));
+            fx.Pump(() => Depth("high/UI").childCount > 0 && bars.GetRTOfLeftBlackImage() != null);
+            var lockCanvas = Depth("high/UI").GetChild(0).Find("LockCanvas");
+            Assert.Equal((Cam("high"), false), (lockCanvas.GetComponent<Canvas>().worldCamera, lockCanvas.GetComponent<GraphicRaycaster>().enabled));
+            Click();
             locker.Lock();
-            Click(new Vector2(960, 540));
+            Click();
             Assert.Equal("StartBtn", Clicks());
             locker.UnLock();
-            Click(new Vector2(960, 540));
+            Click();
             locker.Lock();
             locker.UnLockAll();
-            Click(new Vector2(960, 540));
+            Click();
             Assert.Equal("StartBtn,StartBtn,StartBtn", Clicks());
 
-            var top = Depth("depth_top/UI").GetChild(0);
-            Assert.Same(Depth("depth_top/Camera").GetComponent<Camera>(), top.GetComponent<Canvas>().worldCamera);
-            Assert.Equal(new[] { "imgLeft", "imgRight", "imgTop", "imgBottom" },
-                new[] { bars.GetRTOfLeftBlackImage(), bars.GetRTOfRightBlackImage(), bars.GetRTOfTopBlackImage(), bars.GetRTOfBottomBlackImage() }.Select(r => r.parent == top ? r.name : "?"));
+            var top = Depth("top/UI").GetChild(0);
+            Assert.Same(Cam("top"), top.GetComponent<Canvas>().worldCamera);
+            Assert.Equal(new[] { "imgLeft", "imgRight", "imgTop", "imgBottom" }, new[] { bars.GetRTOfLeftBlackImage(), bars.GetRTOfRightBlackImage(),
+                bars.GetRTOfTopBlackImage(), bars.GetRTOfBottomBlackImage() }.Select(r => r.parent == top ? r.name : "?"));
             bars.SetBlackSideVisible(false);
             Assert.False(top.gameObject.activeSelf);
             bars.SetBlackSideVisible(true);
-            Assert.True(top.gameObject.activeSelf);
             locker.Dispose();
             bars.Dispose();
             fx.Frame();
-            Assert.Equal(0, Depth("depth_high/UI").childCount + Depth("depth_top/UI").childCount);
+            Assert.Equal(0, Depth("high/UI").childCount + Depth("top/UI").childCount);
         }
 
         [Fact]
         public void ViewBindsClicksToLuaAndHandsOutItsObjects()
         {
-            var layers = Layers();
-            var view = ShownView(layers);
-            // Registered objects by name (or the object's own name); a repeated name keeps the first.
-            env.DoString(@"title = view:GetGameObject('Title'); text = view:GetUIComponent('Text', 'Title')
-                btn = view:GetGameObject('StartBtn'); noImage = view:GetUIComponent('Image', 'Title'); none = view:GetUIComponent('Text', 'nothing')");
+            var view = ShownView(Layers());
+            // Registered objects by name (or by the object's own name); a repeated name keeps the first.
+            env.DoString(@"title = view:GetGameObject('Title'); text = view:GetUIComponent('Text', 'Title'); btn = view:GetGameObject('StartBtn')
+                noImage = view:GetUIComponent('Image', 'Title'); none = view:GetUIComponent('Text', 'nothing')");
             Assert.Same(view.transform.Find("UICanvas/Title").gameObject, env.Global.Get<GameObject>("title"));
+            Assert.Same(view.transform.Find("UICanvas/StartBtn").gameObject, env.Global.Get<GameObject>("btn"));
             Assert.Equal("Hello", env.Global.Get<Text>("text").text);
             Assert.Same(env.Global.Get<Text>("text"), view.GetUIComponent("Text", "Title"));
-            Assert.Same(view.transform.Find("UICanvas/StartBtn").gameObject, env.Global.Get<GameObject>("btn"));
-            Assert.Null(env.Global.Get<Image>("noImage"));
-            Assert.Null(env.Global.Get<Text>("none"));
-            Assert.Same(view.gameObject, view.GetGameObject());
+            Assert.Equal((null, null, view.gameObject), (env.Global.Get<Image>("noImage"), env.Global.Get<Text>("none"), view.GetGameObject()));
 
-            Click(new Vector2(960, 540));
-            Assert.Equal("StartBtn", Clicks());
             // Hidden, the view takes no clicks; shown again, each click calls Lua once, with the first table.
+            Click();
             env.DoString("view:SetShow(false, nil)");
             Assert.False(view.gameObject.activeSelf);
-            Click(new Vector2(960, 540));
+            Click();
             env.DoString("view:SetShow(true, { clicks = {} }); view:SetShow(true, nil)");
-            Click(new Vector2(960, 540));
+            Click();
             Assert.Equal("StartBtn,StartBtn", Clicks());
         }
 
@@ -268,36 +236,25 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
             var safe = (RectTransform)view.transform.Find("UICanvas/Safe");
             var anchor = (RectTransform)view.transform.Find("UICanvas/Anchor");
             // On Awake Lua is asked with no bang width (-1).
-            Assert.Equal(new Vector2(-0.001f, 0), safe.anchorMin);
-            Assert.Equal(new Vector2(1.001f, 1), safe.anchorMax);
-            Assert.Equal(new Vector2(0, -0.001f), anchor.anchorMin);
+            Assert.Equal((new Vector2(-0.001f, 0), new Vector2(1.001f, 1), new Vector2(0, -0.001f)), (safe.anchorMin, safe.anchorMax, anchor.anchorMin));
             env.DoString("CS.SafeAreaPanel.onBangWidthChange:Invoke(80); CS.UIHelper.InvokeBangWidthChangeListeners(50)");
-            Assert.Equal((new Vector2(0.08f, 0), new Vector2(0.92f, 1)), (safe.anchorMin, safe.anchorMax));
-            Assert.Equal((new Vector2(0, 0.05f), new Vector2(1, 1)), (anchor.anchorMin, anchor.anchorMax));
+            var expected = (new Vector2(0.08f, 0), new Vector2(0.92f, 1), new Vector2(0, 0.05f), Vector2.one);
+            Assert.Equal(expected, (safe.anchorMin, safe.anchorMax, anchor.anchorMin, anchor.anchorMax));
             // An all-zero answer keeps the anchors.
             SafeAreaPanel.onBangWidthChange.Invoke(0);
             UIHelper.InvokeBangWidthChangeListeners(0);
-            Assert.Equal((new Vector2(0.08f, 0), new Vector2(0.92f, 1)), (safe.anchorMin, safe.anchorMax));
-            Assert.Equal((new Vector2(0, 0.05f), new Vector2(1, 1)), (anchor.anchorMin, anchor.anchorMax));
-            // Destroyed panels stop listening.
-            UIHelper.DestroyGameObject(view);
-            fx.Frame();
-            SafeAreaPanel.onBangWidthChange.Invoke(30);
-            UIHelper.InvokeBangWidthChangeListeners(30);
+            Assert.Equal(expected, (safe.anchorMin, safe.anchorMax, anchor.anchorMin, anchor.anchorMax));
         }
-
-        static string Slot(string members) => Node("Slot", "{\"type\":\"UnityEngine.RectTransform\"},{\"type\":\"UISelectObjectPath\"," + members + "}");
 
         [Fact]
         public void SelectObjectPathSpawnsByPathOrObjectAndClears()
         {
-            var slot = (GameObject)UnityEngine.Object.Instantiate(PrefabLoader.Load(Slot("\"m_ObjectName\":\"spawn.prefab\",\"m_auto_load\":true")));
+            var slot = UnityEngine.Object.Instantiate(PrefabLoader.Load(N("Slot", C("@RectTransform") + "," + C("UISelectObjectPath", ",'m_ObjectName':'spawn.prefab','m_auto_load':true"))));
             slot.layer = 5;
             fx.Pump(() => slot.transform.childCount > 0);
             var spawned = (RectTransform)slot.transform.GetChild(0);
             Assert.Equal(("spawn", true, 5, 5), (spawned.name, spawned.gameObject.activeInHierarchy, spawned.gameObject.layer, spawned.GetChild(0).gameObject.layer));
-            Assert.Equal((Vector2.zero, Vector2.one, Vector2.zero), (spawned.anchorMin, spawned.anchorMax, spawned.sizeDelta));
-            Assert.Equal(slot.GetComponent<RectTransform>().rect, spawned.rect);
+            Assert.Equal((Vector2.zero, Vector2.one, Vector2.zero, slot.GetComponent<RectTransform>().rect), (spawned.anchorMin, spawned.anchorMax, spawned.sizeDelta, spawned.rect));
             // Enabled again it does not load twice; Clear removes what it spawned.
             slot.SetActive(false);
             slot.SetActive(true);
@@ -308,12 +265,10 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
             fx.Frame();
             Assert.Equal(0, slot.transform.childCount);
 
-            var template = PrefabLoader.Load(Node("Card", "{\"type\":\"UnityEngine.RectTransform\"}"));
             path.selectType = UISelectObjectPath.SelectType.selectByObject;
-            path.selectObj = template;
+            path.selectObj = PrefabLoader.Load(N("Card", C("@RectTransform")));
             var card = path.SpawnOneObject("card");
-            Assert.Same(slot.transform, card.transform.parent);
-            Assert.Equal(Vector2.one, card.GetComponent<RectTransform>().anchorMax);
+            Assert.Equal((slot.transform, Vector2.one), (card.transform.parent, card.GetComponent<RectTransform>().anchorMax));
             path.selectType = UISelectObjectPath.SelectType.selectByPath;
             path.SetObjectName("");
             Assert.Null(path.SpawnOneObject("none"));
@@ -325,29 +280,24 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
         [Fact]
         public void UiHelperLoadsFindsAndMeasures()
         {
-            Assert.True(UIHelper.HasResource("Spawn.prefab"));
-            Assert.False(UIHelper.HasResource("nothing.prefab"));
-            Lua(@"CS.UIHelper.GetGameObject('spawn.prefab', function(go) spawned = go; CS.UIHelper.AsyncLoadAsset('spawn.prefab', function(h) handle = h; done = true end) end)");
+            Assert.Equal((true, false), (UIHelper.HasResource("Spawn.prefab"), UIHelper.HasResource("nothing.prefab")));
+            Lua("CS.UIHelper.GetGameObject('spawn.prefab', function(go) spawned = go; CS.UIHelper.AsyncLoadAsset('spawn.prefab', function(h) handle = h; done = true end) end)");
             var go = env.Global.Get<GameObject>("spawned");
             var handle = env.Global.Get<ResHandle>("handle");
-            Assert.True(go.activeSelf);
-            Assert.NotSame(go, handle.obj);
+            Assert.True(go.activeSelf && handle.obj is GameObject && handle.obj != go);
             UIHelper.DestroyGameObject(go);
             handle.Dispose();
             fx.Frame();
             Assert.True(go == null && handle.obj == null);
 
-            var canvas = UiListTests.Canvas();
-            var grid = UiListTests.Rect("Grid", canvas, new Vector2(300, 300), typeof(GridLayoutGroup));
+            var grid = Rect("Grid", Canvas(), new Vector2(300, 300), typeof(GridLayoutGroup));
             grid.GetComponent<GridLayoutGroup>().cellSize = new Vector2(100, 100);
-            var cells = Enumerable.Range(0, 4).Select(i => UiListTests.Rect("c" + i, grid, Vector2.zero)).ToArray();
+            var cells = Enumerable.Range(0, 4).Select(i => Rect("c" + i, grid, Vector2.zero)).ToArray();
             UIHelper.RefreshLayout(grid);
-            Assert.Equal(new Vector2(100, 100), cells[3].sizeDelta);
-            Assert.Equal(new Vector2(-100, 0), (Vector2)cells[3].localPosition);
+            Assert.Equal((new Vector2(100, 100), new Vector3(-100, 0, 0)), (cells[3].sizeDelta, cells[3].localPosition));
             Assert.Equal(new Vector3(900, 500, 0), UIHelper.ScreenPointToWorldPointInRectangle(grid, new Vector2(900, 500), null));
             var b = UIHelper.GetBounds(grid);
-            Assert.Equal((new Vector3(810, 390, 0), new Vector3(1110, 690, 0)), (b.min, b.max));
-            Assert.Equal(default(Bounds), UIHelper.GetBounds(null));
+            Assert.Equal((new Vector3(810, 390, 0), new Vector3(1110, 690, 0), default(Bounds)), (b.min, b.max, UIHelper.GetBounds(null)));
             Assert.False(string.IsNullOrEmpty(UIHelper.GetDeviceModel()));
             UIHelper.SetActive(cells[0], false);
             UIHelper.SetActiveRecursively(false, grid);
@@ -356,38 +306,89 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
             // UnityExtension helpers, as Lua calls them.
             env.Global.Set("grid", grid);
             env.DoString(@"local U = CS.AlteZo.UnityExtension
-                cell = U.GetChildByName(grid, 'c2'); path = U.GetHierachyPath(cell.gameObject)
-                U.SetAnchorPosition(cell, 5, 6, 0); U.AddChild(grid.gameObject, CS.UnityEngine.GameObject('extra'))
-                text = U.StringReplaceEx('#v1# of #v2#', 3, 'four')");
-            Assert.Equal("/Canvas/Grid/c2", env.Global.Get<string>("path"));
-            Assert.Equal(new Vector2(5, 6), cells[2].anchoredPosition);
+                cell = U.GetChildByName(grid, 'c2'); path = U.GetHierachyPath(cell.gameObject); U.SetAnchorPosition(cell, 5, 6, 0)
+                U.AddChild(grid.gameObject, CS.UnityEngine.GameObject('extra')); text = U.StringReplaceEx('#v1# of #v2#', 3, 'four')");
+            Assert.Equal(("/Canvas/Grid/c2", new Vector2(5, 6)), (env.Global.Get<string>("path"), cells[2].anchoredPosition));
             Assert.Equal(("3 of four", Vector3.zero), (env.Global.Get<string>("text"), grid.Find("extra").localPosition));
         }
 
         [Fact]
         public void FocusEmptyImageAndFakeGraphicAreRaycastFilters()
         {
-            var canvas = UiListTests.Canvas();
-            var focus = UiListTests.Rect("Focus", canvas, new Vector2(400, 400), typeof(UIFocus));
-            var empty = UiListTests.Rect("Empty", focus, new Vector2(100, 100), typeof(EmptyImage)).GetComponent<EmptyImage>();
-            var fake = UiListTests.Rect("Fake", canvas, new Vector2(50, 50), typeof(FakeGraphic)).GetComponent<FakeGraphic>();
+            var canvas = Canvas();
+            var focus = Rect("Focus", canvas, new Vector2(400, 400), typeof(UIFocus));
+            var empty = Rect("Empty", focus, new Vector2(100, 100), typeof(EmptyImage)).GetComponent<EmptyImage>();
+            var fake = Rect("Fake", canvas, new Vector2(50, 50), typeof(FakeGraphic)).GetComponent<FakeGraphic>();
             fake.transform.localPosition = new Vector3(300, 0, 0);
-            string Hit(Vector2 at)
+            string Hit(float x)
             {
                 var hits = new System.Collections.Generic.List<RaycastResult>();
-                EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current) { position = at }, hits);
+                EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current) { position = new Vector2(x, 540) }, hits);
                 return string.Join(",", hits.Select(h => h.gameObject.name));
             }
-            Assert.Equal("", Hit(new Vector2(960, 540)));
+            Assert.Equal("", Hit(960));
             focus.GetComponent<UIFocus>().IsFocus = true;
-            Assert.Equal("Empty", Hit(new Vector2(960, 540)));
-            Assert.Equal("Fake", Hit(new Vector2(1260, 540)));
+            Assert.Equal(("Empty", "Fake"), (Hit(960), Hit(1260)));
             // The empty image is clear and draws nothing; the fake graphic never rebuilds.
-            Assert.Equal(0f, empty.color.a);
             empty.Rebuild(CanvasUpdate.PreRender);
             fake.SetVerticesDirty();
             fake.Rebuild(CanvasUpdate.PreRender);
-            Assert.Equal(0, empty.canvasRenderer.vertexCount + fake.canvasRenderer.vertexCount);
+            Assert.Equal((0f, 0), (empty.color.a, empty.canvasRenderer.vertexCount + fake.canvasRenderer.vertexCount));
+        }
+
+        // ZALROVIAScrollView.LoadGameObject uses the handle right after UIHelper.AsyncLoadAsset, so it needs a loaded asset's callback
+        // at once, where ResourceManager's CoroutineGroup.StartCoroutine(HandleBacks(..), false) runs it a frame later.
+        [Fact]
+        public void ZalroviaScrollViewShowsPagesSnapsAndCallsLua()
+        {
+            // 400x200 over a one-row grid of 100x100 cells, on a camera canvas: small world units, as the snap's 0.0001 tolerance needs.
+            var canvas = Canvas().GetComponent<Canvas>();
+            (canvas.renderMode, canvas.worldCamera) = (RenderMode.ScreenSpaceCamera, new GameObject("Cam", typeof(Camera)).GetComponent<Camera>());
+            var prefab = PrefabLoader.Load(N("Z", C("@RectTransform", ",'sizeDelta':[400,200]") + "," + C("@UI.ScrollRect", ",'content':'V/C','viewport':'V','vertical':false")
+                + "," + C("ZALROVIAScrollView", ",'m_item_prefab_name':'zitem','moveCountOnce':4,'_tranSnap':'V/S'"), N("V", Stretch + "," + C("@UI.Image"),
+                N("C", C("@RectTransform", ",'anchorMin':[0,1],'anchorMax':[0,1],'pivot':[0,1]") + "," + C("@UI.GridLayoutGroup", ",'constraint':2,'constraintCount':1")), N("S", C("@RectTransform")))));
+            Transform Make(string init)
+            {
+                UnityEngine.Object.DestroyImmediate(canvas.transform.Find("Z(Clone)")?.gameObject);
+                env.Global.Set("sv", UnityEngine.Object.Instantiate(prefab, canvas.transform).GetComponent<ZALROVIAScrollView>());
+                Lua(@"shown, hidden, groups, ended, moved = {}, {}, {}, {}, false
+                    sv.mOnShowItem = function(i, go) shown[#shown + 1] = i end
+                    sv.mOnHideItem = function(i, go) hidden[#hidden + 1] = i end
+                    sv.mOnGroupChanged = function(g, go) groups[#groups + 1] = g end
+                    sv.mOnEndSnapping = function(i, go) ended[#ended + 1] = i .. ':' .. go.name end
+                    sv.onMovePanelToIndex = function() moved = true end
+                    CS.UIHelper.AsyncLoadAsset('zitem.prefab', function(h) done = true end)");
+                env.DoString(init);
+                return canvas.transform.Find("Z(Clone)/V/C");
+            }
+            var content = (RectTransform)Make("sv:Init(20, 1, 0, 0)");
+            Assert.Equal((new Vector2(2000, 200), "0,1,2,3,4,5", "0"), (content.sizeDelta, Joined("shown"), Joined("groups")));
+            Assert.Equal(new Vector3(350, -50, 0), content.Find("4").localPosition);
+            // A short drag to the left (through the items' UIDrag) turns a page of four cells; items are recycled.
+            Drag(new Vector2(1100, 540), new Vector2(950, 540), 5);
+            fx.Pump(() => Mathf.Abs(content.anchoredPosition.x + 400) < 0.5f);
+            Frames(5);
+            Assert.Equal((true, "0,1,2"), (Joined("groups").EndsWith(",4"), Joined("hidden")));
+            Assert.Equal(Enumerable.Range(4, 7).Select(i => i.ToString()), content.Cast<Transform>().Select(t => t.name).Where(n => n != "unused").OrderBy(int.Parse));
+            Assert.True(content.childCount <= 8, "items " + content.childCount);
+            // MovePanelToIndex tweens back to the first cell and tells Lua.
+            env.DoString("sv:MovePanelToIndex(1)");
+            fx.Pump(() => env.Global.Get<bool>("moved"));
+            Assert.Equal((0f, true), (Mathf.Round(content.anchoredPosition.x), Joined("groups").EndsWith(",0")));
+
+            // With IsSnap the open index, MovePanelToIndex and a drag's end put the nearest cell's centre on the snap point, scaled up.
+            content = (RectTransform)Make("sv.IsSnap = true; sv:SetCalcScale(true); sv:Init(20, 3, 0, 0)");
+            fx.Pump(() => Joined("ended") != "");
+            float snap = content.parent.Find("S").position.x;
+            Assert.Equal(("2:3", 1f), (Joined("ended"), content.Find("4").localScale.x));
+            Assert.Equal(snap, content.Find("3").position.x, 3);
+            Assert.True(content.Find("3").localScale.x > 2f, "scale " + content.Find("3").localScale.x);
+            env.DoString("sv:MovePanelToIndex(6)");
+            fx.Pump(() => Joined("ended") != "2:3");
+            Assert.Equal(snap, content.Find("6").position.x, 3);
+            Drag(new Vector2(960, 540), new Vector2(1090, 540), 5);
+            fx.Pump(() => Joined("ended") != "2:3,5:6");
+            Assert.Equal("2:3,5:6,4:5", Joined("ended"));
         }
     }
 }

@@ -25,6 +25,7 @@ namespace UnityEngine
                 case ".png": case ".jpg": case ".jpeg": return want == typeof(Sprite) ? typeof(Sprite) : typeof(Texture2D);
                 case ".txt": case ".json": case ".bytes": case ".lua": case ".pb": case ".xml": case ".csv": return typeof(TextAsset);
                 case ".mat": return typeof(Material);
+                case ".asset": return typeof(TMPro.TMP_FontAsset);
                 case ".ttf": case ".otf": return typeof(Font);
                 case ".spriteatlas": return typeof(SpriteAtlas);
                 case ".mp3": case ".wav": case ".ogg": return typeof(AudioClip);
@@ -105,6 +106,9 @@ namespace UnityEngine
             if (kind == typeof(AudioClip))
                 return new AudioClip();
             using var doc = JsonDocument.Parse(data);
+            // .asset: a TextMeshPro font asset, {"material":"its atlas material .mat"}
+            if (kind == typeof(TMPro.TMP_FontAsset))
+                return new TMPro.TMP_FontAsset { material = doc.RootElement.TryGetProperty("material", out var fm) ? LoadRelated(path, fm.GetString(), typeof(Material)) as Material : null };
             if (kind == typeof(SpriteAtlas))
             {
                 var sprites = new List<Sprite>();
