@@ -35,6 +35,16 @@ namespace XLua
             luaEnv.ReleaseRef(luaReference, !disposeManagedResources);
             disposed = true;
         }
+
+        /// <summary>Views the value as T: an interface with a generated bridge (tables) or a delegate (functions).</summary>
+        public T Cast<T>()
+        {
+            IntPtr L = luaEnv.L;
+            LuaAPI.lua_getref(L, luaReference);
+            object v = luaEnv.translator.GetObject(L, -1, typeof(T));
+            LuaAPI.lua_pop(L, 1);
+            return (T)v;
+        }
     }
 
     public class LuaTable : LuaBase
@@ -78,16 +88,6 @@ namespace XLua
             LuaAPI.lua_settop(L, oldTop);
         }
 
-        /// <summary>Views the table as T, e.g. an interface with a generated bridge.</summary>
-        public T Cast<T>()
-        {
-            IntPtr L = luaEnv.L;
-            LuaAPI.lua_getref(L, luaReference);
-            object v = luaEnv.translator.GetObject(L, -1, typeof(T));
-            LuaAPI.lua_pop(L, 1);
-            return (T)v;
-        }
-
         public override string ToString()
         {
             return "table :" + luaReference;
@@ -122,16 +122,6 @@ namespace XLua
                 ret[i] = translator.GetObject(L, errFunc + 1 + i, returnType ?? typeof(object)) ?? (returnType != null && returnType.IsValueType ? Activator.CreateInstance(returnType) : null);
             LuaAPI.lua_settop(L, oldTop);
             return ret;
-        }
-
-        /// <summary>Views the function as a delegate of type T.</summary>
-        public T Cast<T>()
-        {
-            IntPtr L = luaEnv.L;
-            LuaAPI.lua_getref(L, luaReference);
-            object v = luaEnv.translator.GetObject(L, -1, typeof(T));
-            LuaAPI.lua_pop(L, 1);
-            return (T)v;
         }
 
         public override string ToString()
