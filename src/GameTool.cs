@@ -1,4 +1,4 @@
-using System.Text;
+using AlteZo;
 using UnityEngine;
 
 /// <summary>
@@ -52,18 +52,13 @@ public static class GameTool
             return null;
         Transform tf = go.transform;
         tf.SetParent(parent != null ? parent.transform : null, false);
-        tf.localPosition = Vector3.zero;
-        tf.localRotation = Quaternion.identity;
-        tf.localScale = Vector3.one;
+        tf.ResetLocal();
         return go;
     }
 
     public static T AddMissingComponent<T>(GameObject go) where T : Component
     {
-        T comp = go.GetComponent<T>();
-        if (comp == null)
-            comp = go.AddComponent<T>();
-        return comp;
+        return go.SafeGetComponent<T>();
     }
 
     /// <summary>
@@ -87,11 +82,6 @@ public static class GameTool
     /// </summary>
     public static string GetHierarchy(GameObject go)
     {
-        if (go == null)
-            return "";
-        var sb = new StringBuilder(go.name);
-        for (Transform tf = go.transform.parent; tf != null; tf = tf.parent)
-            sb.Insert(0, tf.name + "/");
-        return sb.ToString();
+        return go == null ? "" : go.transform.GetPath().TrimEnd('/');
     }
 }

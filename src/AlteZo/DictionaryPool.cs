@@ -11,8 +11,7 @@ namespace AlteZo
 
         public static Dictionary<K, V> Pop()
         {
-            lock (pool)
-                return pool.Count > 0 ? pool.Pop() : new Dictionary<K, V>();
+            return Pop(0);
         }
 
         public static Dictionary<K, V> Pop(int capacity)

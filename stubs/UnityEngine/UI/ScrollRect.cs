@@ -147,7 +147,7 @@ namespace UnityEngine.UI
                         float pos = Get(position, axis), off = Get(offset, axis), speed = Get(m_Velocity, axis);
                         if (movementType == MovementType.Elastic && off != 0f)
                         {
-                            pos = SmoothDamp(pos, pos + off, ref speed, m_Scrolling ? elasticity * 3f : elasticity, deltaTime);
+                            pos = Mathf.SmoothDamp(pos, pos + off, ref speed, m_Scrolling ? elasticity * 3f : elasticity, Mathf.Infinity, deltaTime);
                             if (Mathf.Abs(speed) < 1f)
                                 speed = 0f;
                         }
@@ -313,23 +313,6 @@ namespace UnityEngine.UI
         static float RubberDelta(float overStretching, float viewSize)
         {
             return (1f - 1f / (Mathf.Abs(overStretching) * 0.55f / viewSize + 1f)) * viewSize * Mathf.Sign(overStretching);
-        }
-
-        static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float deltaTime)
-        {
-            smoothTime = Mathf.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime, x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float change = current - target;
-            float temp = (velocity + omega * change) * deltaTime;
-            velocity = (velocity - omega * temp) * exp;
-            float output = target + (change + temp) * exp;
-            if (target - current > 0f == output > target)
-            {
-                output = target;
-                velocity = (output - target) / deltaTime;
-            }
-            return output;
         }
 
         static float Get(Vector3 v, int axis) { return axis == 0 ? v.x : v.y; }
