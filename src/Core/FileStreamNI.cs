@@ -58,12 +58,7 @@ namespace Core
         /// </summary>
         public static void fsni_log(string msg, int len)
         {
-            string path = Application.persistentDataPath + "/log.txt";
-            if (fsni_log_native(path, msg ?? "", len) == 0)
-            {
-                Directory.CreateDirectory(Application.persistentDataPath);
-                fsni_log_native(path, msg ?? "", len);
-            }
+            fsni_log_native(Application.persistentDataPath + "/log.txt", msg ?? "", len);
         }
 
         /// <summary>
