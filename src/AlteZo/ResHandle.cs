@@ -37,6 +37,10 @@ namespace AlteZo
 		/// 用于记录 Info 信息
 		/// </summary>
 		private IRefInfo info;
+		/// <summary>
+		/// The manager that handed this handle out; once it is destroyed, Dispose leaves the managers alone
+		/// </summary>
+		private readonly ResourceManager manager = ResourceManager.Instance;
 
 		public string language;
 
@@ -197,7 +201,9 @@ namespace AlteZo
 				if (trace != null && trace.ContainsKey(hash))
 					trace.Remove(hash);
 			}
-			ResourceManager.Instance.DelResHandle(this);
+			bool live = ResourceManager.HasInstance() && ResourceManager.Instance == manager;
+			if (live)
+				ResourceManager.Instance.DelResHandle(this);
 			disposed = true;
 			if (obj != null)
 			{
@@ -215,7 +221,8 @@ namespace AlteZo
 
 			if (info != null)
 			{
-				info.DecRef();
+				if (live)
+					info.DecRef();
 				info = null;
 			}
 			args = null;

@@ -1026,9 +1026,15 @@ namespace AlteZo
             group = null;
             DictionaryPool<string, bool>.Push(caches);
             caches = null;
+            // what is still held must not reach for a new manager from its finalizer
+            foreach (var loader in loaders)
+                System.GC.SuppressFinalize(loader);
             ListPool<Loader>.Push(loaders);
             foreach (var kv in infos)
+            {
                 Logger.LogWarning("Loss Release Resource {0}",kv.Key);
+                System.GC.SuppressFinalize(kv.Value);
+            }
             for (int i = 0; i < assetLoaders.Length; ++i)
                 assetLoaders[i].Dispose();
             assetLoaders = null;

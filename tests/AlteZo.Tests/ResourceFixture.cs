@@ -86,11 +86,6 @@ namespace AlteZo.Tests
         /// <summary>Ends the run as Boot's OnApplicationQuit does, keeping the persistent folder for a next start.</summary>
         public void Stop()
         {
-            // infos a test left loaded must not reach for a new manager from their finalizers
-            if (ResourceManager.HasInstance())
-                foreach (var info in ((System.Collections.IDictionary)typeof(ResourceManager).GetField("infos",
-                    System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ResourceManager.Instance)).Values)
-                    GC.SuppressFinalize(info);
             Singleton<JobManager>.DestroyInstance();
             Singleton<ResourceManager>.DestroyInstance();
             Singleton<VersionManager>.DestroyInstance();

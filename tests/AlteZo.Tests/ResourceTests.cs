@@ -30,12 +30,13 @@ namespace AlteZo.Tests
             var rm = fx.Start();
             Assert.True(rm.IsReady());
             Assert.NotNull(Local("common", "launch.lua"));
-            var all = new[] { "launch.lua", "ui.ab", "dep.ab" };
+            var all = new[] { "launch.lua", "ui.ab", "dep.ab", "hello_en.txt" };
             fx.Pump(() => all.All(n => rm.manifest.GetFileMeta(n).loaded));
             Assert.NotNull(Local("en", "hello_en.txt"));
-            // the save that Update makes every ManifestSaveTime
+            // the save that Update makes every ManifestSaveTime, with every counted file flagged loaded
             rm.manifest.Save(true);
-            fx.Pump(() => File.Exists(AppConst.ManifestPath) && File.ReadAllText(AppConst.ManifestPath).Contains("launch.lua|" + rm.manifest.GetFileMeta("launch.lua").md5 + "|8|1|1|"));
+            fx.Pump(() => File.Exists(AppConst.ManifestPath) && all.All(n => System.Text.RegularExpressions.Regex.IsMatch(
+                File.ReadAllText(AppConst.ManifestPath), "(^|\n)" + n + "\\|" + rm.manifest.GetFileMeta(n).md5 + "\\|\\d+\\|\\d\\|1\\|")));
             fx.Stop();
 
             int before = fx.Server.Requests;

@@ -221,11 +221,22 @@ CS.UnityEngine.Debug.Log('launch ran')";
             Assert.False(Logged("launch ran"));
         }
 
+        /// <summary>Lua keeps a bundle asset and a loader, as a game does; returns a bundle asset that C# keeps.</summary>
+        ResHandle Hold()
+        {
+            LuaEngine.Instance.GetEnv().DoString("CS.UIHelper.AsyncLoadAsset('ErrorPop.prefab', function(h) held = h end) loader = CS.AlteZo.Loader('held')");
+            ResHandle kept = null;
+            UIHelper.AsyncLoadAsset("splashpage.prefab", h => kept = h);
+            Pump(() => kept != null && LuaEngine.Instance.GetEnv().Global.Get<ResHandle>("held") != null);
+            return kept;
+        }
+
         [Fact]
         public void RestartAndSceneChangeReleaseAndStartAgain()
         {
             Run();
             Pump(() => Logged("launch ran"));
+            var kept = Hold();
             CacheHelper.GetRoot();
             bool ended = false;
             GamePrecedure.Instance.OnReleaseEnd = () => ended = true;
@@ -243,6 +254,10 @@ CS.UnityEngine.Debug.Log('launch ran')";
             Pump(() => Logged("launch ran"));
             Assert.False(GamePrecedure.Instance.BReleased);
             Assert.Null(GameObject.Find("MaskCamera"));
+            // a handle of the old manager, disposed late, leaves the new one's bundles alone
+            Pump(() => ResourceManager.Instance.IsLoaded(AppConst.SplashABName));
+            kept.Dispose();
+            Assert.True(ResourceManager.Instance.IsLoaded(AppConst.SplashABName));
 
             GamePrecedure.Instance.Restart(RestartOption.Clear);
             EngineLoop.RunFrame();
@@ -263,9 +278,14 @@ CS.UnityEngine.Debug.Log('launch ran')";
         {
             Run();
             Pump(() => Logged("launch ran"));
+            Hold();
+            int requests = res.Server.Requests;
             EngineLoop.Quit();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             Assert.False(JobManager.HasInstance() || ResourceManager.HasInstance() || LuaEngine.HasInstance()
                 || GamePrecedure.HasInstance());
+            Assert.Equal(requests, res.Server.Requests);
             Assert.True(log.IndexOf("GameMain_Exit") >= 0 && log.IndexOf("GameMain_Exit") < log.IndexOf("Game End"));
         }
 
