@@ -71,7 +71,7 @@ public static class UIHelper
         {
             go = (GameObject)resHandle.obj;
             SetActive(go, true);
-            uis.Add(go, resHandle);
+            if (go != null) uis.Add(go, resHandle);
 
             callBack(go);
         });
@@ -116,6 +116,7 @@ public static class UIHelper
     public static void InvokeBangWidthChangeListeners(int uiBangWith)
     {
         AnchorAreaPanel.onBangWidthChange.Invoke(uiBangWith);
+        SafeAreaPanel.onBangWidthChange.Invoke(uiBangWith);
     }
 
     public static void SetRectTransformToFillFullScreen(RectTransform rt)

@@ -351,7 +351,7 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
             if (mArrangeType == ListItemArrangeType.BottomToTop || mArrangeType == ListItemArrangeType.TopToBottom)
             {
                 float rate = (float)m_curGroup / (float)(m_itemCount - 1);
-                tweener = m_scrollRect.DOHorizontalNormalizedPos(rate, 0.5f, false);
+                tweener = m_scrollRect.DOVerticalNormalizedPos(m_scrollRate.TransRate(rate), 0.5f, false);
             }
             else
             {
@@ -403,7 +403,7 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
                 m_scrollRect.content.transform.position = new Vector3(m_scrollRect.content.transform.position.x, newPosY, 0);
             }
 
-            if (Mathf.Abs(m_scrollRect.content.transform.position.x - _targetPos) < 0.0001f)
+            if (Mathf.Abs((m_posCalc.constraint == GridLayoutGroup.Constraint.FixedRowCount ? m_scrollRect.content.transform.position.x : m_scrollRect.content.transform.position.y) - _targetPos) < 0.0001f)
             {
                 snapping = false;
                 GameObject item = null;
@@ -588,7 +588,7 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
         }
         else
         {
-            cellSize = CellSize().y;
+            cellSize = -CellSize().y; // 纵向时item自上而下排列
             targetPos = _tranSnap.position.y;
         }
         // 吸附到最近的位置
@@ -728,7 +728,7 @@ public class ZALROVIAScrollViewPosCalc
         }
         else
         {
-            return constraintCount + (int)(rectsizeDelta.x / cellSize.x) * constraintCount;
+            return constraintCount + (int)(rectsizeDelta.y / cellSize.y) * constraintCount;
         }
     }
     // 根据index计算出位置

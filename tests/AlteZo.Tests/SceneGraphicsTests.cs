@@ -337,14 +337,14 @@ namespace AlteZo.Tests
         [Fact]
         public void EffectCureScalesEmissionByTheHourAndRestoresItOnDestroy()
         {
-            var go = new GameObject("room");
-            go.SetActive(false);
-            var cure = go.AddComponent<EffectCure>();
+            // The curve comes from a prefab, as a designer saves it.
+            var prefab = PrefabLoader.Load(@"{""name"":""room"",""components"":[{""type"":""EffectCure"",
+                ""effectCure"":{""keys"":[{""time"":0},{""time"":6},{""time"":8,""value"":0.6},{""time"":18,""value"":0.6},{""time"":20}]}}]}");
             var lamp = new Material((Shader)null);
             lamp.SetColor("_EmissionColor", new Color(0.5f, 0.25f, 0.1f, 1f));
-            cure.mats = new List<Material> { lamp };
-            cure.effectCure = new AnimationCurve(new Keyframe(0, 0), new Keyframe(6, 0), new Keyframe(8, 0.6f), new Keyframe(18, 0.6f), new Keyframe(20, 0));
-            go.SetActive(true);
+            prefab.GetComponent<EffectCure>().mats = new List<Material> { lamp };
+            var go = UnityEngine.Object.Instantiate(prefab);
+            var cure = go.GetComponent<EffectCure>();
 
             float k = Mathf.Pow(2, 1.8f);
             Assert.Equal(0.6f, cure.GetEffectCure(12), 4);

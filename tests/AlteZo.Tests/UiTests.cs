@@ -237,11 +237,10 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
             var anchor = (RectTransform)view.transform.Find("UICanvas/Anchor");
             // On Awake Lua is asked with no bang width (-1).
             Assert.Equal((new Vector2(-0.001f, 0), new Vector2(1.001f, 1), new Vector2(0, -0.001f)), (safe.anchorMin, safe.anchorMax, anchor.anchorMin));
-            env.DoString("CS.SafeAreaPanel.onBangWidthChange:Invoke(80); CS.UIHelper.InvokeBangWidthChangeListeners(50)");
-            var expected = (new Vector2(0.08f, 0), new Vector2(0.92f, 1), new Vector2(0, 0.05f), Vector2.one);
+            env.DoString("CS.UIHelper.InvokeBangWidthChangeListeners(50)");
+            var expected = (new Vector2(0.05f, 0), new Vector2(0.95f, 1), new Vector2(0, 0.05f), Vector2.one);
             Assert.Equal(expected, (safe.anchorMin, safe.anchorMax, anchor.anchorMin, anchor.anchorMax));
             // An all-zero answer keeps the anchors.
-            SafeAreaPanel.onBangWidthChange.Invoke(0);
             UIHelper.InvokeBangWidthChangeListeners(0);
             Assert.Equal(expected, (safe.anchorMin, safe.anchorMax, anchor.anchorMin, anchor.anchorMax));
         }
@@ -271,6 +270,9 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
             Assert.Equal((slot.transform, Vector2.one), (card.transform.parent, card.GetComponent<RectTransform>().anchorMax));
             path.selectType = UISelectObjectPath.SelectType.selectByPath;
             path.SetObjectName("");
+            Assert.Null(path.SpawnOneObject("none"));
+            // A name that is not in the manifest spawns nothing.
+            path.SetObjectName("nothing.prefab");
             Assert.Null(path.SpawnOneObject("none"));
             UnityEngine.Object.Destroy(slot);
             fx.Frame();
@@ -344,9 +346,11 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
             // 400x200 over a one-row grid of 100x100 cells, on a camera canvas: small world units, as the snap's 0.0001 tolerance needs.
             var canvas = Canvas().GetComponent<Canvas>();
             (canvas.renderMode, canvas.worldCamera) = (RenderMode.ScreenSpaceCamera, new GameObject("Cam", typeof(Camera)).GetComponent<Camera>());
-            var prefab = PrefabLoader.Load(N("Z", C("@RectTransform", ",'sizeDelta':[400,200]") + "," + C("@UI.ScrollRect", ",'content':'V/C','viewport':'V','vertical':false")
-                + "," + C("ZALROVIAScrollView", ",'m_item_prefab_name':'zitem','moveCountOnce':4,'_tranSnap':'V/S'"), N("V", Stretch + "," + C("@UI.Image"),
-                N("C", C("@RectTransform", ",'anchorMin':[0,1],'anchorMax':[0,1],'pivot':[0,1]") + "," + C("@UI.GridLayoutGroup", ",'constraint':2,'constraintCount':1")), N("S", C("@RectTransform")))));
+            // A vertical one is 100x400 over a one-column grid (constraint 1), its arrange type TopToBottom (0).
+            GameObject Prefab(bool v) => PrefabLoader.Load(N("Z", C("@RectTransform", v ? ",'sizeDelta':[100,400]" : ",'sizeDelta':[400,200]") + "," + C("@UI.ScrollRect", ",'content':'V/C','viewport':'V','"
+                + (v ? "horizontal" : "vertical") + "':false") + "," + C("ZALROVIAScrollView", ",'m_item_prefab_name':'zitem','moveCountOnce':4,'_tranSnap':'V/S','mArrangeType':" + (v ? 0 : 2)), N("V", Stretch + "," + C("@UI.Image"),
+                N("C", C("@RectTransform", ",'anchorMin':[0,1],'anchorMax':[0,1],'pivot':[0,1]") + "," + C("@UI.GridLayoutGroup", ",'constraint':" + (v ? 1 : 2) + ",'constraintCount':1")), N("S", C("@RectTransform")))));
+            var prefab = Prefab(false);
             Transform Make(string init)
             {
                 UnityEngine.Object.DestroyImmediate(canvas.transform.Find("Z(Clone)")?.gameObject);
@@ -389,6 +393,19 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
             Drag(new Vector2(960, 540), new Vector2(1090, 540), 5);
             fx.Pump(() => Joined("ended") != "2:3,5:6");
             Assert.Equal("2:3,5:6,4:5", Joined("ended"));
+
+            // Vertical: MovePanelToIndex tweens down to the last row; with IsSnap a drag's end puts a row's centre on the snap point, every row in view filled.
+            prefab = Prefab(true);
+            content = (RectTransform)Make("sv:Init(10, 1, 0, 0); sv:MovePanelToIndex(10)");
+            fx.Pump(() => env.Global.Get<bool>("moved"));
+            Assert.Equal(600f, Mathf.Round(content.anchoredPosition.y));
+            content = (RectTransform)Make("sv.IsSnap = true; sv:Init(10, 4, 0, 0)");
+            fx.Pump(() => Joined("ended") != "");
+            Drag(new Vector2(960, 540), new Vector2(960, 670), 5);
+            fx.Pump(() => Joined("ended") != "3:4");
+            Assert.Equal("3:4,4:5", Joined("ended"));
+            Assert.Equal(content.parent.Find("S").position.y, content.Find("5").position.y, 3);
+            Assert.All(Enumerable.Range((int)content.anchoredPosition.y / 100, 5), r => Assert.NotNull(content.Find((r + 1).ToString())));
         }
     }
 }

@@ -21,6 +21,7 @@ namespace UnityEngine
     {
         Keyframe[] m_Keys;
 
+        public AnimationCurve() : this(new Keyframe[0]) { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         /// <summary>Keys in time order; the array is copied in and out.</summary>
