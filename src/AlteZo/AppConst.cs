@@ -36,8 +36,8 @@ namespace AlteZo
         public static int AsyncNum = 8;
         public static int FrameInstantiateNum = 5;
         public static int DownBufferLen = 64 * 1024;
-        public static readonly TimeSpan ManifestSaveTime = TimeSpan.FromSeconds(10);
-        public static readonly TimeSpan RemoteManifestSaveTime = TimeSpan.FromSeconds(10);
+        public static readonly TimeSpan ManifestSaveTime = TimeSpan.FromSeconds(1);
+        public static readonly TimeSpan RemoteManifestSaveTime = TimeSpan.FromSeconds(1);
         public static readonly TimeSpan RemoteFreshTime = TimeSpan.FromDays(7);
 
         public static readonly PlatformType GetPlatformType = PlatformType.XFL;

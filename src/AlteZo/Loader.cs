@@ -186,7 +186,7 @@ namespace AlteZo
 				handles[handle] = 1;
 				list.Add(handle);
 				if (handle.Ready())
-					finishs.Add(handle, 1);
+					finishs[handle] = 1;
 			}
 			DictionaryPool<string, int>.Push(hash);
 			var ret = list.ToArray();
@@ -211,7 +211,7 @@ namespace AlteZo
 				handles[handle] = 1;
 				list.Add(handle);
 				if (handle.Ready())
-					finishs.Add(handle, 1);
+					finishs[handle] = 1;
 			}
 
 			manifest.SetCurrentLanguage(null);

@@ -131,7 +131,7 @@ namespace AlteZo
 
 		public bool IsLoaded(string url)
 		{
-			return metas.ContainsKey(url) && metas[url].loaded;
+			return metas.ContainsKey(url) && metas[url].loaded && File.Exists(AppConst.remotePath + "/" + metas[url].GetFileName());
 		}
 
 		// 表征下载开始，设置url，并不加载

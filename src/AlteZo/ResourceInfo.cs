@@ -85,7 +85,7 @@ namespace AlteZo
                 foreach (var item in array)
                 {
                     var name = item.name;
-                    sprites.Add(name.Substring(0, name.Length - "(clone)".Length).ToLower(), item);
+                    sprites.Add(name.ToLower(), item);
                 }
             }
             this.asset = asset;

@@ -855,7 +855,7 @@ namespace AlteZo
                     string abName = assetInfo.GetAssetBundleName();
                     if (!IsLoaded(abName))
                     {
-                        dmanager.DownLoad(manifest.GetFileMeta(abName));
+                        dmanager.ReDownLoad(manifest.GetFileMeta(abName));
                     }
                     var depend = manifest.GetDepend(abName);
                     if (depend != null)
@@ -864,7 +864,7 @@ namespace AlteZo
                         {
                             if (!IsLoaded(d))
                             {
-                                dmanager.DownLoad(manifest.GetFileMeta(d));
+                                dmanager.ReDownLoad(manifest.GetFileMeta(d));
                             }
                         }
                     }

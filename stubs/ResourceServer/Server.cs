@@ -121,7 +121,7 @@ namespace ResourceServer
             if (!full.StartsWith(folder))
                 return null;
             if (Directory.Exists(full) && full.EndsWith(".ab"))
-                return Zip(full);
+                return Zip(full, path.Split('/')[0]);
             return File.Exists(full) ? File.ReadAllBytes(full) : null;
         }
 
@@ -156,10 +156,10 @@ namespace ResourceServer
 
         class Meta
         {
-            public string name, path;
+            public string name, path, lang;
             public bool bundle;
             public string[] assets = new string[0], depends = new string[0];
-            public byte[] Read() => bundle ? Zip(path) : File.ReadAllBytes(path);
+            public byte[] Read() => bundle ? Zip(path, lang) : File.ReadAllBytes(path);
         }
 
         /// <summary>
@@ -248,17 +248,18 @@ namespace ResourceServer
                 {
                     name = SlotName(Path.GetFileName(d).ToLowerInvariant(), lang),
                     path = d,
+                    lang = lang,
                     bundle = true,
-                    assets = Entries(d).Select(e => e.Key).ToArray(),
+                    assets = Entries(d, lang).Select(e => e.Key).ToArray(),
                     depends = File.Exists(deps) ? File.ReadAllText(deps).Split((char[])null, StringSplitOptions.RemoveEmptyEntries) : new string[0]
                 });
             }
         }
 
-        /// <summary>A bundle's assets: "assets/bundle/relative/path" (lower case) to the file.</summary>
-        static List<KeyValuePair<string, string>> Entries(string bundleDir)
+        /// <summary>A bundle's assets: "assets/slot/bundle/relative/path" (lower case) to the file; each slot has its own paths.</summary>
+        static List<KeyValuePair<string, string>> Entries(string bundleDir, string lang)
         {
-            string prefix = "assets/" + Path.GetFileNameWithoutExtension(bundleDir).ToLowerInvariant() + "/";
+            string prefix = ("assets/" + lang + "/" + Path.GetFileNameWithoutExtension(bundleDir) + "/").ToLowerInvariant();
             return Directory.GetFiles(bundleDir, "*", SearchOption.AllDirectories)
                 .Where(f => !Path.GetFileName(f).StartsWith("."))
                 .Select(f => new KeyValuePair<string, string>(prefix + Path.GetRelativePath(bundleDir, f).Replace('\\', '/').ToLowerInvariant(), f))
@@ -266,11 +267,11 @@ namespace ResourceServer
         }
 
         /// <summary>The bundle zip, the same bytes for the same files (fixed entry times).</summary>
-        static byte[] Zip(string bundleDir)
+        static byte[] Zip(string bundleDir, string lang)
         {
             var ms = new MemoryStream();
             using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-                foreach (var e in Entries(bundleDir))
+                foreach (var e in Entries(bundleDir, lang))
                 {
                     var entry = zip.CreateEntry(e.Key, CompressionLevel.Optimal);
                     entry.LastWriteTime = new DateTimeOffset(2020, 1, 1, 0, 0, 0, TimeSpan.Zero);

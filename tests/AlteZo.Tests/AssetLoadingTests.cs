@@ -11,7 +11,7 @@ namespace AlteZo.Tests
     /// <summary>Loading by name through ResHandle, remote assets by URL, and Loader batches.</summary>
     public class AssetLoadingTests
     {
-        static byte[] Png(int w, int h)
+        internal static byte[] Png(int w, int h)
         {
             var d = new byte[33];
             new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R' }.CopyTo(d, 0);
@@ -179,10 +179,10 @@ namespace AlteZo.Tests
                 sprite.Dispose();
                 audio.Dispose();
 
-                // Update's save, once both manifests have waited their save time, writes both
-                System.Threading.Thread.Sleep(AppConst.RemoteManifestSaveTime + TimeSpan.FromMilliseconds(300));
+                // Update's save, once both manifests have waited their save time (1 s, so short sessions keep their downloads), writes both
+                System.Threading.Thread.Sleep(1300);
                 rm.Update(1001);
-                fx.Pump(() => File.Exists(AppConst.RemoteManifestPath) && File.ReadAllText(AppConst.ManifestPath).Contains("launch.lua|" + rm.manifest.GetFileMeta("launch.lua").md5 + "|8|1|1|"));
+                fx.Pump(() => File.Exists(AppConst.RemoteManifestPath) && File.ReadAllText(AppConst.ManifestPath).Contains("launch.lua|" + rm.manifest.GetFileMeta("launch.lua").md5 + "|8|1|1|"), 1);
                 Assert.Equal(new[] { pic, clip }, File.ReadAllLines(AppConst.RemoteManifestPath).Skip(1).Select(l => l.Split('|')[0]).OrderBy(u => u.Length));
                 fx.Stop();
 
@@ -192,6 +192,13 @@ namespace AlteZo.Tests
                 fx.Pump(() => sprite.Ready());
                 Assert.Equal(0, fx.Server.Requests - before);
                 sprite.Dispose();
+                // a file that the cache limit evicted is downloaded again
+                File.SetLastAccessTime(AppConst.remotePath + "/" + rm.remotemanifest.GetFileName(clip), DateTime.Now.AddDays(-3));
+                rm.manifest.DelExceed(Directory.GetFiles(fx.Persistent, "*", SearchOption.AllDirectories).Sum(f => new FileInfo(f).Length) - 1);
+                audio = rm.LoadAudioClip(clip, null);
+                fx.Pump(() => audio.Ready());
+                Assert.Equal((1, typeof(AudioClip)), (fx.Server.Requests - before, audio.obj?.GetType()));
+                audio.Dispose();
                 fx.Stop();
 
                 var lines = File.ReadAllLines(AppConst.RemoteManifestPath);
@@ -240,6 +247,12 @@ namespace AlteZo.Tests
                 int finished = 0;
                 batch.OnFinish(() => finished++);
                 Assert.Equal((1, 0), (finished, batch.GetTotalCount()));
+                // recording a group that is ready already
+                var ready = New();
+                ready.BeginRecord(false);
+                hs.AddRange(ready.LoadGroup(".png"));
+                ready.EndRecord();
+                Assert.Equal((3, 3), (ready.GetTotalCount(), ready.GetFinishedCount()));
 
                 // a handle taken out of the batch before it is ready, or disposed, no longer holds it back
                 var rest = New();

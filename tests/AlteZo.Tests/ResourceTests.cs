@@ -102,7 +102,7 @@ namespace AlteZo.Tests
         [Fact]
         public void LanguagePackDownloadsOnRequest()
         {
-            using var fx = new ResourceFixture(Content("fr/hello.txt", "bonjour"));
+            using var fx = new ResourceFixture(Content("fr/hello.txt", "bonjour", "en/images.ab/banner.bytes", "en", "fr/images.ab/banner.bytes", "fr"));
             var rm = Started(fx);
             var fr = rm.GetSlotByLang("fr");
             Assert.Null(rm.GetSlotByLang("de"));
@@ -113,6 +113,10 @@ namespace AlteZo.Tests
             Assert.Equal("bonjour", File.ReadAllText(Local("fr", "hello_fr.txt")));
             rm.manifest.SetCurrentLanguage("fr");
             Assert.Equal(("fr", "fr", "bonjour"), (rm.GetCurrentLanguage(), rm.GetLanguage("hello.txt"), rm.LoadStringFromFile("hello.txt")));
+            var banner = rm.AsyncLoadAsset("banner.bytes");
+            fx.Pump(() => banner.Ready());
+            Assert.Equal("fr"u8.ToArray(), banner.obj);
+            banner.Dispose();
         }
 
         [Fact]
@@ -130,7 +134,7 @@ namespace AlteZo.Tests
             m.Adapt(new[] { "c.txt", "splashpage.prefab" });
             Assert.Equal(new[] { "zz.ab", "ui.ab", "dep.ab", "launch.lua" }, m.GetSlotByLang("common").GetFileMetas().Select(f => f.name));
             Assert.Equal("dep.ab", m.GetFileMeta("dep.ab").name);
-            Assert.Equal("assets/zz/c.txt", rm.GetPath("c.txt"));
+            Assert.Equal("assets/common/zz/c.txt", rm.GetPath("c.txt"));
 
             // cache limit: the oldest files outside the branch go first; with DelCurrentBranch, bundles too
             Directory.CreateDirectory(AppConst.remotePath);
@@ -155,6 +159,10 @@ namespace AlteZo.Tests
             }
             Assert.False(File.Exists(dep));
             Assert.False(m.GetFileMeta("dep.ab").loaded);
+            // an evicted bundle downloads again when next asked for
+            var again = rm.LoadPrefab("splashpage.prefab", null);
+            fx.Pump(() => again.Ready() && m.GetFileMeta("dep.ab").loaded);
+            again.Dispose();
 
             // a local manifest that does not parse: the server's is taken whole, Repair clears the slots and all is fetched
             fx.Stop();
@@ -171,8 +179,9 @@ namespace AlteZo.Tests
         {
             using var fx = new ResourceFixture();
             string data = Path.Combine(fx.Persistent, "..", "Assets"), oldData = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
-            fx.Write("../Assets/Resources/abfiles.txt", "ABFILES|1|7|0\ncommon\n2\nlaunch.lua=launch.lua\nsplashpage.prefab=ui/splashpage.prefab\n0\nen\n0\n0\n");
+            fx.Write("../Assets/Resources/abfiles.txt", "ABFILES|1|7|0\ncommon\n3\nlaunch.lua=launch.lua\nsplashpage.prefab=ui/splashpage.prefab\ncoins_atlas.png=ui/coins_atlas.png\n0\nen\n0\n0\n");
             fx.Write("../Assets/Resources/ui/splashpage.prefab", Prefab);
+            File.WriteAllBytes(Path.Combine(data, "Resources/ui/coins_atlas.png"), AssetLoadingTests.Png(8, 8));
             fx.Write("../Assets/LuaScripts/launch.lua", "return 1");
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", data);
             Environment.SetEnvironmentVariable("ALTEZO_RESOURCE_SERVER", "http://127.0.0.1:" + ResourceFixture.FreePort());
@@ -187,7 +196,11 @@ namespace AlteZo.Tests
                 var h = rm.LoadPrefab("splashpage.prefab", h => go = h.obj as UnityEngine.GameObject);
                 fx.Pump(() => go != null);
                 Assert.Same(rm.GetHidden(), go.transform.parent);
+                var atlas = rm.LoadSprite("coins_atlas.png", null);
+                fx.Pump(() => atlas.Ready());
+                Assert.Equal("coins_atlas", ((UnityEngine.Sprite)atlas.obj).name);
                 h.Dispose();
+                atlas.Dispose();
             }
             finally
             {
@@ -224,12 +237,12 @@ namespace AlteZo.Tests
                     var info = d?[name];
                     return info == null ? 0 : (uint)info.GetType().GetField("count").GetValue(info);
                 }
-                Assert.Equal((1u, 1u, 1u), (Count("AssetBundle.LoadAsyn", "ui.ab"), Count("AssetBundle.LoadAsyn", "dep.ab"), Count("Asset.LoadAsyn", "assets/ui/splashpage.prefab")));
+                Assert.Equal((1u, 1u, 1u), (Count("AssetBundle.LoadAsyn", "ui.ab"), Count("AssetBundle.LoadAsyn", "dep.ab"), Count("Asset.LoadAsyn", "assets/common/ui/splashpage.prefab")));
                 AppConst.EnableProfile = false;
                 object text = null;
                 var ht = rm.AsyncLoadAsset("b.txt", h => text = h.obj);
                 fx.Pump(() => text != null);
-                Assert.Equal(0u, Count("Asset.LoadAsyn", "assets/dep/b.txt"));
+                Assert.Equal(0u, Count("Asset.LoadAsyn", "assets/common/dep/b.txt"));
                 hp.Dispose();
                 ht.Dispose();
             }

@@ -89,7 +89,7 @@ CS.UnityEngine.Debug.Log('launch ran')";
                 log.Clear();
         }
 
-        /// <summary>A first start that downloads everything and starts Lua; the manifest is saved as the game does 10 s on.</summary>
+        /// <summary>A first start that downloads everything and starts Lua; the manifest is saved as the game does 1 s on.</summary>
         void Install()
         {
             Run();
