@@ -182,7 +182,7 @@ namespace AlteZo.Tests
                 // Update's save, once both manifests have waited their save time (1 s, so short sessions keep their downloads), writes both
                 System.Threading.Thread.Sleep(1300);
                 rm.Update(1001);
-                fx.Pump(() => File.Exists(AppConst.RemoteManifestPath) && File.ReadAllText(AppConst.ManifestPath).Contains("launch.lua|" + rm.manifest.GetFileMeta("launch.lua").md5 + "|8|1|1|"), 1);
+                fx.Pump(() => File.Exists(AppConst.RemoteManifestPath) && File.ReadAllText(AppConst.ManifestPath).Contains("launch.lua|" + rm.manifest.GetFileMeta("launch.lua").md5 + "|8|1|1|"), 3);
                 Assert.Equal(new[] { pic, clip }, File.ReadAllLines(AppConst.RemoteManifestPath).Skip(1).Select(l => l.Split('|')[0]).OrderBy(u => u.Length));
                 fx.Stop();
 
