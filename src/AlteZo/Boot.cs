@@ -97,16 +97,16 @@ namespace AlteZo
             Singleton<JobManager>.DestroyInstance();
             Singleton<ResourceManager>.DestroyInstance();
             // The Lua log hooks are set to zero pointers before the Lua engine is destroyed;
-            // GamePrecedure, which drives the others, goes last.
+            // GamePrecedure, which drives the others, goes last; the log file is closed after "Game End".
             XLua.LuaDLL.Lua.lua_logalloctab(IntPtr.Zero);
             XLua.LuaDLL.Lua.lua_logrehashtab(IntPtr.Zero);
             XLua.LuaDLL.Lua.lua_logallocstring(IntPtr.Zero);
             XLua.LuaDLL.Lua.lua_logallocclosure(IntPtr.Zero);
             XLua.LuaDLL.Lua.lua_logallocudata(IntPtr.Zero);
             Singleton<LuaEngine>.DestroyInstance();
-            Core.FileStreamNI.Destroy();
             Singleton<GamePrecedure>.DestroyInstance();
             Logger.Info("Game End");
+            Core.FileStreamNI.Destroy();
         }
 
         /// <summary>

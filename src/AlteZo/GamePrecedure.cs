@@ -310,7 +310,8 @@ namespace AlteZo
                 var prefab = m_SplashAB.LoadAsset("forceupdatepopup") as GameObject;
                 m_UpdatePopObj = GameObject.Instantiate(prefab);
                 m_UpdatePopObj.SetParent(GameObject.Find("/Root"));
-                m_UpdatePopObj.GetComponent<Canvas>().sortingOrder = m_SplashObj.GetComponent<Canvas>().sortingOrder + 1;
+                if (m_SplashObj != null)
+                    m_UpdatePopObj.GetComponent<Canvas>().sortingOrder = m_SplashObj.GetComponent<Canvas>().sortingOrder + 1;
                 m_UpdatePopObj.SetActive(true);
                 var uiLang = m_UpdatePopObj.GetComponent<UpdateLangComponent>();
                 m_UpdatePopObj.GetChildByName("m_Text").GetComponent<UnityEngine.UI.Text>().text = uiLang.GetLang("forceUpdate");

@@ -222,8 +222,10 @@ namespace AlteZo
             foreach (Transform child in transform)
             {
                 if (filter(child))
+                {
                     child.FilterChildren(ref list, filter);
-                list.Add(child);
+                    list.Add(child);
+                }
             }
         }
 
@@ -436,16 +438,18 @@ namespace AlteZo
         {
             using(AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
-                AndroidJavaObject unityActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity").Get<AndroidJavaObject>("mUnityPlayer");
-                AndroidJavaObject unityView = unityActivity.Call<AndroidJavaObject>("getView");
-                AndroidJavaObject unityActivityView = unityActivity.Get<AndroidJavaObject>("b");
+                using AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+                using AndroidJavaObject unityActivity = currentActivity.Get<AndroidJavaObject>("mUnityPlayer");
+                using AndroidJavaObject unityView = unityActivity.Call<AndroidJavaObject>("getView");
+                using AndroidJavaObject unityActivityView = unityActivity.Get<AndroidJavaObject>("b");
 				
                 if(unityView == null || unityActivityView == null)
                 {
                     return 0;
                 }
                 int contentHeight = 0;
-                AndroidJavaObject decorView = unityActivityView.Call<AndroidJavaObject>("getWindow").Call<AndroidJavaObject>("getDecorView");
+                using AndroidJavaObject window = unityActivityView.Call<AndroidJavaObject>("getWindow");
+                using AndroidJavaObject decorView = window.Call<AndroidJavaObject>("getDecorView");
                 if(decorView != null)
                 {
                     contentHeight = decorView.Call<int>("getHeight");

@@ -86,13 +86,13 @@ namespace AlteZo
 
         public static string GetMD5(string s)
         {
-            MD5CryptoServiceProvider provider = new MD5CryptoServiceProvider();
+            using MD5CryptoServiceProvider provider = new MD5CryptoServiceProvider();
             byte[] bytes = System.Text.Encoding.UTF8.GetBytes(s);
             byte[] result = provider.ComputeHash(bytes);
             string md5Str = null;
             for (int i = 0; i < result.Length; i++)
             {
-                md5Str += result[i].ToString("x");
+                md5Str += result[i].ToString("x2");
             }
             return md5Str;
         }

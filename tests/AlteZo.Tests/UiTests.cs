@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -312,6 +313,10 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
                 U.AddChild(grid.gameObject, CS.UnityEngine.GameObject('extra')); text = U.StringReplaceEx('#v1# of #v2#', 3, 'four')");
             Assert.Equal(("/Canvas/Grid/c2", new Vector2(5, 6)), (env.Global.Get<string>("path"), cells[2].anchoredPosition));
             Assert.Equal(("3 of four", Vector3.zero), (env.Global.Get<string>("text"), grid.Find("extra").localPosition));
+            var kept = new List<Transform>();
+            grid.FilterChildren(ref kept, t => t.name != "c1");
+            Assert.Equal(new[] { "c0", "c2", "c3", "extra" }, kept.Select(t => t.name));
+            Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Utility.GetMD5("abc"));
         }
 
         [Fact]
