@@ -90,9 +90,9 @@ public class InputClickListenerContext : InputEventListenerContext
         // 按下后的缩放值
         float toNewScale = 1f + 1 / 19f;
         if (rect.sizeDelta.x > 0)
-            toNewScale = (rect.sizeDelta.x + fromScale) / rect.sizeDelta.x;
+            toNewScale = rect.sizeDelta.x / (rect.sizeDelta.x - fromScale);
         // 返回按钮先放缩率
-        float toScale = (rect.sizeDelta.x) / (rect.sizeDelta.x + fromScale);
+        float toScale = 1f / toNewScale;
         // 需要改变位置量
         float changeX = rect.sizeDelta.x * (1 - toScale);
         float changeY = rect.sizeDelta.y * (1 - toScale);

@@ -74,7 +74,7 @@ public class UI3DModuleBase : MonoBehaviour
         projectionPlaneTrans.localPosition = Vector3.zero;
         projectionPlaneTrans.localRotation = Quaternion.identity;
         projectionPlaneTrans.localScale = Vector3.one;
-        projectionPlaneTrans.gameObject.AddComponent<CanvasRenderer>();
+        GameTool.AddMissingComponent<CanvasRenderer>(projectionPlaneTrans.gameObject);
 
         EmptyImage projection = GameTool.AddMissingComponent<EmptyImage>(projectionPlaneTrans.gameObject);
         projection.raycastTarget = false;
@@ -102,6 +102,7 @@ public class UI3DModuleBase : MonoBehaviour
     {
         if (m_ui_component != null)
         {
+            m_ui_component.onPlayerUpDown = null;
             m_ui_component.onDrag = null;
             m_ui_component.onPlayerScale = null;
             m_ui_component = null;

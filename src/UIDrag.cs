@@ -130,6 +130,10 @@ public class UIDrag : MonoBehaviour {
         {
             DynamicScrollView.OnDrag(eventData);
         }
+        if (ZalroviaScrollView)
+        {
+            ZalroviaScrollView.OnDrag(eventData);
+        }
         if (ScrollViewRect)
         {
             ScrollViewRect.OnDrag(eventData);

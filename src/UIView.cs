@@ -119,6 +119,10 @@ public class UIView : MonoBehaviour
     //---------------------------MonoEvent 与 事件的关联部分-------------------------
     private void AddUIInputListeners()
     {
+        foreach (var item in m_ui_input_click_event_listeners)
+        {
+            item.Value.Dispose();
+        }
         m_ui_input_click_event_listeners.Clear();
         if (m_onClickListeners != null)
         {

@@ -9,7 +9,7 @@ using Logger = AlteZo.Logger;
 
 [RequireComponent(typeof(ScrollRect))]
 [DisallowMultipleComponent]
-public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHandler
+public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
     public int moveCountOnce;
     public float NextPageOffset = 0.1f;             // 跨页滚动的距离
@@ -27,6 +27,16 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
     /// <param name="count">ItemCount</param>
     public void Init(int count, int openindex, int width, int height)
     {
+        if (this.m_ResReq == null)
+        {
+            // Item预设加载完成后再初始化
+            UIHelper.AsyncLoadAsset(m_item_prefab_name + ".prefab", (resHandle) =>
+            {
+                m_ResReq = resHandle;
+                Init(count, openindex, width, height);
+            });
+            return;
+        }
         if (width != 0 || height != 0)
         {
             this.itemSize = new Vector2(width, height);
@@ -74,7 +84,7 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
         else
         {
             GameObject tran = null;
-            m_used_item.TryGetValue(m_curGroup, out tran);
+            m_used_item.TryGetValue(m_curGroup * m_posCalc.constraintCount, out tran);
             mOnGroupChanged?.Invoke(m_curGroup, tran);
         }
     }
@@ -83,7 +93,7 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
     private void JumpToPage()
     {
         int target_page = GetPageFromGroup(m_curGroup);
-        TargetRate = m_posCalc.RateFromGroup(target_page * moveCountOnce * m_posCalc.constraintCount);
+        TargetRate = m_posCalc.RateFromGroup(target_page * Math.Max(moveCountOnce, 1) * m_posCalc.constraintCount);
         TargetRate = m_scrollRate.TransRate(TargetRate);
         if (m_posCalc.constraint == GridLayoutGroup.Constraint.FixedRowCount)
         {
@@ -480,7 +490,7 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
         if (tmpGroup != m_curGroup)
         {
             GameObject item = null;
-            m_used_item.TryGetValue(m_curGroup, out item);
+            m_used_item.TryGetValue(m_curGroup * m_posCalc.constraintCount, out item);
             mOnGroupChanged?.Invoke(m_curGroup, item);
         }
     }
@@ -495,6 +505,11 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
         beginDragRate = m_scrollRate.GetCurRate();
 
         mOnBeginDragAction?.Invoke();
+    }
+
+    public void OnDrag(PointerEventData eventData)
+    {
+        mOnDragingAction?.Invoke();
     }
 
     public void OnEndDrag(PointerEventData eventData)
@@ -516,7 +531,7 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
 
         mOnEndDragAction?.Invoke();
     }
-    private int GetPageFromGroup(int group) { return group / moveCountOnce; }
+    private int GetPageFromGroup(int group) { return group / Math.Max(moveCountOnce, 1); }
     public void CalClosestIdx()
     {
         float mindistace = float.PositiveInfinity;
@@ -706,14 +721,14 @@ public class ZALROVIAScrollViewPosCalc
         Vector2 contentSize = new Vector2();
         if (constraint == GridLayoutGroup.Constraint.FixedRowCount)// 横向滚动
         {
-            int groupCount = itemCount / constraintCount;
+            int groupCount = (itemCount + constraintCount - 1) / constraintCount;
             m_totalContentWidth = cellSize.x * groupCount + spacing.x * (groupCount - 1) + padding.left + padding.right;
             contentSize = new Vector2(m_totalContentWidth, rectsizeDelta.y);
             m_totalMoveLength = m_totalMoveContentWidth = m_totalContentWidth - (int)rectsizeDelta.x;
         }
         else if (constraint == GridLayoutGroup.Constraint.FixedColumnCount)// 纵向滚动
         {
-            int groupCount = itemCount / constraintCount;
+            int groupCount = (itemCount + constraintCount - 1) / constraintCount;
             m_totalContentHeight = cellSize.y * groupCount + spacing.y * (groupCount - 1) + padding.top + padding.bottom;
             contentSize = new Vector2(rectsizeDelta.x, m_totalContentHeight);
             m_totalMoveLength = m_totalMoveContentHeight = m_totalContentHeight - (int)rectsizeDelta.y;
@@ -783,7 +798,7 @@ public class ZALROVIAScrollViewPosCalc
         {
             return 0;
         }
-        return cellSize.x / m_totalMoveLength;
+        return (constraint == GridLayoutGroup.Constraint.FixedRowCount ? cellSize.x : cellSize.y) / m_totalMoveLength;
     }
 
     public int GroupFromRate(float rate)

@@ -228,6 +228,18 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
             env.DoString("view:SetShow(true, { clicks = {} }); view:SetShow(true, nil)");
             Click();
             Assert.Equal("StartBtn,StartBtn", Clicks());
+
+            // Pressed and released, a button gets its scale and place back, click after click.
+            var pressed = Rect("Pressed", view.transform, new Vector2(80, 40));
+            pressed.pivot = Vector2.zero;
+            var press = new InputClickListenerContext(null, "Pressed", pressed.gameObject, null, false, true);
+            for (int i = 0; i < 3; i++)
+            {
+                press.onDown(pressed.gameObject);
+                press.onUp(pressed.gameObject);
+            }
+            float R(float f) => Mathf.Round(f * 1000) / 1000;
+            Assert.Equal((1f, 0f, 0f), (R(pressed.localScale.x), R(pressed.localPosition.x), R(pressed.localPosition.y)));
         }
 
         [Fact]
@@ -343,8 +355,7 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
             Assert.Equal((0f, 0), (empty.color.a, empty.canvasRenderer.vertexCount + fake.canvasRenderer.vertexCount));
         }
 
-        // ZALROVIAScrollView.LoadGameObject uses the handle right after UIHelper.AsyncLoadAsset, so it needs a loaded asset's callback
-        // at once, where ResourceManager's CoroutineGroup.StartCoroutine(HandleBacks(..), false) runs it a frame later.
+        // ZALROVIAScrollView.Init lays out its items once UIHelper.AsyncLoadAsset has handed it the item prefab's handle.
         [Fact]
         public void ZalroviaScrollViewShowsPagesSnapsAndCallsLua()
         {
@@ -356,14 +367,19 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
                 + (v ? "horizontal" : "vertical") + "':false") + "," + C("ZALROVIAScrollView", ",'m_item_prefab_name':'zitem','moveCountOnce':4,'_tranSnap':'V/S','mArrangeType':" + (v ? 0 : 2)), N("V", Stretch + "," + C("@UI.Image"),
                 N("C", C("@RectTransform", ",'anchorMin':[0,1],'anchorMax':[0,1],'pivot':[0,1]") + "," + C("@UI.GridLayoutGroup", ",'constraint':" + (v ? 1 : 2) + ",'constraintCount':1")), N("S", C("@RectTransform")))));
             var prefab = Prefab(false);
+            // Init before the item prefab has loaded shows the items once it has.
+            env.Global.Set("sv", UnityEngine.Object.Instantiate(prefab, canvas.transform).GetComponent<ZALROVIAScrollView>());
+            env.DoString("sv:Init(20, 1, 0, 0)");
+            fx.Pump(() => canvas.transform.Find("Z(Clone)/V/C/1") != null);
             Transform Make(string init)
             {
                 UnityEngine.Object.DestroyImmediate(canvas.transform.Find("Z(Clone)")?.gameObject);
                 env.Global.Set("sv", UnityEngine.Object.Instantiate(prefab, canvas.transform).GetComponent<ZALROVIAScrollView>());
-                Lua(@"shown, hidden, groups, ended, moved = {}, {}, {}, {}, false
+                Lua(@"shown, hidden, groups, firsts, ended, moved, drags = {}, {}, {}, {}, {}, false, 0
+                    sv.mOnDragingAction = function() drags = drags + 1 end
                     sv.mOnShowItem = function(i, go) shown[#shown + 1] = i end
                     sv.mOnHideItem = function(i, go) hidden[#hidden + 1] = i end
-                    sv.mOnGroupChanged = function(g, go) groups[#groups + 1] = g end
+                    sv.mOnGroupChanged = function(g, go) groups[#groups + 1] = g; firsts[#firsts + 1] = go and go.name or '-' end
                     sv.mOnEndSnapping = function(i, go) ended[#ended + 1] = i .. ':' .. go.name end
                     sv.onMovePanelToIndex = function() moved = true end
                     CS.UIHelper.AsyncLoadAsset('zitem.prefab', function(h) done = true end)");
@@ -377,13 +393,21 @@ function LoginView:StartOnClick(button) self.clicks[#self.clicks + 1] = button.n
             Drag(new Vector2(1100, 540), new Vector2(950, 540), 5);
             fx.Pump(() => Mathf.Abs(content.anchoredPosition.x + 400) < 0.5f);
             Frames(5);
-            Assert.Equal((true, "0,1,2"), (Joined("groups").EndsWith(",4"), Joined("hidden")));
+            Assert.Equal((true, "0,1,2", 5), (Joined("groups").EndsWith(",4"), Joined("hidden"), env.Global.Get<int>("drags")));
             Assert.Equal(Enumerable.Range(4, 7).Select(i => i.ToString()), content.Cast<Transform>().Select(t => t.name).Where(n => n != "unused").OrderBy(int.Parse));
             Assert.True(content.childCount <= 8, "items " + content.childCount);
             // MovePanelToIndex tweens back to the first cell and tells Lua.
             env.DoString("sv:MovePanelToIndex(1)");
             fx.Pump(() => env.Global.Get<bool>("moved"));
             Assert.Equal((0f, true), (Mathf.Round(content.anchoredPosition.x), Joined("groups").EndsWith(",0")));
+            // Without pages (moveCountOnce 0) it opens at the open index's group.
+            content = (RectTransform)Make("sv.moveCountOnce = 0; sv:Init(20, 6, 0, 0)");
+            Assert.Equal((-500f, "5"), (Mathf.Round(content.anchoredPosition.x), Joined("groups")));
+            // Two rows: 11 items take six columns, and a new group hands Lua its first item.
+            content = (RectTransform)Make("sv.transform:Find('V/C'):GetComponent('GridLayoutGroup').constraintCount = 2; sv:Init(11, 1, 0, 0)");
+            content.GetComponentInParent<ScrollRect>().horizontalNormalizedPosition = 1;
+            fx.Frame();
+            Assert.Equal((600f, "0,2", "1,5"), (content.sizeDelta.x, Joined("groups"), Joined("firsts")));
 
             // With IsSnap the open index, MovePanelToIndex and a drag's end put the nearest cell's centre on the snap point, scaled up.
             content = (RectTransform)Make("sv.IsSnap = true; sv:SetCalcScale(true); sv:Init(20, 3, 0, 0)");
