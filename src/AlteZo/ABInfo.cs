@@ -60,7 +60,7 @@ namespace AlteZo
                     }
                 }
             }
-            return assets[path] as T;
+            return assets.TryGetValue(path, out asset) ? asset as T : null;
         }
 
         public IEnumerator LoadAtlasAsync<T>(string path) where T:UnityEngine.Object

@@ -190,7 +190,7 @@ namespace AlteZo
                     ress.RemoveAt(i);
                     reshs.Remove(item);
                     LoadSyn(item);
-                    if (++n > num)
+                    if (++n >= num)
                     {
                         return n;
                     }
@@ -220,7 +220,7 @@ namespace AlteZo
                     ress.RemoveAt(i);
                     reshs.Remove(item);
                     group.StartCoroutine(LoadAsyn(item));
-                    if (++n > num)
+                    if (++n >= num)
                     {
                         return n;
                     }

@@ -290,6 +290,7 @@ namespace AlteZo
                     if (asset == null)
                     {
                         Logger.LogError("Can not LoadFromAsset {0}", name);
+                        return null;
                     }
                     GameObject obj = asset as GameObject;
                     GameObject go = UnityEngine.Object.Instantiate(obj, Singleton<ResourceManager>.Instance.GetHidden(), false);

@@ -284,7 +284,8 @@ namespace AlteZo
             switch (type)
             {
                 case LoadType.Unity:
-                    SceneManager.LoadScene(Path.GetFileNameWithoutExtension(path));
+                    SceneManager.LoadScene(Path.GetFileNameWithoutExtension(path), LoadSceneMode.Additive);
+                    assetInfo.SetAsset(Path.GetFileNameWithoutExtension(path));
                     break;
                 case LoadType.GameObject:
                     {    

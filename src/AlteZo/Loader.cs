@@ -65,6 +65,7 @@ namespace AlteZo
 					}
 				}
 				handles.Clear();
+				finishs.Clear();
 				_func();
 				_func = null;
 			}

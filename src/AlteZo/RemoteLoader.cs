@@ -69,7 +69,11 @@ namespace AlteZo
 				case LoadType.SpriteAtlas:
 					break;
 				case LoadType.Audio:
-					asset = DownloadHandlerAudioClip.GetContent(UnityWebRequestMultimedia.GetAudioClip(uri, AudioType.MPEG));
+					var request = UnityWebRequestMultimedia.GetAudioClip(uri, GetAudioType(uri));
+					var op = request.SendWebRequest();
+					while (!op.isDone) { }
+					asset = DownloadHandlerAudioClip.GetContent(request);
+					request.Dispose();
 					break;
 				case LoadType.Atlas:
 					break;
@@ -125,6 +129,7 @@ namespace AlteZo
 					// 等待任务完成
 					yield return uwr.SendWebRequest();
 					asset = DownloadHandlerAudioClip.GetContent(uwr);
+					uwr.Dispose();
 					break;
 				case LoadType.Atlas:
 					break;

@@ -138,7 +138,7 @@ namespace AlteZo
 			{
 				ResourceManager.Instance.AddBack(resHandle, null);
 			}
-			else if (loadType == LoadType.GameObject)
+			else if (loadType == LoadType.GameObject && obj != null)
 			{
 				resHandle.obj = GameObject.Instantiate(obj as GameObject);
 			}

@@ -100,6 +100,7 @@ namespace AlteZo
                         if (asset == null)
                         {
                             Logger.LogError("Can not LoadFromAsset {0}", name);
+                            return null;
                         }
                         GameObject goSource = asset as GameObject;
                         GameObject go = GameObject.Instantiate(goSource, ResourceManager.Instance.GetHidden(), false);
@@ -176,9 +177,9 @@ namespace AlteZo
             System.GC.SuppressFinalize(this);
             if (asset != null)
             {
-                if (loadType != LoadType.Unity)
+                if (asset is Object && !(asset is GameObject))
                 {
-                    Resources.UnloadAsset(asset as GameObject);
+                    Resources.UnloadAsset(asset as Object);
                 }
                 asset = null;
             }

@@ -153,6 +153,7 @@ namespace AlteZo
                     case LoadType.Unity:
                         {
                             SceneManager.LoadScene(Path.GetFileName(filePath), LoadSceneMode.Additive);
+                            asset = Path.GetFileName(filePath);
                         }
                         break;
                     case LoadType.GameObject:

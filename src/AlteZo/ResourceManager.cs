@@ -615,7 +615,11 @@ namespace AlteZo
                     {
                         while (loadNum >= AppConst.FrameInstantiateNum)
                             yield return null;
-						if (resHandle.Disposed()) continue;
+						if (resHandle.Disposed())
+						{
+							back = backs.ContainsKey(path) ? backs[path] : null;
+							continue;
+						}
                         ++loadNum;
                         resHandle.obj = info.GetObject(resHandle.GetName(), loadType);
                     }

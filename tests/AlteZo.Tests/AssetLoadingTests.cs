@@ -58,7 +58,7 @@ namespace AlteZo.Tests
         [Fact]
         public void LoadsEveryKindByNameAsynchronouslyCountingReferences()
         {
-            using var fx = Fixture();
+            using var fx = Fixture("common/gold.ab/gold.mat", "{\"shader\":\"Standard\"}");
             var rm = Started(fx);
             var called = new List<string>();
             Action<ResHandle> cb = h => called.Add(h.GetName());
@@ -98,7 +98,18 @@ namespace AlteZo.Tests
             fx.Frame();
             Assert.Contains("hero.ab", rm.GetAllAssetBundles());
             Assert.True(hero == null);
-            DisposeAll(fx, rm, hs.Append(again).Append(missing));
+            // handles disposed while they wait for the frame's instantiate budget: the next callback in line is read again
+            rm.loadNum = AppConst.FrameInstantiateNum;
+            var waiting = rm.LoadPrefab("hero.prefab", null);
+            var copy = waiting.Clone();
+            var next = rm.LoadPrefab("hero.prefab", null);
+            copy.Dispose();
+            next.Dispose();
+            object gold = null;
+            var other = rm.AsyncLoadAsset("gold.mat", h => gold = h.obj);
+            fx.Pump(() => gold != null && waiting.Ready());
+            Assert.IsType<Material>(gold);
+            DisposeAll(fx, rm, hs.Append(again).Append(missing).Append(waiting).Append(other));
             Assert.Empty(rm.GetAllAssetBundlesFromInfos());
             Assert.Null(GameObject.Find("ArenaRoot"));
         }
@@ -109,14 +120,26 @@ namespace AlteZo.Tests
             using var fx = Fixture();
             var rm = Started(fx);
             rm.mainLoad = 100;
-            var hs = new[] { rm.LoadPrefab("hero.prefab", null), rm.LoadSprite("coins_atlas.png", null), rm.LoadSprite("shield.png", null), rm.AsyncLoadAsset("data.bytes") };
+            var hs = new[] { rm.LoadPrefab("hero.prefab", null), rm.LoadSprite("coins_atlas.png", null), rm.LoadSprite("shield.png", null), rm.AsyncLoadAsset("data.bytes"), rm.AsyncLoadAsset("arena.unity") };
             fx.Frame();
             fx.Frame();
             Assert.All(hs, h => Assert.True(h.Ready()));
             Assert.Equal("icon", ((GameObject)hs[0].obj).GetComponent<UnityEngine.UI.Image>().sprite.name);
             Assert.Equal(("coins_atlas", "shield(Clone)"), (((Sprite)hs[1].obj).name, ((Sprite)hs[2].obj).name));
             Assert.Equal(new byte[] { 1, 2, 3 }, hs[3].obj);
-            DisposeAll(fx, rm, hs);
+            // the scene is added: the scene objects stay
+            Assert.Equal(("arena", true), (hs[4].obj, GameObject.Find("Hidden") != null && GameObject.Find("ArenaRoot") != null));
+            // a remote clip, once downloaded, is read on the main thread too
+            File.WriteAllText(Path.Combine(fx.Content, "voice.ogg"), "ogg");
+            var voice = rm.LoadAudioClip(fx.Url + "/voice.ogg", null);
+            fx.Pump(() => rm.remotemanifest.IsLoaded(fx.Url + "/voice.ogg"));
+            fx.Frame();
+            Assert.IsType<AudioClip>(voice.obj);
+            DisposeAll(fx, rm, hs.Append(voice));
+            // an atlas asked for a sprite it does not have
+            var icons = AssetBundle.LoadFromFile(rm.manifest.GetFullPathByABName("icons.ab"));
+            Assert.Null(new ABInfo("icons.ab") { ab = icons }.LoadAtlas<Sprite>("nothing"));
+            icons.Unload(true);
         }
 
         [Fact]
@@ -269,7 +292,9 @@ namespace AlteZo.Tests
                 // a group in another language: its bundle downloads, the current language stays
                 rm.DownLoadLang("fr");
                 var fr = New();
+                fr.BeginRecord(false);
                 var frs = fr.LoadGroup(".png", "fr");
+                fr.EndRecord();
                 hs.AddRange(frs);
                 var flag = frs.Single(h => h.GetName() == "flag.png");
                 Assert.Equal(("fr", "en", 4), (flag.language, rm.GetCurrentLanguage(), frs.Length));
@@ -287,6 +312,48 @@ namespace AlteZo.Tests
                     h.Dispose();
             }
             fx.Pump(() => rm.GetAllAssetBundles().Length == 0);
+        }
+
+        [Fact]
+        public void ResourcesModeUnloadsReleasedAssetsAndReadsBytesOnTheMainThread()
+        {
+            using var fx = new ResourceFixture();
+            string oldData = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
+            fx.Write("../Assets/Resources/abfiles.txt", "ABFILES|1|7|0\ncommon\n3\nhero.prefab=ui/hero.prefab\nred.mat=ui/red.mat\ndata.bytes=ui/data.bytes\n0\nen\n0\n0\n");
+            fx.Write("../Assets/Resources/ui/hero.prefab", "{\"name\":\"hero\"}");
+            fx.Write("../Assets/Resources/ui/red.mat", "{\"shader\":\"Standard\"}");
+            fx.Write("../Assets/Resources/ui/data.bytes", "\u0001\u0002");
+            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(fx.Persistent, "..", "Assets"));
+            AppConst.UseResources = true;
+            var errors = new List<string>();
+            Application.LogCallback onLog = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
+            Application.logMessageReceived += onLog;
+            try
+            {
+                var rm = fx.Start(false);
+                var hs = new[] { rm.LoadPrefab("hero.prefab", null), rm.AsyncLoadAsset("red.mat") };
+                fx.Pump(() => hs.All(h => h.Ready()));
+                var mat = hs[1].obj;
+                foreach (var h in hs)
+                    h.Dispose();
+                // the released material is unloaded, so it is read again; the prefab is left alone
+                var again = rm.AsyncLoadAsset("red.mat");
+                fx.Pump(() => again.Ready());
+                Assert.NotSame(mat, again.obj);
+                Assert.Empty(errors);
+                rm.mainLoad = 100;
+                var bytes = rm.AsyncLoadAsset("data.bytes");
+                fx.Frame();
+                Assert.Equal(new byte[] { 1, 2 }, bytes.obj);
+                again.Dispose();
+                bytes.Dispose();
+            }
+            finally
+            {
+                Application.logMessageReceived -= onLog;
+                AppConst.UseResources = false;
+                Environment.SetEnvironmentVariable("UNITY_DATA_PATH", oldData);
+            }
         }
     }
 }
