@@ -76,7 +76,10 @@ namespace AlteZo
                             abName = Path.GetFileNameWithoutExtension(abName);
                             abName = abName.Substring(0 , abName.Length - sffix.Length) + ext;
                         }
-                        name2path.Add(abName, fixAbName);
+                        if (!name2path.ContainsKey(abName))
+                        {
+                            name2path.Add(abName, fixAbName);
+                        }
                         resAbNames.Add(fixAbName, i);
                     }
                 }
@@ -233,6 +236,7 @@ namespace AlteZo
                     if (!resAbNames.ContainsKey(dep))
                     {
                         Logger.LogWarning("Loss {0}" , dep);
+                        continue;
                     }
                     values.Add(resAbNames[dep].ToString());
                 }
@@ -364,7 +368,7 @@ namespace AlteZo
             }
             foreach(var kv in oldAbNames)
             {
-                string longName = AppConst.ABPath + "/" + GetLongName(kv.Key);
+                string longName = AppConst.ABPath + "/" + lang + "/" + GetLongName(kv.Key);
                 Logger.Info("Delete old Resource {0}" , longName);
                 File.Delete(longName);
             }

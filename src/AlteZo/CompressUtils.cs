@@ -64,6 +64,13 @@ namespace AlteZo {
             var dstCap = size * 3;
             var dst = new byte[dstCap];
             var uncompressedLen = LZ4_decompress_safe(src, dst, size, dstCap);
+            // the block keeps no original size: grow the buffer up to LZ4's greatest ratio (255:1)
+            while (uncompressedLen < 0 && dstCap < size * 255L && dstCap < int.MaxValue / 2)
+            {
+                dstCap *= 2;
+                dst = new byte[dstCap];
+                uncompressedLen = LZ4_decompress_safe(src, dst, size, dstCap);
+            }
             if (uncompressedLen > 0)
             {
                 return dst.Take(uncompressedLen).ToArray();

@@ -96,6 +96,7 @@ namespace AlteZo
                         {
                             ErrorSystem.Set(ErrorSystemOption.ManifestParseErr, e.Message);
                             Logger.LogWarning("parse manifest exception [{0}] [{1}]", e.Message, e.StackTrace);
+                            yield break;
                         }
                     }
                 }

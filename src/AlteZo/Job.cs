@@ -86,6 +86,7 @@ namespace AlteZo
             job.state = JobState.WAIT;
             job.path = path;
             job.result = null;
+            job.seq = false;
             return job;
         }
 

@@ -144,8 +144,8 @@ namespace AlteZo
         {
             HttpWebRequest req = (HttpWebRequest)WebRequest.Create(meta.url);
             req.KeepAlive = false;
-            var response = req.GetResponse();
-            var stream = response.GetResponseStream();
+            using var response = req.GetResponse();
+            using var stream = response.GetResponseStream();
             var fileName = meta.GetFileName();
             var fullPath = AppConst.remotePath + "/" + fileName;
             var tmpFullpath = fullPath + ".tmp";
@@ -157,11 +157,21 @@ namespace AlteZo
             if (hfsw != IntPtr.Zero)
             {
                 int count = 0;
-                while ((count = stream.Read(bytes, 0, bytes.Length)) > 0)
+                try
                 {
-                    Core.FileStreamNI.fsni_write(hfsw, bytes, count);
+                    while ((count = stream.Read(bytes, 0, bytes.Length)) > 0)
+                    {
+                        Core.FileStreamNI.fsni_write(hfsw, bytes, count);
+                    }
                 }
-                Core.FileStreamNI.fsni_close(hfsw);
+                finally
+                {
+                    Core.FileStreamNI.fsni_close(hfsw);
+                }
+            }
+            else
+            {
+                return "OpenFail:" + tmpFullpath;
             }
             stream.Close();
             stream.Dispose();
@@ -180,8 +190,8 @@ namespace AlteZo
             req.KeepAlive = true;
             var fullPath = fileMeta.GetFullPath();
             var tmpfullPath = fullPath + ".tmp";
-            var response = req.GetResponse();
-            var stream = response.GetResponseStream();
+            using var response = req.GetResponse();
+            using var stream = response.GetResponseStream();
             if (bytes == null)
             {
                 bytes = new byte[AppConst.DownBufferLen];
@@ -191,11 +201,17 @@ namespace AlteZo
             if (hfsw != IntPtr.Zero)
             {
                 int count = 0;
-                while ((count = stream.Read(bytes, 0, bytes.Length)) > 0)
+                try
                 {
-                    Core.FileStreamNI.fsni_write(hfsw, bytes, count);
+                    while ((count = stream.Read(bytes, 0, bytes.Length)) > 0)
+                    {
+                        Core.FileStreamNI.fsni_write(hfsw, bytes, count);
+                    }
                 }
-                Core.FileStreamNI.fsni_close(hfsw);
+                finally
+                {
+                    Core.FileStreamNI.fsni_close(hfsw);
+                }
             }
             stream.Close();
             stream.Dispose();
@@ -255,6 +271,7 @@ namespace AlteZo
             else
             {
                 fsni_remove(pathTmp);
+                throw new IOException("SaveFile can not replace " + path);
             }
 
         }
@@ -294,6 +311,7 @@ namespace AlteZo
             catch (Exception e)
             {
                 Logger.LogWarning("DesSaveFile {0} Failed, Msg: {1}", fileName, e.Message);
+                throw;
             }
         }
 

@@ -93,6 +93,13 @@ namespace AlteZo.Tests
             CompressUtils.LZ4_DecompressFile(path);
             Assert.Equal(original, File.ReadAllBytes(path));
 
+            // A block that holds more than three times its size, as a manifest's text does.
+            var manifest = Encoding.UTF8.GetBytes(string.Concat(Enumerable.Range(0, 300).Select(i => "file" + i + ".ab|0123456789abcdef0123456789abcdef|1024|0|1|0|\n")));
+            File.WriteAllBytes(path, manifest);
+            Assert.InRange(CompressUtils.LZ4_CompressFile(path), 1, manifest.Length / 4);
+            CompressUtils.LZ4_DecompressFile(path);
+            Assert.Equal(manifest, File.ReadAllBytes(path));
+
             // A block that is not LZ4 is refused, and the file stays as it was.
             Assert.Null(CompressUtils.LZ4_Decompress(new byte[] { 0xff, 0xff, 0xff, 0xff }));
         }
@@ -235,6 +242,18 @@ namespace AlteZo.Tests
                 jm.AddJob(Job.ReadFile(target));
                 TestEnv.Pump(() => read != null, jm.Update);
                 Assert.Equal("hello jobs", Encoding.UTF8.GetString(read));
+
+                // Two reads of one file in jobs that saves used before: each finishes.
+                int saved = 0, reads = 0;
+                jm.onfinish = job => saved++;
+                jm.AddJob(Job.SaveFile(target, "hello jobs"));
+                jm.AddJob(Job.SaveFile(target + "2", "two"));
+                TestEnv.Pump(() => saved == 2, jm.Update);
+                jm.onfinish = job => reads++;
+                System.Threading.Thread.Sleep(50); // the workers wait for the next Update
+                jm.AddJob(Job.ReadFile(target));
+                jm.AddJob(Job.ReadFile(target));
+                TestEnv.Pump(() => reads == 2, jm.Update, 3);
 
                 // A bundle shipped with the stream assets is copied into the bundle folder.
                 Directory.CreateDirectory(AppConst.StreamABPath);

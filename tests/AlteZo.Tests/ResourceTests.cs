@@ -63,10 +63,14 @@ namespace AlteZo.Tests
 
             fx.Write("bad/main/abfiles", "not an lz4 block");
             Environment.SetEnvironmentVariable("ALTEZO_RESOURCE_SERVER", fx.Url + "/bad");
+            before = fx.Server.Requests;
             rm = fx.Start(false);
             fx.Pump(() => (err = ResourceFixture.TakeError()) != null);
             Assert.StartsWith("ManifestParseErr", err);
+            for (int i = 0; i < 30; i++)
+                fx.Frame();
             Assert.False(rm.dmanager.IsReady());
+            Assert.Equal(1, fx.Server.Requests - before); // asked for once, not again and again
         }
 
         static ResourceManager Started(ResourceFixture fx)
@@ -122,6 +126,11 @@ namespace AlteZo.Tests
         [Fact]
         public void ManifestUpkeepRepairsTrimsListsAndOrders()
         {
+            // a depend that the slot cannot index (b.ab is also an asset's name) is left out of the saved text
+            var text = "ABFILES|1|1|0\ncommon\n3\na.ab|aa|1|0|0|0|assets/common/a/b.ab\nb.ab|bb|1|0|0|0|x\nc.ab|cc|1|0|0|0|y\n1\n0:1*2\n0\n";
+            var saved = ResourceManifest.ParseString(ResourceManifest.ParseString(text).ToString());
+            Assert.Equal(new[] { "c.ab" }, saved.GetSlotByLang("common").GetDepend("a.ab"));
+
             using var fx = new ResourceFixture(Content("fr/hello.txt", "bonjour", "common/zz.ab/c.txt", "c"));
             var rm = Started(fx);
             var m = rm.manifest;
@@ -172,6 +181,64 @@ namespace AlteZo.Tests
             rm = Started(fx);
             Assert.False(File.Exists(AppConst.ABPath + "/common/stale"));
             Assert.Equal(6, fx.Server.Requests - before);
+        }
+
+        /// <summary>This process's open files at path (Linux).</summary>
+        static int OpenHandles(string path) => Directory.GetFiles("/proc/self/fd").Count(f =>
+        {
+            try { return new FileInfo(f).LinkTarget == Path.GetFullPath(path); }
+            catch (IOException) { return false; }
+        });
+
+        [Fact]
+        public void FailedDownloadsKeepTheOldFileAndCloseTheirFiles()
+        {
+            using var fx = new ResourceFixture(Content());
+            var rm = Started(fx);
+            // the temporary file does not open: the old file stays and the job tries again
+            var meta = new RemoteMeta(fx.Url + "/common/launch.lua", DateTime.Now, false);
+            string path = AppConst.remotePath + "/" + meta.GetFileName();
+            Directory.CreateDirectory(path + ".tmp");
+            File.WriteAllText(path, "old");
+            int before = fx.Server.Requests;
+            JobManager.Instance.AddJob(Job.DownExtern(meta));
+            fx.Pump(() => fx.Server.Requests - before >= 3 || Directory.Exists(path));
+            Assert.Equal("old", File.ReadAllText(path));
+            Directory.Delete(path + ".tmp");
+            fx.Pump(() =>
+            {
+                try { return File.ReadAllText(path) == "return 1"; }
+                catch (IOException) { return false; } // between the old file's removal and the rename
+            });
+
+            // the server breaks off each answer: every try closes its temporary file
+            using var cut = new System.Net.HttpListener();
+            string cutUrl = "http://127.0.0.1:" + ResourceFixture.FreePort();
+            cut.Prefixes.Add(cutUrl + "/");
+            cut.Start();
+            int cuts = 0;
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                while (true)
+                {
+                    var c = cut.GetContext();
+                    c.Response.ContentLength64 = 1 << 20;
+                    c.Response.OutputStream.Write(new byte[10]);
+                    c.Response.Abort();
+                    cuts++;
+                }
+            });
+            Environment.SetEnvironmentVariable("ALTEZO_RESOURCE_SERVER", cutUrl);
+            var lua = rm.manifest.GetFileMeta("launch.lua");
+            rm.dmanager.ReDownLoad(lua);
+            fx.Pump(() => cuts >= 3);
+            Assert.InRange(OpenHandles(AppConst.ABPath + "/common/" + lua.GetLongName() + ".tmp"), 0, 1);
+            Environment.SetEnvironmentVariable("ALTEZO_RESOURCE_SERVER", fx.Url);
+            fx.Pump(() => rm.dmanager.IsLoaded(lua.GetLongName()));
+            var remote = new RemoteMeta(cutUrl + "/cut.png", DateTime.Now, false);
+            JobManager.Instance.AddJob(Job.DownExtern(remote));
+            fx.Pump(() => cuts >= 6);
+            Assert.InRange(OpenHandles(AppConst.remotePath + "/" + remote.GetFileName() + ".tmp"), 0, 1);
         }
 
         [Fact]
