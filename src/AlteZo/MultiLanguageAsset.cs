@@ -6,7 +6,7 @@ namespace AlteZo
 {
     public class MultiLanguageAsset
     {
-        public MultiLanguageNation[] multiLanguageSets;
+        public MultiLanguageNation[] multiLanguageSets = new MultiLanguageNation[0];
 
         public string currentLanguage = "";
 

@@ -114,6 +114,8 @@ namespace AlteZo
             }
 
             currentLanguage = PlayerPrefs.GetString(SETTINT_PLAYERPRFAB_CURRENTLANGUAGE, DeviceUtils.GetOSLanguage());//读取之前保存在缓存的语言名称(游戏里面切换的语言，未保存至语言包文件存在那边)
+            if (getAsset().multiLanguageSets.Length > 0)
+                currentLanguage = getLanguageAvaliable();
 
             return currentLanguage;
         }

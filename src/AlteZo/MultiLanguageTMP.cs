@@ -132,7 +132,7 @@ namespace AlteZo
                         ResourceManager.Instance.manifest.GetPath(matName);
                         if (_matHandle != null)
                         {
-                            if (_matHandle.IsSame(matKey))
+                            if (_matHandle.IsSame(matName) && _matHandle.Ready())
                             {
                                 return;
                             }

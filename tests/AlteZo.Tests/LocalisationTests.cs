@@ -89,7 +89,7 @@ namespace AlteZo.Tests
             PlayerPrefs.DeleteAll();
             CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
             Singleton<MultiLanguageManager>.DestroyInstance();
-            Assert.Equal(("French", "English"), (Lang.getLanguage(), Lang.getLanguageAvaliable()));
+            Assert.Equal(("English", "English", "Retry"), (Lang.getLanguage(), Lang.getLanguageAvaliable(), Lang.getItem("code_retry")?.value));
             Assert.Contains("NO default language in asset. Use first", log);
         }
 
@@ -132,7 +132,12 @@ namespace AlteZo.Tests
             Assert.Equal(("en_main", "Arial", "en_main_sdf"), (text.font.name, ui.transform.Find("plain").GetComponent<Text>().font.name, sdf.font.name));
             Assert.Equal(("en_main_sdf(Clone)", 0f), (sdf.fontMaterial.name, sdf.fontMaterial.GetFloat("_GrayStrength")));
 
+            // a refresh with the same settings keeps the loaded material
             var gray = title.GetComponent<MultiLanguageTMP>();
+            int matReleases = 0;
+            ResourceManager.Instance.onDelInfo += info => matReleases += info.GetPath().EndsWith("en_main_outline.mat") ? 1 : 0;
+            gray.refresh();
+            Assert.Equal(0, matReleases);
             var red = new Color(1, 0, 0, 1);
             gray.GrayOverlay = red;
             gray.GrayStrength = 0.5f;
