@@ -70,8 +70,7 @@ public class CCamState_Common : CCamState_Base
             // Mouse button 1 pans. Any other input, including touch, rotates.
             if (mouseBtnInt == 1)
             {
-                // moveSpeed is applied here and again inside Move, so pan speed grows with its
-                // square. A speed of 2 pans four times as fast as a speed of 1.
+                // moveSpeed is applied here, not again inside Move.
                 Move(xDelta * moveSpeed, yDelta * moveSpeed);
             }else
             {
@@ -121,7 +120,7 @@ public class CCamState_Common : CCamState_Base
         if (obj)
         {
             //+=号左侧为目标值
-            obj.transform.localPosition += rotation * new Vector3(-xDelta, 0, -yDelta) * Time.deltaTime * moveSpeed;
+            obj.transform.localPosition += rotation * new Vector3(-xDelta, 0, -yDelta) * Time.deltaTime;
             // Only world x and z are clamped. Height is kept.
             LimitPosition(obj.transform);
         }

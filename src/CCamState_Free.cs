@@ -54,8 +54,8 @@ public class CCamState_Free : CCamState_Base
         
         if (obj)
         {
-            // moveSpeed was already applied by the caller, so it scales the move twice.
-            obj.transform.position += rotation * new Vector3(-xDelta, -yDelta, 0) * Time.deltaTime * moveSpeed;
+            // moveSpeed was already applied by the caller.
+            obj.transform.position += rotation * new Vector3(-xDelta, -yDelta, 0) * Time.deltaTime;
         }
     }
 

@@ -69,6 +69,8 @@ namespace AlteZo
                 _useShader = shader;
                 if (_useShader != null)
                 {
+                    if (mainMaterial != null)
+                        DestroyImmediate(mainMaterial);
                     mainMaterial = new Material(shader);
                 }
             }
@@ -160,8 +162,15 @@ namespace AlteZo
             // Clearing the cached frame makes static mode capture a fresh image after re-enable.
             activeFrame = null;
         }
+        void OnDestroy()
+        {
+            if (mainMaterial != null)
+                DestroyImmediate(mainMaterial);
+        }
         void OnDisable()
         {
+            if (activeFrame != null)
+                activeFrame.Release();
             activeFrame = null;
         }
 
@@ -246,7 +255,9 @@ namespace AlteZo
             {
                 Graphics.Blit(src, dst, mainMaterial);
             }
-            // The live path drops the cache, so turning isStatic on later captures a new frame.
+            // The live path releases the cache, so turning isStatic on later captures a new frame.
+            if (activeFrame != null)
+                activeFrame.Release();
             activeFrame = null;
         }
     }

@@ -38,7 +38,7 @@ namespace AlteZo
 
         void Update()
         {
-            // Time keeps accumulating while idle; only Init zeroes it, Play does not.
+            // Time keeps accumulating while idle; Init and Play zero it.
             totalTime += Time.deltaTime;
             _TweenFun();
         }
@@ -69,6 +69,7 @@ namespace AlteZo
         public void Play()
         {
             Reset();
+            totalTime = 0f;
             playTag = true;
         }
 
@@ -110,7 +111,7 @@ namespace AlteZo
         }
 
         /// <summary>
-        /// The position the curves give at time (seconds since Init), as Play moves the object.
+        /// The position the curves give at time (seconds since Init or Play), as Play moves the object.
         /// </summary>
         public Vector3 GetValue(float time)
         {

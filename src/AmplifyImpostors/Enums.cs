@@ -65,17 +65,13 @@ namespace AmplifyImpostors
 		Lightweight,
 		HighDefinition
 	}
-	/// <summary>
-	/// Without explicit values URP would already be 3, so Custom is an alias of URP, and a switch
-	/// cannot list both as separate cases.
-	/// </summary>
 	public enum RenderPipelineInUse
 	{
 		None,
 		LW,
 		HD,
 		URP,
-		Custom = 3
+		Custom
 	}
 	public enum RenderingMaps
 	{

@@ -156,9 +156,9 @@ namespace AlteZo.Tests
             // Button 1 turns yaw only: 1 * 3 * 200 * 0.02.
             CCameraProxy.SetDragData(1, 1, 1, 0, 1);
             Angles(102f, 0f);
-            // Other drags move the object in the view plane, by moveSpeed twice: (-1, -0.5) * 2 * 0.02 * 2.
+            // Other drags move the object in the view plane: (-1, -0.5) * moveSpeed 2 * 0.02.
             CCameraProxy.SetDragData(1, 0.5f, 1, 0);
-            Near(Quaternion.Euler(0, 102, 0) * new Vector3(-0.08f, -0.04f, 0), target.position, 0.001f);
+            Near(Quaternion.Euler(0, 102, 0) * new Vector3(-0.04f, -0.02f, 0), target.position, 0.001f);
             // Twist turns yaw: 0.5 * 3 * 200 * 0.02.
             CCameraProxy.SetTwistData(0.5f);
             Frames(300);
@@ -173,9 +173,9 @@ namespace AlteZo.Tests
             target.position = new Vector3(0, 3, 0);
             CCameraProxy.ChangeState((int)CamState.Common, CCameraProxy.CreateCommonArgs(2, 3, "CommonTarget"));
             CCameraProxy.SetDragLimitArea(-1, 1, -1, 1);
-            // Button 1 pans level against the drag: (-x, 0, -y) * 2 * 0.02 * 2, then x and z are clamped.
+            // Button 1 pans level against the drag: (-x, 0, -y) * moveSpeed 2 * 0.02, then x and z are clamped.
             CCameraProxy.SetDragData(1, -2, 1, 0, 1);
-            Near(new Vector3(-0.08f, 3, 0.16f), target.position, 0.001f);
+            Near(new Vector3(-0.04f, 3, 0.08f), target.position, 0.001f);
             CCameraProxy.SetDragData(-100, 0, 1, 0, 1);
             CCameraProxy.SetSwipeData(0, 100);
             Near(new Vector3(1, 3, -1), target.position, 0.001f);

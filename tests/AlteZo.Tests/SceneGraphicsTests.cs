@@ -274,6 +274,18 @@ namespace AlteZo.Tests
             cam.Render();
             Assert.Single(b);
             Assert.Same(kept, b[0].source);
+            // Turning static off, or disabling the component, releases the kept frame.
+            fx.isStatic = false;
+            cam.Render();
+            Assert.False(kept.IsCreated());
+            fx.isStatic = true;
+            b.Clear();
+            cam.Render();
+            kept = b[2].dest;
+            fx.enabled = false;
+            fx.enabled = true;
+            fx.isStatic = false;
+            Assert.False(kept.IsCreated());
 
             // Fading drops alpha 0.08 a frame and turns the effect off at 0; the camera then renders without it.
             fx.alpha = 1f;
@@ -332,6 +344,10 @@ namespace AlteZo.Tests
             curve.Reset();
             Assert.Equal(new Vector3(1, 0, 0), go.transform.position);
             Assert.Equal(0, trail.positionCount);
+            // Playing again starts the curves over.
+            curve.Play();
+            Frames(25);
+            AssertNear(new Vector3(3.5f, 0, 5), go.transform.position);
         }
 
         [Fact]

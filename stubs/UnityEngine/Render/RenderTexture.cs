@@ -12,6 +12,7 @@ namespace UnityEngine
         public RenderTextureFormat format;
         /// <summary>Whether the texture is checked out by GetTemporary and not yet released.</summary>
         internal bool inUse;
+        bool m_Released;
 
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.Default)
         {
@@ -33,6 +34,10 @@ namespace UnityEngine
             rt.inUse = true;
             return rt;
         }
+
+        /// <summary>Frees the texture's memory; IsCreated is false from then on.</summary>
+        public void Release() => m_Released = true;
+        public bool IsCreated() => !m_Released;
 
         public static void ReleaseTemporary(RenderTexture temp)
         {
