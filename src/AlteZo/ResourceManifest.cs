@@ -176,7 +176,7 @@ namespace AlteZo
             for (int i = 0; i < size; i++)
             {
                 var abName_depends = lines[i + startn].Split(':');
-                var depends = abName_depends[1].Split('*');
+                var depends = abName_depends[1] == "" ? Const.string0 : abName_depends[1].Split('*');
                 for (int j = 0; j < depends.Length; j++)
                 {
                     depends[j] = metas[int.Parse(depends[j])].name;

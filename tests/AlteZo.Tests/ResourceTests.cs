@@ -127,9 +127,10 @@ namespace AlteZo.Tests
         public void ManifestUpkeepRepairsTrimsListsAndOrders()
         {
             // a depend that the slot cannot index (b.ab is also an asset's name) is left out of the saved text
-            var text = "ABFILES|1|1|0\ncommon\n3\na.ab|aa|1|0|0|0|assets/common/a/b.ab\nb.ab|bb|1|0|0|0|x\nc.ab|cc|1|0|0|0|y\n1\n0:1*2\n0\n";
+            var text = "ABFILES|1|1|0\ncommon\n3\na.ab|aa|1|0|0|0|assets/common/a/b.ab\nb.ab|bb|1|0|0|0|x\nc.ab|cc|1|0|0|0|y\n2\n0:1*2\n2:1\n0\n";
             var saved = ResourceManifest.ParseString(ResourceManifest.ParseString(text).ToString());
             Assert.Equal(new[] { "c.ab" }, saved.GetSlotByLang("common").GetDepend("a.ab"));
+            Assert.Empty(saved.GetSlotByLang("common").GetDepend("c.ab"));
 
             using var fx = new ResourceFixture(Content("fr/hello.txt", "bonjour", "common/zz.ab/c.txt", "c"));
             var rm = Started(fx);
