@@ -131,13 +131,13 @@ namespace AlteZo
     public static class Logger
     {
         /// <summary>
-        /// Despite its name, true means logging is on; it is copied once from AppConst.LogEnable
+        /// True means logging is on; it is copied once from AppConst.LogEnable
         /// and never updated.
         /// </summary>
-        private static bool s_IsReleaseEnv = false;
+        private static bool s_IsLogEnabled = false;
         static Logger()
         {
-            s_IsReleaseEnv = AppConst.LogEnable;
+            s_IsLogEnabled = AppConst.LogEnable;
             // Registered once by the static constructor, so only after the first Logger use; the
             // handler can run on any thread and also writes exception stack traces.
             Application.logMessageReceivedThreaded += delegate (string logStr, string stackTrace, LogType logType) {
@@ -157,7 +157,7 @@ namespace AlteZo
 
         public static void Log(string msg, params object[] args)
         {
-            if (!s_IsReleaseEnv)
+            if (!s_IsLogEnabled)
                 return;
 
             msg = WrapLog(msg);
@@ -171,7 +171,7 @@ namespace AlteZo
 
         public static void LogFormat(string msg, params object[] args)
         {
-            if (!s_IsReleaseEnv)
+            if (!s_IsLogEnabled)
                 return;
 
             msg = WrapLog(msg);
@@ -186,7 +186,7 @@ namespace AlteZo
         /// </summary>
         public static void ColorLog(string color, string msg, params object[] args)
         {
-            if (!s_IsReleaseEnv)
+            if (!s_IsLogEnabled)
                 return;
 
             // The colour tag is added before formatting, so args still fill msg's placeholders:
@@ -200,7 +200,7 @@ namespace AlteZo
 
         public static void Info(string msg, params object[] args)
         {
-            if (!s_IsReleaseEnv)
+            if (!s_IsLogEnabled)
                 return;
 
             msg = WrapLog(msg);
@@ -212,7 +212,7 @@ namespace AlteZo
 
         public static void LogWarning(string msg, params object[] args)
         {
-            if (!s_IsReleaseEnv)
+            if (!s_IsLogEnabled)
                 return;
 
             msg = WrapLog(msg);
@@ -224,7 +224,7 @@ namespace AlteZo
 
         public static void LogWarningFormat(string msg, params object[] args)
         {
-            if (!s_IsReleaseEnv)
+            if (!s_IsLogEnabled)
                 return;
 
             // Always formatted, so braces in msg must be valid format items even with no args.
@@ -233,7 +233,7 @@ namespace AlteZo
 
         public static void LogError(string msg, params object[] args)
         {
-            if (!s_IsReleaseEnv)
+            if (!s_IsLogEnabled)
                 return;
 
             msg = WrapLog(msg);
@@ -245,7 +245,7 @@ namespace AlteZo
 
         public static void LogErrorFormat(string msg, params object[] args)
         {
-            if (!s_IsReleaseEnv)
+            if (!s_IsLogEnabled)
                 return;
 
             UnityEngine.Debug.LogErrorFormat(msg, args);
@@ -264,7 +264,7 @@ namespace AlteZo
 
         public static void LogException(Exception exception)
         {
-            if (!s_IsReleaseEnv)
+            if (!s_IsLogEnabled)
                 return;
 
             UnityEngine.Debug.LogException(exception);
