@@ -76,10 +76,10 @@ namespace AlteZo
             Logger.Info("Restart with option: " + m_RestartOption.ToString());
             GL.Clear (true, true, Color.black);
             Release();
-            CoroutineManager.Instance.StartCoroutineRequestInternal(TestWaitRestart(), false);
+            CoroutineManager.Instance.StartCoroutineRequestInternal(WaitAndRestart(), false);
         }
 
-        private System.Collections.IEnumerator TestWaitRestart()
+        private System.Collections.IEnumerator WaitAndRestart()
         {
             yield return new WaitForSeconds (c_SplashDuration);
             bReleased = false;
