@@ -36,11 +36,11 @@ namespace AlteZo
 
         public static int UintMoveRight(int x, int y)
         {
-            int moveOne = Int32.MaxValue;
+            int clearSignBitMask = Int32.MaxValue;
             for (int i = 0; i < y; i++)
             {
                 x >>= 1;
-                x &= moveOne;
+                x &= clearSignBitMask;
             }
             return x;
         }
@@ -65,23 +65,23 @@ namespace AlteZo
         /// <returns></returns>
         public static int calcCRC(byte[] bytes, int offset, int size, int crc)
         {
-            int v6;
+            int result;
             int i;
 
-            v6 = crc;
+            result = crc;
             for (i = offset; i < offset + size; ++i)
             {
                 if ((i & 1) == 0)
                 {
-                    v6 ^= (v6 << 7) ^ (bytes[i] & 0xff) ^ UintMoveRight(v6, 3);
+                    result ^= (result << 7) ^ (bytes[i] & 0xff) ^ UintMoveRight(result, 3);
                 }
                 else
                 {
-                    v6 ^= ~((v6 << 11) ^ (bytes[i] & 0xff) ^ UintMoveRight(v6, 5));
+                    result ^= ~((result << 11) ^ (bytes[i] & 0xff) ^ UintMoveRight(result, 5));
                 }
             }
 
-            return v6;
+            return result;
         }
 
         public static string GetMD5(string s)
@@ -101,9 +101,7 @@ namespace AlteZo
         {
             using (MD5 md5 = new MD5CryptoServiceProvider())
             {
-                string md5String = BitConverter.ToString(md5.ComputeHash(bytes), 4, 8).Replace("-", "").ToLower();
-
-                return md5String;
+                return BitConverter.ToString(md5.ComputeHash(bytes), 4, 8).Replace("-", "").ToLower();
             }
         }
         public static string GetMD5_16Bits(string s)
