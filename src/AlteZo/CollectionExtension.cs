@@ -45,14 +45,14 @@ namespace AlteZo
         /// </summary>
         public static void Add<K,V>(this Dictionary<K,List<V>> dict, K k, V v)
         {
-            List<V> l = null;
+            List<V> list = null;
             // The first value for a key creates its list: Add(k, 1) then Add(k, 2) leaves [1, 2].
-            if (!dict.TryGetValue(k, out l))
+            if (!dict.TryGetValue(k, out list))
             {
-                l = new List<V>();
-                dict.Add(k, l);
+                list = new List<V>();
+                dict.Add(k, list);
             }
-            l.Add(v);
+            list.Add(v);
         }
 
         /// <summary>
