@@ -436,12 +436,12 @@ namespace AlteZo
         //获取虚拟键盘高度
         public static int GetKeyboardHeight()
         {
-            using(AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using(AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
-                using AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-                using AndroidJavaObject unityActivity = currentActivity.Get<AndroidJavaObject>("mUnityPlayer");
-                using AndroidJavaObject unityView = unityActivity.Call<AndroidJavaObject>("getView");
-                using AndroidJavaObject unityActivityView = unityActivity.Get<AndroidJavaObject>("b");
+                using AndroidJavaObject currentActivity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
+                using AndroidJavaObject unityPlayer = currentActivity.Get<AndroidJavaObject>("mUnityPlayer");
+                using AndroidJavaObject unityView = unityPlayer.Call<AndroidJavaObject>("getView");
+                using AndroidJavaObject unityActivityView = unityPlayer.Get<AndroidJavaObject>("b");
 				
                 if(unityView == null || unityActivityView == null)
                 {
