@@ -22,9 +22,9 @@ Utils.EndObjectRegister(typeof(Cinemachine.CinemachineBrain.BrainUpdateMethod), 
 
 // 3 counts the two names plus __CastFrom, and must change along with that list.
 Utils.BeginClassRegister(typeof(Cinemachine.CinemachineBrain.BrainUpdateMethod), L, null, 3, 0, 0);
-Utils.RegisterObject(L, translator, -4, "FixedUpdate", Cinemachine.CinemachineBrain.BrainUpdateMethod.FixedUpdate);
-Utils.RegisterObject(L, translator, -4, "LateUpdate", Cinemachine.CinemachineBrain.BrainUpdateMethod.LateUpdate);
-Utils.RegisterFunc(L, -4, "__CastFrom", __CastFrom);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "FixedUpdate", Cinemachine.CinemachineBrain.BrainUpdateMethod.FixedUpdate);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "LateUpdate", Cinemachine.CinemachineBrain.BrainUpdateMethod.LateUpdate);
+Utils.RegisterFunc(L, Utils.CLS_IDX, "__CastFrom", __CastFrom);
 			
 			Utils.EndClassRegister(typeof(Cinemachine.CinemachineBrain.BrainUpdateMethod), L, translator);
         }

@@ -26,11 +26,11 @@ Utils.EndObjectRegister(typeof(Cinemachine.CinemachineBrain.UpdateMethod), L, tr
 // 5 is the number of entries registered below: four names plus __CastFrom. Keep it matched when a
 // name is added or removed.
 Utils.BeginClassRegister(typeof(Cinemachine.CinemachineBrain.UpdateMethod), L, null, 5, 0, 0);
-Utils.RegisterObject(L, translator, -4, "FixedUpdate", Cinemachine.CinemachineBrain.UpdateMethod.FixedUpdate);
-Utils.RegisterObject(L, translator, -4, "LateUpdate", Cinemachine.CinemachineBrain.UpdateMethod.LateUpdate);
-Utils.RegisterObject(L, translator, -4, "SmartUpdate", Cinemachine.CinemachineBrain.UpdateMethod.SmartUpdate);
-Utils.RegisterObject(L, translator, -4, "ManualUpdate", Cinemachine.CinemachineBrain.UpdateMethod.ManualUpdate);
-Utils.RegisterFunc(L, -4, "__CastFrom", __CastFrom);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "FixedUpdate", Cinemachine.CinemachineBrain.UpdateMethod.FixedUpdate);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "LateUpdate", Cinemachine.CinemachineBrain.UpdateMethod.LateUpdate);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "SmartUpdate", Cinemachine.CinemachineBrain.UpdateMethod.SmartUpdate);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "ManualUpdate", Cinemachine.CinemachineBrain.UpdateMethod.ManualUpdate);
+Utils.RegisterFunc(L, Utils.CLS_IDX, "__CastFrom", __CastFrom);
 			
 			Utils.EndClassRegister(typeof(Cinemachine.CinemachineBrain.UpdateMethod), L, translator);
         }

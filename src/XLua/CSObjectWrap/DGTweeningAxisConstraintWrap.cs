@@ -22,12 +22,12 @@ Utils.EndObjectRegister(typeof(DG.Tweening.AxisConstraint), L, translator, null,
 
 // 6 is the five names plus __CastFrom. Keep it matched to the registrations below.
 Utils.BeginClassRegister(typeof(DG.Tweening.AxisConstraint), L, null, 6, 0, 0);
-Utils.RegisterObject(L, translator, -4, "None", DG.Tweening.AxisConstraint.None);
-Utils.RegisterObject(L, translator, -4, "X", DG.Tweening.AxisConstraint.X);
-Utils.RegisterObject(L, translator, -4, "Y", DG.Tweening.AxisConstraint.Y);
-Utils.RegisterObject(L, translator, -4, "Z", DG.Tweening.AxisConstraint.Z);
-Utils.RegisterObject(L, translator, -4, "W", DG.Tweening.AxisConstraint.W);
-Utils.RegisterFunc(L, -4, "__CastFrom", __CastFrom);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "None", DG.Tweening.AxisConstraint.None);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "X", DG.Tweening.AxisConstraint.X);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "Y", DG.Tweening.AxisConstraint.Y);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "Z", DG.Tweening.AxisConstraint.Z);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "W", DG.Tweening.AxisConstraint.W);
+Utils.RegisterFunc(L, Utils.CLS_IDX, "__CastFrom", __CastFrom);
 			
 			Utils.EndClassRegister(typeof(DG.Tweening.AxisConstraint), L, translator);
         }

@@ -23,8 +23,8 @@ Utils.EndObjectRegister(typeof(UISelectObjectPath.LoadToType), L, translator, nu
 
 // 2 is one name plus __CastFrom.
 Utils.BeginClassRegister(typeof(UISelectObjectPath.LoadToType), L, null, 2, 0, 0);
-Utils.RegisterObject(L, translator, -4, "self", UISelectObjectPath.LoadToType.self);
-Utils.RegisterFunc(L, -4, "__CastFrom", __CastFrom);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "self", UISelectObjectPath.LoadToType.self);
+Utils.RegisterFunc(L, Utils.CLS_IDX, "__CastFrom", __CastFrom);
 			
 			Utils.EndClassRegister(typeof(UISelectObjectPath.LoadToType), L, translator);
         }

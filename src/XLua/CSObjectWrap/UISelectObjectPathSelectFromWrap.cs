@@ -23,9 +23,9 @@ Utils.EndObjectRegister(typeof(UISelectObjectPath.SelectFrom), L, translator, nu
 
 // 3 equals the two names plus __CastFrom. Keep it in step with the registrations.
 Utils.BeginClassRegister(typeof(UISelectObjectPath.SelectFrom), L, null, 3, 0, 0);
-Utils.RegisterObject(L, translator, -4, "selectFromAsset", UISelectObjectPath.SelectFrom.selectFromAsset);
-Utils.RegisterObject(L, translator, -4, "selectFromAB", UISelectObjectPath.SelectFrom.selectFromAB);
-Utils.RegisterFunc(L, -4, "__CastFrom", __CastFrom);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "selectFromAsset", UISelectObjectPath.SelectFrom.selectFromAsset);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "selectFromAB", UISelectObjectPath.SelectFrom.selectFromAB);
+Utils.RegisterFunc(L, Utils.CLS_IDX, "__CastFrom", __CastFrom);
 			
 			Utils.EndClassRegister(typeof(UISelectObjectPath.SelectFrom), L, translator);
         }

@@ -22,9 +22,9 @@ Utils.EndObjectRegister(typeof(UISelectObjectPath.SelectType), L, translator, nu
 
 // 3 is the two names plus __CastFrom. Adjust it when entries change.
 Utils.BeginClassRegister(typeof(UISelectObjectPath.SelectType), L, null, 3, 0, 0);
-Utils.RegisterObject(L, translator, -4, "selectByPath", UISelectObjectPath.SelectType.selectByPath);
-Utils.RegisterObject(L, translator, -4, "selectByObject", UISelectObjectPath.SelectType.selectByObject);
-Utils.RegisterFunc(L, -4, "__CastFrom", __CastFrom);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "selectByPath", UISelectObjectPath.SelectType.selectByPath);
+Utils.RegisterObject(L, translator, Utils.CLS_IDX, "selectByObject", UISelectObjectPath.SelectType.selectByObject);
+Utils.RegisterFunc(L, Utils.CLS_IDX, "__CastFrom", __CastFrom);
 			
 			Utils.EndClassRegister(typeof(UISelectObjectPath.SelectType), L, translator);
         }
