@@ -40,62 +40,62 @@ namespace XLua.CSObjectWrap
             {
                 ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
                 UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
-                int num = XLua.LuaDLL.Lua.lua_gettop(L);
-                if ((num == 2) && translator.Assignable<object>(L, 2))
+                int paramCount = XLua.LuaDLL.Lua.lua_gettop(L);
+                if ((paramCount == 2) && translator.Assignable<object>(L, 2))
                 {
                     object message = translator.GetObject(L, 2, typeof(object));
                     iLogger.Log(message);
                     return 0;
                 }
-                if (((num == 3) && translator.Assignable<UnityEngine.LogType>(L, 2)) && translator.Assignable<object>(L, 3))
+                if (((paramCount == 3) && translator.Assignable<UnityEngine.LogType>(L, 2)) && translator.Assignable<object>(L, 3))
                 {
                     UnityEngine.LogType logType;
                     translator.Get<UnityEngine.LogType>(L, 2, out logType);
-                    object obj3 = translator.GetObject(L, 3, typeof(object));
-                    iLogger.Log(logType, obj3);
+                    object message = translator.GetObject(L, 3, typeof(object));
+                    iLogger.Log(logType, message);
                     return 0;
                 }
-                if (((num == 3) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3))
+                if (((paramCount == 3) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3))
                 {
-                    string str = XLua.LuaDLL.Lua.lua_tostring(L, 2);
-                    object obj4 = translator.GetObject(L, 3, typeof(object));
-                    iLogger.Log(str, obj4);
+                    string tag = XLua.LuaDLL.Lua.lua_tostring(L, 2);
+                    object message = translator.GetObject(L, 3, typeof(object));
+                    iLogger.Log(tag, message);
                     return 0;
                 }
-                if ((((num == 4) && translator.Assignable<UnityEngine.LogType>(L, 2)) && translator.Assignable<object>(L, 3)) && translator.Assignable<UnityEngine.Object>(L, 4))
+                if ((((paramCount == 4) && translator.Assignable<UnityEngine.LogType>(L, 2)) && translator.Assignable<object>(L, 3)) && translator.Assignable<UnityEngine.Object>(L, 4))
                 {
-                    UnityEngine.LogType type;
-                    translator.Get<UnityEngine.LogType>(L, 2, out type);
-                    object obj5 = translator.GetObject(L, 3, typeof(object));
-                    UnityEngine.Object obj6 = (UnityEngine.Object) translator.GetObject(L, 4, typeof(UnityEngine.Object));
-                    iLogger.Log(type, obj5, obj6);
+                    UnityEngine.LogType logType;
+                    translator.Get<UnityEngine.LogType>(L, 2, out logType);
+                    object message = translator.GetObject(L, 3, typeof(object));
+                    UnityEngine.Object context = (UnityEngine.Object) translator.GetObject(L, 4, typeof(UnityEngine.Object));
+                    iLogger.Log(logType, message, context);
                     return 0;
                 }
-                if (((num == 4) && translator.Assignable<UnityEngine.LogType>(L, 2)) && ((XLua.LuaDLL.Lua.lua_isnil(L, 3) || (XLua.LuaDLL.Lua.lua_type(L, 3) == LuaTypes.LUA_TSTRING)) && translator.Assignable<object>(L, 4)))
+                if (((paramCount == 4) && translator.Assignable<UnityEngine.LogType>(L, 2)) && ((XLua.LuaDLL.Lua.lua_isnil(L, 3) || (XLua.LuaDLL.Lua.lua_type(L, 3) == LuaTypes.LUA_TSTRING)) && translator.Assignable<object>(L, 4)))
                 {
                     UnityEngine.LogType logType = UnityEngine.LogType.Log;
                     translator.Get<UnityEngine.LogType>(L, 2, out logType);
-                    string str3 = XLua.LuaDLL.Lua.lua_tostring(L, 3);
-                    object obj8 = translator.GetObject(L, 4, typeof(object));
-                    iLogger.Log(logType, str3, obj8);
+                    string tag = XLua.LuaDLL.Lua.lua_tostring(L, 3);
+                    object message = translator.GetObject(L, 4, typeof(object));
+                    iLogger.Log(logType, tag, message);
                     return 0;
                 }
-                if ((((num == 4) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3)) && translator.Assignable<UnityEngine.Object>(L, 4))
+                if ((((paramCount == 4) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3)) && translator.Assignable<UnityEngine.Object>(L, 4))
                 {
-                    string str4 = XLua.LuaDLL.Lua.lua_tostring(L, 2);
-                    object obj9 = translator.GetObject(L, 3, typeof(object));
-                    UnityEngine.Object obj10 = (UnityEngine.Object) translator.GetObject(L, 4, typeof(UnityEngine.Object));
-                    iLogger.Log(str4, obj9, obj10);
+                    string tag = XLua.LuaDLL.Lua.lua_tostring(L, 2);
+                    object message = translator.GetObject(L, 3, typeof(object));
+                    UnityEngine.Object context = (UnityEngine.Object) translator.GetObject(L, 4, typeof(UnityEngine.Object));
+                    iLogger.Log(tag, message, context);
                     return 0;
                 }
-                if (((((num == 5) && translator.Assignable<UnityEngine.LogType>(L, 2)) && (XLua.LuaDLL.Lua.lua_isnil(L, 3) || (XLua.LuaDLL.Lua.lua_type(L, 3) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 4)) && translator.Assignable<UnityEngine.Object>(L, 5))
+                if (((((paramCount == 5) && translator.Assignable<UnityEngine.LogType>(L, 2)) && (XLua.LuaDLL.Lua.lua_isnil(L, 3) || (XLua.LuaDLL.Lua.lua_type(L, 3) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 4)) && translator.Assignable<UnityEngine.Object>(L, 5))
                 {
-                    UnityEngine.LogType type3;
-                    translator.Get<UnityEngine.LogType>(L, 2, out type3);
-                    string str5 = XLua.LuaDLL.Lua.lua_tostring(L, 3);
-                    object obj11 = translator.GetObject(L, 4, typeof(object));
-                    UnityEngine.Object obj12 = (UnityEngine.Object) translator.GetObject(L, 5, typeof(UnityEngine.Object));
-                    iLogger.Log(type3, str5, obj11, obj12);
+                    UnityEngine.LogType logType;
+                    translator.Get<UnityEngine.LogType>(L, 2, out logType);
+                    string tag = XLua.LuaDLL.Lua.lua_tostring(L, 3);
+                    object message = translator.GetObject(L, 4, typeof(object));
+                    UnityEngine.Object context = (UnityEngine.Object) translator.GetObject(L, 5, typeof(UnityEngine.Object));
+                    iLogger.Log(logType, tag, message, context);
                     return 0;
                 }
             }
@@ -115,8 +115,8 @@ namespace XLua.CSObjectWrap
                 UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
                 UnityEngine.LogType logType;
                 translator.Get<UnityEngine.LogType>(L, 2, out logType);
-                bool flag = iLogger.IsLogTypeAllowed(logType);
-                XLua.LuaDLL.Lua.lua_pushboolean(L, flag);
+                bool allowed = iLogger.IsLogTypeAllowed(logType);
+                XLua.LuaDLL.Lua.lua_pushboolean(L, allowed);
                 return 1;
             }
             catch (Exception exception)
@@ -132,20 +132,20 @@ namespace XLua.CSObjectWrap
             {
                 ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
                 UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
-                int num = XLua.LuaDLL.Lua.lua_gettop(L);
-                if (((num == 3) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3))
+                int paramCount = XLua.LuaDLL.Lua.lua_gettop(L);
+                if (((paramCount == 3) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3))
                 {
-                    string str = XLua.LuaDLL.Lua.lua_tostring(L, 2);
-                    object context = translator.GetObject(L, 3, typeof(object));
-                    iLogger.LogError(str, context);
+                    string tag = XLua.LuaDLL.Lua.lua_tostring(L, 2);
+                    object message = translator.GetObject(L, 3, typeof(object));
+                    iLogger.LogError(tag, message);
                     return 0;
                 }
-                if ((((num == 4) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3)) && translator.Assignable<UnityEngine.Object>(L, 4))
+                if ((((paramCount == 4) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3)) && translator.Assignable<UnityEngine.Object>(L, 4))
                 {
-                    string str2 = XLua.LuaDLL.Lua.lua_tostring(L, 2);
-                    object obj2 = translator.GetObject(L, 3, typeof(object));
-                    UnityEngine.Object obj3 = (UnityEngine.Object) translator.GetObject(L, 4, typeof(UnityEngine.Object));
-                    iLogger.LogError(str2, obj2, obj3);
+                    string tag = XLua.LuaDLL.Lua.lua_tostring(L, 2);
+                    object message = translator.GetObject(L, 3, typeof(object));
+                    UnityEngine.Object context = (UnityEngine.Object) translator.GetObject(L, 4, typeof(UnityEngine.Object));
+                    iLogger.LogError(tag, message, context);
                     return 0;
                 }
             }
@@ -167,9 +167,9 @@ namespace XLua.CSObjectWrap
                 iLogger.LogException(exception);
                 return 0;
             }
-            catch (Exception exception2)
+            catch (Exception e)
             {
-                return XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + exception2);
+                return XLua.LuaDLL.Lua.luaL_error(L, "c# exception:" + e);
             }
         }
 
@@ -200,20 +200,20 @@ namespace XLua.CSObjectWrap
             {
                 ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
                 UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
-                int num = XLua.LuaDLL.Lua.lua_gettop(L);
-                if (((num == 3) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3))
+                int paramCount = XLua.LuaDLL.Lua.lua_gettop(L);
+                if (((paramCount == 3) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3))
                 {
-                    string str = XLua.LuaDLL.Lua.lua_tostring(L, 2);
-                    object context = translator.GetObject(L, 3, typeof(object));
-                    iLogger.LogWarning(str, context);
+                    string tag = XLua.LuaDLL.Lua.lua_tostring(L, 2);
+                    object message = translator.GetObject(L, 3, typeof(object));
+                    iLogger.LogWarning(tag, message);
                     return 0;
                 }
-                if ((((num == 4) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3)) && translator.Assignable<UnityEngine.Object>(L, 4))
+                if ((((paramCount == 4) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || (XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))) && translator.Assignable<object>(L, 3)) && translator.Assignable<UnityEngine.Object>(L, 4))
                 {
-                    string str2 = XLua.LuaDLL.Lua.lua_tostring(L, 2);
-                    object obj2 = translator.GetObject(L, 3, typeof(object));
-                    UnityEngine.Object obj3 = (UnityEngine.Object) translator.GetObject(L, 4, typeof(UnityEngine.Object));
-                    iLogger.LogWarning(str2, obj2, obj3);
+                    string tag = XLua.LuaDLL.Lua.lua_tostring(L, 2);
+                    object message = translator.GetObject(L, 3, typeof(object));
+                    UnityEngine.Object context = (UnityEngine.Object) translator.GetObject(L, 4, typeof(UnityEngine.Object));
+                    iLogger.LogWarning(tag, message, context);
                     return 0;
                 }
             }
@@ -231,9 +231,9 @@ namespace XLua.CSObjectWrap
             {
                 ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
                 UnityEngine.ILogger iLogger = (UnityEngine.ILogger) translator.FastGetCSObj(L, 1);
-                UnityEngine.LogType type;
-                translator.Get<UnityEngine.LogType>(L, 2, out type);
-                iLogger.filterLogType = type;
+                UnityEngine.LogType logType;
+                translator.Get<UnityEngine.LogType>(L, 2, out logType);
+                iLogger.filterLogType = logType;
             }
             catch (Exception exception)
             {
