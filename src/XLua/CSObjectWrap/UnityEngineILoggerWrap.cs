@@ -10,20 +10,20 @@ namespace XLua.CSObjectWrap
             ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
             Type type = typeof(UnityEngine.ILogger);
             Utils.BeginObjectRegister(type, L, translator, 0, 6, 3, 3);
-            Utils.RegisterFunc(L, Utils.METHOD_IDX, "IsLogTypeAllowed", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._m_IsLogTypeAllowed));
-            Utils.RegisterFunc(L, Utils.METHOD_IDX, "Log", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._m_Log));
-            Utils.RegisterFunc(L, Utils.METHOD_IDX, "LogWarning", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._m_LogWarning));
-            Utils.RegisterFunc(L, Utils.METHOD_IDX, "LogError", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._m_LogError));
-            Utils.RegisterFunc(L, Utils.METHOD_IDX, "LogFormat", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._m_LogFormat));
-            Utils.RegisterFunc(L, Utils.METHOD_IDX, "LogException", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._m_LogException));
-            Utils.RegisterFunc(L, Utils.GETTER_IDX, "logHandler", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._g_get_logHandler));
-            Utils.RegisterFunc(L, Utils.GETTER_IDX, "logEnabled", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._g_get_logEnabled));
-            Utils.RegisterFunc(L, Utils.GETTER_IDX, "filterLogType", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._g_get_filterLogType));
-            Utils.RegisterFunc(L, Utils.SETTER_IDX, "logHandler", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._s_set_logHandler));
-            Utils.RegisterFunc(L, Utils.SETTER_IDX, "logEnabled", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._s_set_logEnabled));
-            Utils.RegisterFunc(L, Utils.SETTER_IDX, "filterLogType", new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap._s_set_filterLogType));
+            Utils.RegisterFunc(L, Utils.METHOD_IDX, "IsLogTypeAllowed", _m_IsLogTypeAllowed);
+            Utils.RegisterFunc(L, Utils.METHOD_IDX, "Log", _m_Log);
+            Utils.RegisterFunc(L, Utils.METHOD_IDX, "LogWarning", _m_LogWarning);
+            Utils.RegisterFunc(L, Utils.METHOD_IDX, "LogError", _m_LogError);
+            Utils.RegisterFunc(L, Utils.METHOD_IDX, "LogFormat", _m_LogFormat);
+            Utils.RegisterFunc(L, Utils.METHOD_IDX, "LogException", _m_LogException);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "logHandler", _g_get_logHandler);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "logEnabled", _g_get_logEnabled);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "filterLogType", _g_get_filterLogType);
+            Utils.RegisterFunc(L, Utils.SETTER_IDX, "logHandler", _s_set_logHandler);
+            Utils.RegisterFunc(L, Utils.SETTER_IDX, "logEnabled", _s_set_logEnabled);
+            Utils.RegisterFunc(L, Utils.SETTER_IDX, "filterLogType", _s_set_filterLogType);
             Utils.EndObjectRegister(type, L, translator, null, null, null, null, null);
-            Utils.BeginClassRegister(type, L, new XLua.LuaDLL.lua_CSFunction(UnityEngineILoggerWrap.__CreateInstance), 1, 0, 0);
+            Utils.BeginClassRegister(type, L, __CreateInstance, 1, 0, 0);
             Utils.EndClassRegister(type, L, translator);
         }
 
