@@ -67,11 +67,11 @@ namespace AlteZo
             m_Env.Global.Get<Action>("GameMain_LateUpdate")?.Invoke();
         }
 
-        public void ClearNullStart(int num)
+        public void ClearNullStart(int batchSize)
         {
             if (m_Env != null)
             {
-                m_Env.ClearNullStart(num);
+                m_Env.ClearNullStart(batchSize);
             }
         }
 
@@ -148,10 +148,10 @@ namespace AlteZo
             try
             {
                 string filename = Lua.lua_tostring(L, 1);
-                LuaStringView u8path = Singleton<ResourceManager>.Instance.LoadLuaStringFromFile(L, filename);
-                if (!u8path.IsNull())
+                LuaStringView luaString = Singleton<ResourceManager>.Instance.LoadLuaStringFromFile(L, filename);
+                if (!luaString.IsNull())
                 {
-                    Lua.lua_pushtstr(L, u8path.pointer);
+                    Lua.lua_pushtstr(L, luaString.pointer);
                     return 1;
                 }
                 else
