@@ -13,10 +13,10 @@ namespace AlteZo
 
         public static readonly UnmanagedDataView NullValue = new UnmanagedDataView(IntPtr.Zero, 0);
 
-        public UnmanagedDataView(IntPtr d, int l)
+        public UnmanagedDataView(IntPtr data, int size)
         {
-            pointer = d;
-            length = l;
+            pointer = data;
+            length = size;
         }
 
         public bool IsNull()
@@ -38,9 +38,9 @@ namespace AlteZo
 
         public static readonly LuaStringView NullValue = new LuaStringView(IntPtr.Zero);
 
-        public LuaStringView(IntPtr d)
+        public LuaStringView(IntPtr data)
         {
-            pointer = d;
+            pointer = data;
         }
 
         public bool IsNull()
