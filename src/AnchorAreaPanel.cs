@@ -53,16 +53,16 @@ public class AnchorAreaPanel : MonoBehaviour
 
     void ApplyAnchorArea(int uiBangWidth = -1)
     {
-        var rt2 = GeAnchorInfo(uiBangWidth);
+        var anchorInfo = GetAnchorInfo(uiBangWidth);
         // An all-zero result means no anchors were fetched, and the current anchors are kept.
-        if(rt2 != Vector4.zero)
+        if(anchorInfo != Vector4.zero)
         {
-            m_Target.anchorMin = new Vector2(rt2.x, rt2.y);
-            m_Target.anchorMax = new Vector2(rt2.z, rt2.w);
+            m_Target.anchorMin = new Vector2(anchorInfo.x, anchorInfo.y);
+            m_Target.anchorMax = new Vector2(anchorInfo.z, anchorInfo.w);
         }
     }
 
-    Vector4 GeAnchorInfo(int uiBangWidth)
+    Vector4 GetAnchorInfo(int uiBangWidth)
     {
         // The Lua function is looked up only once the engine singleton exists. Until then anchors
         // stay unchanged.

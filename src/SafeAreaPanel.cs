@@ -97,7 +97,7 @@ public class SafeAreaPanel : MonoBehaviour
             m_Target.anchorMax = new Vector2(anchorInfo.z, anchorInfo.w);
         }
 
-        if (IsEnabledDeubgLog())
+        if (IsDebugLogEnabled())
             AlteZo.Logger.Log("[UIResolution]New safe area applied to ", GetComponentInParent<UIView>().name, " anchorMin.x=", anchorInfo.x, " anchorMin.y=", anchorInfo.y, " anchorMax.x=", anchorInfo.z, " anchorMax.y=", anchorInfo.w);
     }
 
@@ -117,7 +117,7 @@ public class SafeAreaPanel : MonoBehaviour
         return Vector4.zero;
     }
 
-    private bool IsEnabledDeubgLog()
+    private bool IsDebugLogEnabled()
     {
         #if UNITY_EDITOR || WINDOWS_ONLY
         return true;

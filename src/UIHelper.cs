@@ -113,10 +113,10 @@ public static class UIHelper
         return SystemInfo.deviceModel;
     }
 
-    public static void InvokeBangWidthChangeListeners(int uiBangWith)
+    public static void InvokeBangWidthChangeListeners(int uiBangWidth)
     {
-        AnchorAreaPanel.onBangWidthChange.Invoke(uiBangWith);
-        SafeAreaPanel.onBangWidthChange.Invoke(uiBangWith);
+        AnchorAreaPanel.onBangWidthChange.Invoke(uiBangWidth);
+        SafeAreaPanel.onBangWidthChange.Invoke(uiBangWidth);
     }
 
     public static void SetRectTransformToFillFullScreen(RectTransform rt)
