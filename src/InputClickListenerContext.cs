@@ -28,13 +28,13 @@ public class InputClickListenerContext : InputEventListenerContext
     }
     protected override void AddListener(bool first = false)
     {
-        var but = m_OwnerGO.GetComponent<Button>();
-        if (but != null)
+        var button = m_OwnerGO.GetComponent<Button>();
+        if (button != null)
         {
-            but.onClick.RemoveAllListeners();
-            but.onClick.AddListener(() =>
+            button.onClick.RemoveAllListeners();
+            button.onClick.AddListener(() =>
             {
-                _callLuaMethod(m_luaTable, method_name, but);
+                _callLuaMethod(m_luaTable, method_name, button);
             });
         }
     }
@@ -77,11 +77,11 @@ public class InputClickListenerContext : InputEventListenerContext
         float signY = 0.5f - rect.pivot.y;
 
         // 缩放对象
-        Vector3 orginalScale = m_gameobject.transform.localScale;
-        m_gameobject.transform.localScale = new Vector3(toNewScale * orginalScale.x, toNewScale * orginalScale.y, orginalScale.z);
+        Vector3 originalScale = m_gameobject.transform.localScale;
+        m_gameobject.transform.localScale = new Vector3(toNewScale * originalScale.x, toNewScale * originalScale.y, originalScale.z);
         // 重置对象坐标
-        var orginalPos = m_gameobject.transform.localPosition;
-        m_gameobject.transform.localPosition = new Vector3(orginalPos.x + signX * changeX, orginalPos.y + signY * changeY, orginalPos.z);
+        var originalPos = m_gameobject.transform.localPosition;
+        m_gameobject.transform.localPosition = new Vector3(originalPos.x + signX * changeX, originalPos.y + signY * changeY, originalPos.z);
     }
 
     void ScaleBack(float fromScale)
@@ -101,8 +101,8 @@ public class InputClickListenerContext : InputEventListenerContext
         float signY = 0.5f - rect.pivot.y;
 
         // 缩放对象
-        Vector3 orginalScale = m_gameobject.transform.localScale;
-        m_gameobject.transform.localScale = new Vector3(toNewScale * orginalScale.x, toNewScale * orginalScale.y, orginalScale.z);
+        Vector3 originalScale = m_gameobject.transform.localScale;
+        m_gameobject.transform.localScale = new Vector3(toNewScale * originalScale.x, toNewScale * originalScale.y, originalScale.z);
         // 重置对象坐标
         Vector3 originalPos = m_gameobject.transform.localPosition;
         m_gameobject.transform.localPosition = new Vector3(originalPos.x - signX * changeX, originalPos.y - signY * changeY, originalPos.z);

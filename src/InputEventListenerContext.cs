@@ -22,26 +22,26 @@ public class InputEventListenerContext : IInputEventListenerContext
     public virtual void RemoveListener()
     {
     }
-    protected void _callLuaMethod<T, T1>(LuaTable _mLuaTable, string method, T t, T1 custom)
+    protected void _callLuaMethod<T, T1>(LuaTable luaTable, string method, T t, T1 custom)
     {
-        if (_mLuaTable == null)
+        if (luaTable == null)
         {
             return;
         }
-        var func = _mLuaTable.Get<Action<LuaTable, T, T1>>(method);
-        func?.Invoke(_mLuaTable, t, custom);
+        var func = luaTable.Get<Action<LuaTable, T, T1>>(method);
+        func?.Invoke(luaTable, t, custom);
     }
     protected UIEventTriggerListener.DelegateGameObject CreateVoidEventHandler(LuaTable target, string method_name, BeforeClickHook beforeclickHook)
     {
         return null;
     }
-    protected void _callLuaMethod<T>(LuaTable _mLuaTable, string method, T t)
+    protected void _callLuaMethod<T>(LuaTable luaTable, string method, T t)
     {
-        if (_mLuaTable == null)
+        if (luaTable == null)
         {
             return;
         }
-        var func = _mLuaTable.Get<Action<LuaTable, T>>(method);
-        func?.Invoke(_mLuaTable, t);
+        var func = luaTable.Get<Action<LuaTable, T>>(method);
+        func?.Invoke(luaTable, t);
     }
 }
