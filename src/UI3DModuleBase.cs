@@ -66,8 +66,8 @@ public class UI3DModuleBase : MonoBehaviour
         Transform projectionPlaneTrans = ui_operation_graphic.transform.Find("3DViewAnchor");
         if (projectionPlaneTrans == null)
         {
-            GameObject image_go = new GameObject("3DViewAnchor");
-            projectionPlaneTrans = image_go.transform;
+            GameObject anchor_go = new GameObject("3DViewAnchor");
+            projectionPlaneTrans = anchor_go.transform;
             projectionPlaneTrans.SetParent(ui_operation_graphic.transform);
         }
 
@@ -153,14 +153,14 @@ public class UI3DModuleBase : MonoBehaviour
         }
     }
 
-    void Show3DModel(bool flag)
+    void Show3DModel(bool show)
     {
 
         if (m_model == null)
         {
             return;
         }
-        if (flag)
+        if (show)
         {
             GameTool.SetLayer(m_model, LayerMask.NameToLayer(m_strNameKey));
         }

@@ -80,7 +80,7 @@ public class UIComponentFor3D : EventTrigger
         if (!m_BCanHandle)
             return;
 
-        bool m_bTouch = Input.GetMouseButtonDown(0);
+        bool mouseDown = Input.GetMouseButtonDown(0);
         if (Application.isEditor)
         {
             if (Input.mouseScrollDelta != Vector2.zero)
