@@ -79,11 +79,11 @@ public class UILayerManagerHelper
     public UILayerManagerHelper(int max_depth, ResHandle request)
     {
         m_ui_root_res_request = request;
-        GameObject prefab = request.obj as GameObject;
-        UIRoot = prefab.transform;
-        prefab.SetActive(true);
-        prefab.name = "UIRoot";
-        var root = prefab.transform;
+        GameObject root_go = request.obj as GameObject;
+        UIRoot = root_go.transform;
+        root_go.SetActive(true);
+        root_go.name = "UIRoot";
+        var root = root_go.transform;
         root.parent = null;
 
         var ui_camera_root = root.Find("UICameras");
@@ -101,11 +101,11 @@ public class UILayerManagerHelper
             if (ui_camera_objRoot != null)
             {
                 depth.m_index = i;
-                var UICamera = ui_camera_objRoot.Find("Camera").gameObject;
-                depth.m_ui_camera = UICamera.GetComponent<Camera>();
+                var ui_camera_go = ui_camera_objRoot.Find("Camera").gameObject;
+                depth.m_ui_camera = ui_camera_go.GetComponent<Camera>();
 
-                var maskCamera = ui_camera_objRoot.Find("BG_Camera").gameObject;
-                depth.m_bg_camera = maskCamera.GetComponent<Camera>();
+                var bg_camera_go = ui_camera_objRoot.Find("BG_Camera").gameObject;
+                depth.m_bg_camera = bg_camera_go.GetComponent<Camera>();
 
                 depth.m_mask_root = ui_camera_objRoot.Find("BGMaskCanvas").gameObject;
                 depth.m_mask_root_focus = depth.m_mask_root.GetComponent<GraphicRaycaster>();
@@ -127,19 +127,19 @@ public class UILayerManagerHelper
         if (high_ui_camera != null)
         {
             HighDepthUICamera.m_index = max_depth;
-            var UICamera = high_ui_camera.Find("Camera").gameObject;
-            HighDepthUICamera.m_ui_camera = UICamera.GetComponent<Camera>();
+            var ui_camera_go = high_ui_camera.Find("Camera").gameObject;
+            HighDepthUICamera.m_ui_camera = ui_camera_go.GetComponent<Camera>();
             HighDepthUICamera.m_ui_parent = high_ui_camera.Find("UI");
 
         }
 
         TopDepthUICamera = new UIDepthCamera();
-        var main_ui_camera = ui_camera_root.Find("depth_top");
-        if (main_ui_camera != null)
+        var top_ui_camera = ui_camera_root.Find("depth_top");
+        if (top_ui_camera != null)
         {
-            var UICamera = main_ui_camera.Find("Camera").gameObject;
-            TopDepthUICamera.m_ui_camera = UICamera.GetComponent<Camera>();
-            TopDepthUICamera.m_ui_parent = main_ui_camera.Find("UI");
+            var ui_camera_go = top_ui_camera.Find("Camera").gameObject;
+            TopDepthUICamera.m_ui_camera = ui_camera_go.GetComponent<Camera>();
+            TopDepthUICamera.m_ui_parent = top_ui_camera.Find("UI");
         }
 
         InvisibleUICamera = new UIDepthCamera();
@@ -147,29 +147,29 @@ public class UILayerManagerHelper
         if (invisible_ui_camera != null)
         {
             InvisibleUICamera.m_index = -1;
-            var UICamera = invisible_ui_camera.Find("Camera").gameObject;
-            InvisibleUICamera.m_ui_camera = UICamera.GetComponent<Camera>();
+            var ui_camera_go = invisible_ui_camera.Find("Camera").gameObject;
+            InvisibleUICamera.m_ui_camera = ui_camera_go.GetComponent<Camera>();
             InvisibleUICamera.m_ui_parent = invisible_ui_camera.Find("UI");
         }
 
         MsgBoxUICamera = new UIDepthCamera();
-        var msgbox_UICamera = ui_camera_root.Find("depth_message_box");
-        if (msgbox_UICamera != null)
+        var msgbox_ui_camera = ui_camera_root.Find("depth_message_box");
+        if (msgbox_ui_camera != null)
         {
             MsgBoxUICamera.m_index = -1;
-            var UICamera = msgbox_UICamera.Find("Camera").gameObject;
-            MsgBoxUICamera.m_ui_camera = UICamera.GetComponent<Camera>();
-            MsgBoxUICamera.m_ui_parent = msgbox_UICamera.Find("UI");
+            var ui_camera_go = msgbox_ui_camera.Find("Camera").gameObject;
+            MsgBoxUICamera.m_ui_camera = ui_camera_go.GetComponent<Camera>();
+            MsgBoxUICamera.m_ui_parent = msgbox_ui_camera.Find("UI");
         }
 
         EasyTouchUICamera = new UIDepthCamera();
-        var EasyTouch_UICamera = ui_camera_root.Find("depth_easytouch");
-        if (EasyTouch_UICamera != null)
+        var easytouch_ui_camera = ui_camera_root.Find("depth_easytouch");
+        if (easytouch_ui_camera != null)
         {
             EasyTouchUICamera.m_index = -1;
-            var UICamera = EasyTouch_UICamera.Find("Camera").gameObject;
-            EasyTouchUICamera.m_ui_camera = UICamera.GetComponent<Camera>();
-            EasyTouchUICamera.m_ui_parent = EasyTouch_UICamera.Find("UI");
+            var ui_camera_go = easytouch_ui_camera.Find("Camera").gameObject;
+            EasyTouchUICamera.m_ui_camera = ui_camera_go.GetComponent<Camera>();
+            EasyTouchUICamera.m_ui_parent = easytouch_ui_camera.Find("UI");
         }
     }
 
@@ -350,21 +350,21 @@ public class UILayerManagerHelper
         uiTrans.rotation = Quaternion.identity;
         uiTrans.localScale = Vector3.one;
 
-        bool finded = false;
+        bool found = false;
         if (uiCamera != null)
         {
-            var UICanvas = uiTrans.Find("UICanvas")?.gameObject;
-            if (UICanvas != null)
+            var ui_canvas = uiTrans.Find("UICanvas")?.gameObject;
+            if (ui_canvas != null)
             {
-                var component = UICanvas.GetComponent<Canvas>();
-                if (component != null)
+                var canvas = ui_canvas.GetComponent<Canvas>();
+                if (canvas != null)
                 {
-                    component.worldCamera = uiCamera;
-                    finded = true;
+                    canvas.worldCamera = uiCamera;
+                    found = true;
                 }
             }
 
-            if (!finded)
+            if (!found)
             {
                 Logger.LogError("[UI] UILayerManagerHelper:SetParent, UIController Prefab ", uiName, " Cannot Find UICanvas!");
                 return;

@@ -11,12 +11,12 @@ public class UILockManagerHelper
     private const string LockPanelName = "LockPanel.prefab";
     public UILockManagerHelper(UILayerManagerHelper layer_manager)
     {
-        var high_ui_camera = layer_manager.HighDepthUICamera.m_ui_parent;
+        var high_ui_parent = layer_manager.HighDepthUICamera.m_ui_parent;
         UIHelper.GetGameObject(LockPanelName, (GameObject go) =>
         {
             m_lock_panel_obj = go;
             var lock_panel = m_lock_panel_obj.transform;
-            lock_panel.parent = high_ui_camera;
+            lock_panel.parent = high_ui_parent;
             lock_panel.localPosition = Vector3.zero;
             lock_panel.localEulerAngles = Vector3.zero;
             lock_panel.localScale = Vector3.one;
@@ -24,9 +24,9 @@ public class UILockManagerHelper
             m_lock_canvas = lock_panel.Find("LockCanvas").gameObject;
             m_lock_canvas_focus = m_lock_canvas.GetComponent<GraphicRaycaster>();
 
-           var component = m_lock_canvas.GetComponent<Canvas>();
+           var canvas = m_lock_canvas.GetComponent<Canvas>();
 
-           component.worldCamera = layer_manager.HighDepthUICamera.m_ui_camera;
+           canvas.worldCamera = layer_manager.HighDepthUICamera.m_ui_camera;
 
             InternalLock(m_lock_canvas_focus, false);
             SetHighDepthObjectActive(false);

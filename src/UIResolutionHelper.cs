@@ -14,24 +14,24 @@ public class UIResolutionHelper
 
     public UIResolutionHelper(UILayerManagerHelper layer_manager)
     {
-        var top_ui_camera = layer_manager.TopDepthUICamera.m_ui_parent;
+        var top_ui_parent = layer_manager.TopDepthUICamera.m_ui_parent;
         UIHelper.GetGameObject(TopPanelName, (GameObject go) =>
         {
             m_TopPanelObj = go;
-            var lock_panel = m_TopPanelObj.transform;
-            lock_panel.parent = top_ui_camera;
-            lock_panel.localPosition = Vector3.zero;
-            lock_panel.localEulerAngles = Vector3.zero;
-            lock_panel.localScale = Vector3.one;
+            var top_panel = m_TopPanelObj.transform;
+            top_panel.parent = top_ui_parent;
+            top_panel.localPosition = Vector3.zero;
+            top_panel.localEulerAngles = Vector3.zero;
+            top_panel.localScale = Vector3.one;
 
-            var UICanvas = lock_panel.GetComponent<Canvas>();
+            var canvas = top_panel.GetComponent<Canvas>();
 
-            UICanvas.worldCamera = layer_manager.TopDepthUICamera.m_ui_camera;
+            canvas.worldCamera = layer_manager.TopDepthUICamera.m_ui_camera;
 
-            m_ImgLeft = lock_panel.Find("imgLeft").GetComponent<RectTransform>();
-            m_ImgRight = lock_panel.Find("imgRight").GetComponent<RectTransform>();
-            m_ImgTop = lock_panel.Find("imgTop").GetComponent<RectTransform>();
-            m_ImgBottom = lock_panel.Find("imgBottom").GetComponent<RectTransform>();
+            m_ImgLeft = top_panel.Find("imgLeft").GetComponent<RectTransform>();
+            m_ImgRight = top_panel.Find("imgRight").GetComponent<RectTransform>();
+            m_ImgTop = top_panel.Find("imgTop").GetComponent<RectTransform>();
+            m_ImgBottom = top_panel.Find("imgBottom").GetComponent<RectTransform>();
         });
     }
 
