@@ -61,7 +61,7 @@ public class UISelectObjectPath : MonoBehaviour
     }
 
     private List<GameObject> spawnGoList = new List<GameObject>();
-    private List<ResHandle> luaSpawnGoList = new List<ResHandle>();
+    private List<ResHandle> luaSpawnHandleList = new List<ResHandle>();
     public GameObject SpawnOneObject(string name)
     {
         GameObject go = null;
@@ -154,7 +154,7 @@ public class UISelectObjectPath : MonoBehaviour
             GameTool.SetLayer(go, gameObject.layer);
             if (null != luaReq)
             {
-                luaSpawnGoList.Add(luaReq);
+                luaSpawnHandleList.Add(luaReq);
             }
         }
         return go;
@@ -173,11 +173,11 @@ public class UISelectObjectPath : MonoBehaviour
         }
         spawnGoList.Clear();
 
-        foreach (ResHandle loadReq in luaSpawnGoList)
+        foreach (ResHandle loadReq in luaSpawnHandleList)
         {
             loadReq.Dispose();
         }
-        luaSpawnGoList.Clear();
+        luaSpawnHandleList.Clear();
 
     }
     protected virtual void OnDestruct()

@@ -97,20 +97,20 @@ public class UIView : MonoBehaviour
             for (int i = 0; i < m_objectList.Count; ++i)
             {
                 RegisterObjectOnView registerObject = m_objectList[i];
-                var gameObject = registerObject.m_gameobject;
-                if (gameObject != null)
+                var go = registerObject.m_gameobject;
+                if (go != null)
                 {
                     string objName = registerObject.m_name;
                     if (string.IsNullOrEmpty(objName))
                     {
-                        objName = gameObject.name;
+                        objName = go.name;
                     }
                     if (m_name_2_gameobjects.ContainsKey(objName))
                     {
                         Logger.LogError("CreateObjectTable Contains Same Key ->", objName, "<-  , Please Check!");
                         continue;
                     }
-                    m_name_2_gameobjects.Add(objName, gameObject);
+                    m_name_2_gameobjects.Add(objName, go);
                 }
             }
         }
@@ -131,20 +131,20 @@ public class UIView : MonoBehaviour
             for (int i = 0; i < m_onClickListeners.Length; ++i)
             {
                 RegisterObjectClickOnView registerObject = m_onClickListeners[i];
-                var gameObject = registerObject.m_gameobject;
-                if (gameObject != null)
+                var go = registerObject.m_gameobject;
+                if (go != null)
                 {
                     string objName = registerObject.m_name;
                     if (string.IsNullOrEmpty(objName))
                     {
-                        objName = gameObject.name;
+                        objName = go.name;
                     }
                     if (m_ui_input_click_event_listeners.ContainsKey(objName))
                     {
                         Logger.LogError("[UI] AddUIInputClickListeners Contains Same Key ->", objName, "<-  , Please Check!");
                         continue;
                     }
-                    IInputEventListenerContext listener = new InputClickListenerContext(m_ui_script, objName, gameObject, null, registerObject.m_playaudio, registerObject.m_ani, false);
+                    IInputEventListenerContext listener = new InputClickListenerContext(m_ui_script, objName, go, null, registerObject.m_playaudio, registerObject.m_ani, false);
                     m_ui_input_click_event_listeners.Add(objName, listener);
                 }
             }
