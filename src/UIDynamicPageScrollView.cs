@@ -184,15 +184,15 @@ public class UIDynamicPageScrollView : UIDynamicScrollView
         //Force Stop inertial.
         if (velocity > 0f) mScrollRect.StopMovement();
 
-        var exactity = mCurSnapData.mCurSnapVal;
+        var oldSnapVal = mCurSnapData.mCurSnapVal;
         mCurSnapData.mCurSnapVal = Mathf.Lerp(mCurSnapData.mCurSnapVal, mCurSnapData.mTargetSnapVal, Time.deltaTime * mItemSnapVelocity);
-        var dt = mCurSnapData.mCurSnapVal - exactity;
+        var dt = mCurSnapData.mCurSnapVal - oldSnapVal;
         AlteZo.Logger.Log("UIDynamicScrollViewWithSnapCondition:Mathf.Lerp  mCurSnapData.mCurSnapVal=" + mCurSnapData.mCurSnapVal + " mCurSnapData.mTargetSnapVal=" + mCurSnapData.mTargetSnapVal + " mCurSnapNearestItemIndex=" + mCurSnapNearestItemIndex + " dt=" + dt
                  + " isDraggind=" + mIsDraging);
 
         if (immediate || Mathf.Abs(mCurSnapData.mTargetSnapVal - mCurSnapData.mCurSnapVal) < mSnapFinishThreshold)
         {
-            pos.y += (mCurSnapData.mTargetSnapVal - exactity);
+            pos.y += (mCurSnapData.mTargetSnapVal - oldSnapVal);
             mCurSnapData.mSnapStatus = SnapStatus.SnapMoveFinish;
             mDragDir = Vector2.zero;
             AlteZo.Logger.Log("UIDynamicScrollViewWithSnapCondition:** Set SnapMoveFinish");
@@ -334,15 +334,15 @@ public class UIDynamicPageScrollView : UIDynamicScrollView
         //Force Stop inertial.
         if (velocity > 0f) mScrollRect.StopMovement();
 
-        var exactity = mCurSnapData.mCurSnapVal;
+        var oldSnapVal = mCurSnapData.mCurSnapVal;
         mCurSnapData.mCurSnapVal = Mathf.Lerp(mCurSnapData.mCurSnapVal, mCurSnapData.mTargetSnapVal, Time.deltaTime * mItemSnapVelocity);
-        var dt = mCurSnapData.mCurSnapVal - exactity;
+        var dt = mCurSnapData.mCurSnapVal - oldSnapVal;
         AlteZo.Logger.Log("UIDynamicScrollViewWithSnapCondition:Mathf.Lerp  mCurSnapData.mCurSnapVal=" + mCurSnapData.mCurSnapVal + " mCurSnapData.mTargetSnapVal=" + mCurSnapData.mTargetSnapVal + " mCurSnapNearestItemIndex=" + mCurSnapNearestItemIndex + " dt=" + dt
                  + " isDraggind=" + mIsDraging);
 
         if (immediate || Mathf.Abs(mCurSnapData.mTargetSnapVal - mCurSnapData.mCurSnapVal) < mSnapFinishThreshold)
         {
-            pos.x += (mCurSnapData.mTargetSnapVal - exactity);
+            pos.x += (mCurSnapData.mTargetSnapVal - oldSnapVal);
             mCurSnapData.mSnapStatus = SnapStatus.SnapMoveFinish;
             mDragDir = Vector2.zero;
             AlteZo.Logger.Log("UIDynamicScrollViewWithSnapCondition:** Set SnapMoveFinish");

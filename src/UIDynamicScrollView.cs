@@ -88,10 +88,10 @@ public class ItemPool
         rect.localScale = Vector3.one;
         rect.localPosition = Vector3.zero;
         rect.localEulerAngles = Vector3.zero;
-        var com = go.GetComponent<UIDynamicScrollViewItem>();
-        com.ItemPrefabName = mPrefabName;
-        com.StartPosOffset = mStartPosOffset;
-        return com;
+        var item = go.GetComponent<UIDynamicScrollViewItem>();
+        item.ItemPrefabName = mPrefabName;
+        item.StartPosOffset = mStartPosOffset;
+        return item;
     }
     void RecycleItemReal(UIDynamicScrollViewItem item)
     {
@@ -130,8 +130,7 @@ public class UIDynamicScrollViewInitParam
 {
     public static UIDynamicScrollViewInitParam CopyDefaultInitParam()
     {
-        UIDynamicScrollViewInitParam ret = new UIDynamicScrollViewInitParam();
-        return ret;
+        return new UIDynamicScrollViewInitParam();
     }
     public float mDistanceForRecycle0 = 300; // when an item's distance to viewport border larger than this value,recycle it
     public float mDistanceForNew0 = 200;     // display new item when and items' distance to viewport border smaller than this value 

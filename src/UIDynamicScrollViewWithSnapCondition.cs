@@ -341,8 +341,7 @@ public class UIDynamicScrollViewWithSnapCondition : UIDynamicScrollView
 
         for(int i = 0; i < count; i++)
         {
-            float distOfPtCenter = itemFactor * itemPtCenter + vpFactor * vpPtCenter;
-            val = distOfPtCenter;
+            val = itemFactor * itemPtCenter + vpFactor * vpPtCenter;
             // Values shrink as the scan moves away, so the first non-positive value ends it. An
             // equal value, as from a zero-size item with no padding, also ends it.
             if(val > 0 && val < minDis)
