@@ -61,8 +61,8 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
         m_scrollRect.content.sizeDelta = m_posCalc.CalcContentSize(count, m_scrollRectRectTrans.sizeDelta);
 
         m_countonepage = m_posCalc.GetShowCountOnePage(m_scrollRectRectTrans.sizeDelta);
-        SHOW_ITEM_RAGE = m_countonepage;
-        INIT_ITEM_COUNT = SHOW_ITEM_RAGE + 2 * m_posCalc.constraintCount;
+        SHOW_ITEM_RANGE = m_countonepage;
+        INIT_ITEM_COUNT = SHOW_ITEM_RANGE + 2 * m_posCalc.constraintCount;
 
         TargetRate = m_scrollRate.GetBeginRate();
         InitCanMoveCount();
@@ -83,9 +83,9 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
         }
         else
         {
-            GameObject tran = null;
-            m_used_item.TryGetValue(m_curGroup * m_posCalc.constraintCount, out tran);
-            mOnGroupChanged?.Invoke(m_curGroup, tran);
+            GameObject item = null;
+            m_used_item.TryGetValue(m_curGroup * m_posCalc.constraintCount, out item);
+            mOnGroupChanged?.Invoke(m_curGroup, item);
         }
     }
 
@@ -113,8 +113,7 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
             return;
         }
 
-        var _itemCount = m_itemCount;
-        int groupCount = _itemCount / this.m_posCalc.constraintCount;
+        int groupCount = m_itemCount / this.m_posCalc.constraintCount;
         if (m_itemCount > groupCount * m_posCalc.constraintCount)
         {
             ++groupCount;
@@ -139,17 +138,17 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
         }
         for (int i = 0; i < initItemCount; ++i)
         {
-            GameObject gameObject = LoadGameObject();
-            gameObject.transform.parent = m_scrollRect.content.transform;
+            GameObject item = LoadGameObject();
+            item.transform.parent = m_scrollRect.content.transform;
             // 将子物件角度归一
-            gameObject.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
-            MoveUnShowPos(gameObject);
+            item.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
+            MoveUnShowPos(item);
 
-            gameObject.transform.localScale = new Vector3(1, 1, 1);
-            gameObject.SetActive(true);
-            gameObject.name = "unused";
+            item.transform.localScale = new Vector3(1, 1, 1);
+            item.SetActive(true);
+            item.name = "unused";
             
-            m_free_item.Add(gameObject);
+            m_free_item.Add(item);
         }
     }
 
@@ -188,8 +187,8 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
         // 先将范围外的item回收
         foreach (var used_kv in m_used_item)
         {
-            // 每页展示调用ScrollView上方OneGroup + SHOW_ITEM_RAGE个Item
-            if (used_kv.Key > now_show_row + SHOW_ITEM_RAGE ||
+            // 每页展示调用ScrollView上方OneGroup + SHOW_ITEM_RANGE个Item
+            if (used_kv.Key > now_show_row + SHOW_ITEM_RANGE ||
                 used_kv.Key < now_show_row - m_posCalc.constraintCount)
             {
                 tobeRemoved.Add(used_kv.Key);
@@ -203,7 +202,7 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
         {
             m_used_item.Remove(tobe);
         }
-        for (int index = now_show_row - m_posCalc.constraintCount; index <= now_show_row + SHOW_ITEM_RAGE; ++index)
+        for (int index = now_show_row - m_posCalc.constraintCount; index <= now_show_row + SHOW_ITEM_RANGE; ++index)
         {
             if (index < 0 || index >= m_itemCount)
             {
@@ -265,9 +264,9 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
     }
 
     bool m_bCalcScale = false;
-    public void SetCalcScale(bool bcc)
+    public void SetCalcScale(bool calcScale)
     {
-        m_bCalcScale = bcc;
+        m_bCalcScale = calcScale;
     }
     #region ScaleSnap
     // 计算item的Scale, 1f可调整变成动态的
@@ -351,7 +350,7 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
         }
         else
         {
-            int tmpGroup = m_curGroup;
+            int savedGroup = m_curGroup;
             m_curGroup = (index - 1); // index为item+1后的值
             if (tweener != null)
             {
@@ -360,16 +359,16 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
 
             if (mArrangeType == ListItemArrangeType.BottomToTop || mArrangeType == ListItemArrangeType.TopToBottom)
             {
-                float rate = (float)m_curGroup / (float)(m_itemCount - 1);
+                float rate = (float)m_curGroup / (m_itemCount - 1);
                 tweener = m_scrollRect.DOVerticalNormalizedPos(m_scrollRate.TransRate(rate), 0.5f, false);
             }
             else
             {
-                float rate = (float)m_curGroup / (float)(m_itemCount - 1);
+                float rate = (float)m_curGroup / (m_itemCount - 1);
                 tweener = m_scrollRect.DOHorizontalNormalizedPos(rate, 0.5f, false);
             }
 
-            m_curGroup = tmpGroup;
+            m_curGroup = savedGroup;
 
             tweener.onComplete = () => {
                 int target_page = GetPageFromGroup(m_curGroup);
@@ -399,17 +398,17 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
             return;
         }
 
-        float nNormalUpdateSpeed = 10f;
+        float normalUpdateSpeed = 10f;
         if (IsSnap)
         {
             if (m_posCalc.constraint == GridLayoutGroup.Constraint.FixedRowCount)
             {
-                float newPosX = Mathf.Lerp(m_scrollRect.content.transform.position.x, _targetPos, Time.deltaTime * nNormalUpdateSpeed);
+                float newPosX = Mathf.Lerp(m_scrollRect.content.transform.position.x, _targetPos, Time.deltaTime * normalUpdateSpeed);
                 m_scrollRect.content.transform.position = new Vector3(newPosX, m_scrollRect.content.transform.position.y, 0);
             }
             else
             {
-                float newPosY = Mathf.Lerp(m_scrollRect.content.transform.position.y, _targetPos, Time.deltaTime * nNormalUpdateSpeed);
+                float newPosY = Mathf.Lerp(m_scrollRect.content.transform.position.y, _targetPos, Time.deltaTime * normalUpdateSpeed);
                 m_scrollRect.content.transform.position = new Vector3(m_scrollRect.content.transform.position.x, newPosY, 0);
             }
 
@@ -434,11 +433,11 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
 
             if (m_posCalc.constraint == GridLayoutGroup.Constraint.FixedRowCount)
             {
-                m_scrollRect.horizontalNormalizedPosition = Mathf.Lerp(m_scrollRect.horizontalNormalizedPosition, TargetRate, Time.deltaTime * nNormalUpdateSpeed);
+                m_scrollRect.horizontalNormalizedPosition = Mathf.Lerp(m_scrollRect.horizontalNormalizedPosition, TargetRate, Time.deltaTime * normalUpdateSpeed);
             }
             else
             {
-                m_scrollRect.verticalNormalizedPosition = Mathf.Lerp(m_scrollRect.verticalNormalizedPosition, TargetRate, Time.deltaTime * nNormalUpdateSpeed);
+                m_scrollRect.verticalNormalizedPosition = Mathf.Lerp(m_scrollRect.verticalNormalizedPosition, TargetRate, Time.deltaTime * normalUpdateSpeed);
             }
         }
         #endregion
@@ -466,9 +465,9 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
         return item;
     }
 
-    void MoveUnShowPos(GameObject ins)
+    void MoveUnShowPos(GameObject go)
     {
-        ins.transform.localPosition = new Vector3(-10000, -10000, 0);
+        go.transform.localPosition = new Vector3(-10000, -10000, 0);
     }
     #endregion
 
@@ -476,7 +475,7 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
     void ScrollRectValueChange(Vector2 value)
     {
         float rate = m_posCalc.RateFromValueChange(value);
-        int tmpGroup = this.m_curGroup;
+        int prevGroup = this.m_curGroup;
 
         // GroupBoundary的处理
         float calcRate = rate + m_posCalc.OneGroupRate() / 2;
@@ -487,7 +486,7 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
 
         mOnValueChangedEvent?.Invoke(m_curGroup, calcRate, this.m_scrollRect.content.sizeDelta.x, this.itemSize.x);
 
-        if (tmpGroup != m_curGroup)
+        if (prevGroup != m_curGroup)
         {
             GameObject item = null;
             m_used_item.TryGetValue(m_curGroup * m_posCalc.constraintCount, out item);
@@ -534,24 +533,24 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
     private int GetPageFromGroup(int group) { return group / Math.Max(moveCountOnce, 1); }
     public void CalClosestIdx()
     {
-        float mindistace = float.PositiveInfinity;
+        float minDistance = float.PositiveInfinity;
 
         foreach (KeyValuePair<int, GameObject> kv in m_used_item)
         {
-            Vector2 nowpos = (Vector2)kv.Value.transform.position;
-            float curdis = 0f;
+            Vector2 nowpos = kv.Value.transform.position;
+            float curDistance = 0f;
             if (m_posCalc.constraint == GridLayoutGroup.Constraint.FixedRowCount)
             {
-                curdis = Mathf.Abs(nowpos.x - _tranSnap.position.x);
+                curDistance = Mathf.Abs(nowpos.x - _tranSnap.position.x);
             }
             else
             {
-                curdis = Mathf.Abs(nowpos.y - _tranSnap.position.y);
+                curDistance = Mathf.Abs(nowpos.y - _tranSnap.position.y);
             }
             
-            if (curdis < mindistace)
+            if (curDistance < minDistance)
             {
-                mindistace = curdis;
+                minDistance = curDistance;
                 _closestIdx = kv.Key;
             }
         }
@@ -669,7 +668,7 @@ public class ZALROVIAScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
     private ScrollRect m_scrollRect;
     private RectTransform m_scrollRectRectTrans;
     private int INIT_ITEM_COUNT = 20;
-    private int SHOW_ITEM_RAGE = 5;
+    private int SHOW_ITEM_RANGE = 5;
     private List<GameObject> m_free_item = new List<GameObject>();
     private Dictionary<int, GameObject> m_used_item = new Dictionary<int, GameObject>();
 
@@ -693,17 +692,17 @@ public class ZALROVIAScrollViewPosCalc
     // 假设横向滚动，每个item是正方行的，纵向滚动， 则是按纵向数
 
 
-    public void Init(GridLayoutGroup gridLayoutGroup, Vector2 cellsize)
+    public void Init(GridLayoutGroup gridLayoutGroup, Vector2 customCellSize)
     {
         this.spacing = gridLayoutGroup.spacing;
 
-        if (cellsize == Vector2.zero)
+        if (customCellSize == Vector2.zero)
         {
             this.cellSize = gridLayoutGroup.cellSize;
         }
         else
         {
-            this.cellSize = cellsize;
+            this.cellSize = customCellSize;
         }
 
         this.constraint = gridLayoutGroup.constraint;
@@ -750,15 +749,15 @@ public class ZALROVIAScrollViewPosCalc
     public Vector3 CalcPos(int index)
     {
         int group = index / constraintCount;
-        int indexingroup = index - group * constraintCount;
+        int indexInGroup = index - group * constraintCount;
         if (constraint == GridLayoutGroup.Constraint.FixedRowCount)
         {
-            Vector2 pos = PosFromGroup(group, indexingroup);
+            Vector2 pos = PosFromGroup(group, indexInGroup);
             return new Vector3(pos.x + cellSize.x / 2, -pos.y - cellSize.y / 2, 0);
         }
         else if (constraint == GridLayoutGroup.Constraint.FixedColumnCount)
         {
-            Vector2 pos = PosFromGroup(group, indexingroup);
+            Vector2 pos = PosFromGroup(group, indexInGroup);
             return new Vector3(pos.x + cellSize.x / 2, -pos.y - cellSize.y / 2, 0);
         }
         return Vector3.zero;
@@ -782,13 +781,11 @@ public class ZALROVIAScrollViewPosCalc
     {
         if (constraint == GridLayoutGroup.Constraint.FixedRowCount)
         {
-            float rate = value.x;
-            return rate;
+            return value.x;
         }
         else
         {
-            float rate = 1f - value.y;
-            return rate;
+            return 1f - value.y;
         }
     }
 
@@ -819,18 +816,18 @@ public class ZALROVIAScrollViewPosCalc
         }
     }
     #region AboutRate
-    private Vector2 PosFromGroup(int group, int indexingroup)
+    private Vector2 PosFromGroup(int group, int indexInGroup)
     {
         Vector2 v2pos = new Vector2(0f, 0f);
         if (constraint == GridLayoutGroup.Constraint.FixedRowCount)
         {
             v2pos.x = group * (cellSize.x + spacing.x) + padding.left;
-            v2pos.y = indexingroup * (cellSize.y + spacing.y) + padding.top;
+            v2pos.y = indexInGroup * (cellSize.y + spacing.y) + padding.top;
             return v2pos;
         }
         else
         {
-            v2pos.x = indexingroup * (cellSize.x + spacing.x) + padding.left;
+            v2pos.x = indexInGroup * (cellSize.x + spacing.x) + padding.left;
             v2pos.y = group * (cellSize.y + spacing.y) + padding.top;
             return v2pos;
         }
@@ -840,15 +837,11 @@ public class ZALROVIAScrollViewPosCalc
     {
         if (constraint == GridLayoutGroup.Constraint.FixedRowCount)
         {
-            float xpos = pos;
-            float spacingx = spacing.x;
-            return (int)((xpos - padding.left) / (cellSize.x + spacingx));
+            return (int)((pos - padding.left) / (cellSize.x + spacing.x));
         }
         else
         {
-            float ypos = pos;
-            float spacingy = spacing.y;
-            return (int)((ypos - padding.top) / (cellSize.y + spacingy));
+            return (int)((pos - padding.top) / (cellSize.y + spacing.y));
         }
     }
     #endregion

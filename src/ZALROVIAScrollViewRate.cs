@@ -46,15 +46,15 @@ public class ZALROVIAScrollViewRate
             return 0;
         }
     }
-    public float TransRate(float floatRate)
+    public float TransRate(float rate)
     {
         if (m_posCalc.constraint == GridLayoutGroup.Constraint.FixedRowCount)
         {
-            return floatRate;
+            return rate;
         }
         else
         {
-            return 1 - floatRate;
+            return 1 - rate;
         }
     }
 }
