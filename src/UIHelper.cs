@@ -93,11 +93,11 @@ public static class UIHelper
 
     public static void DestroyGameObject(GameObject o)
     {
-        ResHandle request;
+        ResHandle handle;
 
-        if (uis.TryGetValue(o, out request))
+        if (uis.TryGetValue(o, out handle))
         {
-            request.Dispose();
+            handle.Dispose();
             uis.Remove(o);
         }
         Object.Destroy(o);
