@@ -48,18 +48,17 @@ namespace AlteZo
                 // 加载json数据
                 if (jsonData["multiLanguageSets"].IsArray)
                 {
-                    LitJson.JsonData main2 = jsonData["multiLanguageSets"];
-                    multiLanguageSets = new MultiLanguageNation[main2.Count];
-                    for (int i = 0; i < main2.Count; i++)
+                    LitJson.JsonData setsJsonData = jsonData["multiLanguageSets"];
+                    multiLanguageSets = new MultiLanguageNation[setsJsonData.Count];
+                    for (int i = 0; i < setsJsonData.Count; i++)
                     {
                         multiLanguageSets[i] = new MultiLanguageNation();
-                        multiLanguageSets[i].load(main2[i]);
+                        multiLanguageSets[i].load(setsJsonData[i]);
                     }
                 }
             }
-            catch (Exception e1)
+            catch (Exception)
             {
-                _ = e1;
                 Logger.LogError($"Failed to parse json from multilanguage:{json}");
             }
         }
@@ -71,15 +70,15 @@ namespace AlteZo
             multiLanguageAssetJsonData["currentLanguage"] = currentLanguage;
             multiLanguageAssetJsonData["baseDictionary"] = baseDictionary.save();
 
-            LitJson.JsonData jsonData2 = new LitJson.JsonData();
-            jsonData2.SetJsonType(LitJson.JsonType.Array);
+            LitJson.JsonData setsJsonData = new LitJson.JsonData();
+            setsJsonData.SetJsonType(LitJson.JsonType.Array);
 
             foreach (MultiLanguageNation multiLanguageSet in multiLanguageSets)
             {
-                jsonData2.Add(multiLanguageSet.save());
+                setsJsonData.Add(multiLanguageSet.save());
             }
 
-            multiLanguageAssetJsonData["multiLanguageSets"] = jsonData2;
+            multiLanguageAssetJsonData["multiLanguageSets"] = setsJsonData;
 
             // format to pretty json
             StringWriter sb = new StringWriter();
@@ -87,8 +86,7 @@ namespace AlteZo
             jw.Validate = false;
             jw.PrettyPrint = true;
             multiLanguageAssetJsonData.ToJson(jw);
-            string jsonStr = sb.ToString();
-            return jsonStr;
+            return sb.ToString();
         }
 
         public void init(string language = null)
@@ -132,10 +130,10 @@ namespace AlteZo
             }
             else
             {
-                MultiLanguageNation[] multiLanguageSets2 = new MultiLanguageNation[multiLanguageSets.Length + 1];
+                MultiLanguageNation[] newSets = new MultiLanguageNation[multiLanguageSets.Length + 1];
                 for (int i = 0; i < multiLanguageSets.Length; i++)
                 {
-                    multiLanguageSets2[i] = multiLanguageSets[i];
+                    newSets[i] = multiLanguageSets[i];
                 }
 
                 MultiLanguageNation newMultiLanguageNation = new MultiLanguageNation
@@ -144,8 +142,8 @@ namespace AlteZo
                 };
                 newMultiLanguageNation.saveAllDictionary(true, false);
 
-                multiLanguageSets2[multiLanguageSets.Length] = newMultiLanguageNation;
-                multiLanguageSets = multiLanguageSets2;
+                newSets[multiLanguageSets.Length] = newMultiLanguageNation;
+                multiLanguageSets = newSets;
             }
         }
         
@@ -171,18 +169,18 @@ namespace AlteZo
             }
             else
             {
-                MultiLanguageNation[] multiLanguageSets2 = new MultiLanguageNation[multiLanguageSets.Length - 1];
+                MultiLanguageNation[] newSets = new MultiLanguageNation[multiLanguageSets.Length - 1];
                 for (int i = 0; i < multiLanguageSets.Length - 1; i++)
                 {
                     if (i < removeIndex)
                     {
-                        multiLanguageSets2[i] = multiLanguageSets[i];
+                        newSets[i] = multiLanguageSets[i];
                     } else
                     {
-                        multiLanguageSets2[i] = multiLanguageSets[i + 1];
+                        newSets[i] = multiLanguageSets[i + 1];
                     }
                 }
-                multiLanguageSets = multiLanguageSets2;
+                multiLanguageSets = newSets;
             }
 
         }
@@ -202,8 +200,8 @@ namespace AlteZo
         // 获取条目
         public MultiLanguageItem getItem(string lang_id)
         {
-            MultiLanguageNation actor = getCurrentNation();
-            MultiLanguageItem item = actor?.getItem(lang_id);
+            MultiLanguageNation nation = getCurrentNation();
+            MultiLanguageItem item = nation?.getItem(lang_id);
             return item != null ? item : baseDictionary.getItem(lang_id);
         }
 
@@ -259,9 +257,9 @@ namespace AlteZo
 
         public void Dispose()
         {
-            foreach (var national in multiLanguageSets)
+            foreach (var nation in multiLanguageSets)
             {
-                national.Dispose();
+                nation.Dispose();
             }
 
             multiLanguageSets = null;
