@@ -27,7 +27,7 @@ namespace AlteZo
         //当前的语言  
         private volatile string currentLanguage;
 
-        private string[] m_SupportedLanuages;
+        private string[] m_SupportedLanguages;
 
 
         public MultiLanguageAsset getAsset()
@@ -107,7 +107,7 @@ namespace AlteZo
         //取得当前所使用的語言  
         public string getLanguage()
         {
-            string item = getAsset().currentLanguage;
+            getAsset();
             if (currentLanguage != null)
             {
                 return currentLanguage;
@@ -196,16 +196,16 @@ namespace AlteZo
         /// <returns></returns>
         public string[] GetSupportedLanguages()
         {
-            if (m_SupportedLanuages == null)
+            if (m_SupportedLanguages == null)
             {
-                MultiLanguageNation[] multiLanNation = getAsset().multiLanguageSets;
-                m_SupportedLanuages = new string[multiLanNation.Length];
-                for (int i = 0; i < multiLanNation.Length; i++)
+                MultiLanguageNation[] nations = getAsset().multiLanguageSets;
+                m_SupportedLanguages = new string[nations.Length];
+                for (int i = 0; i < nations.Length; i++)
                 {
-                    m_SupportedLanuages[i] = multiLanNation[i].languageName;
+                    m_SupportedLanguages[i] = nations[i].languageName;
                 }
             }
-            return m_SupportedLanuages;
+            return m_SupportedLanguages;
         }
         #endregion
         
