@@ -157,13 +157,13 @@ namespace AlteZo
             }
         }
 
-        private Material getGrayMaterial(string matKey, Material ori)
+        private Material getGrayMaterial(string matKey, Material source)
         {
             if (_grayMaterials.ContainsKey(matKey) && _grayMaterials[matKey].IsAlive)
             {
                 return _grayMaterials[matKey].Target as Material;
             }
-            var grayOverlayMaterial = UnityEngine.Material.Instantiate(ori);
+            var grayOverlayMaterial = UnityEngine.Material.Instantiate(source);
             grayOverlayMaterial.SetFloat("_GrayStrength", _grayStrength);
             grayOverlayMaterial.SetColor("_GrayOverlay", _grayOverlay);
             grayOverlayMaterial.SetFloat("_Edge", _edge);

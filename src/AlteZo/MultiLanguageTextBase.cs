@@ -61,10 +61,10 @@ namespace AlteZo
                 {
                     for (int i = 0; i < parameterKeys.Length; i++)
                     {
-                        var tmp = MultiLanguageManager.Instance.getItem(parameterKeys[i])?.value;
-                        if (!tmp.IsNullOrEmpty())
+                        var parameterValue = MultiLanguageManager.Instance.getItem(parameterKeys[i])?.value;
+                        if (!parameterValue.IsNullOrEmpty())
                         {
-                            content = content?.Replace("{" + i + "}", tmp);
+                            content = content?.Replace("{" + i + "}", parameterValue);
                         }
                         else
                         {
