@@ -9,10 +9,10 @@ namespace AlteZo
         public MeshCollider heightcollider;
         private float[] ys;
         private float lowestY;
-        private int lowestI;
-        public void Adpat(MeshCollider collider, bool b = false)
+        private int lowestIndex;
+        public void Adapt(MeshCollider collider, bool keepCollider = false)
         {
-            if (!b)
+            if (!keepCollider)
             {
                 heightcollider = collider;
             }
@@ -43,8 +43,8 @@ namespace AlteZo
             List<Vector3> verts = ListPool<Vector3>.PopLeast(vertCount);
             mesh.GetVertices(verts);
 
-            List<Vector3> vs = ListPool<Vector3>.PopLeast(vertCount);
-            vs.Clear();
+            List<Vector3> adapted = ListPool<Vector3>.PopLeast(vertCount);
+            adapted.Clear();
 
             bool isFirst = false;
             if (ys == null)
@@ -65,7 +65,7 @@ namespace AlteZo
                     if (y < lowestY)
                     {
                         lowestY = y;
-                        lowestI = i;
+                        lowestIndex = i;
                     }
                     ys[i] = y;
                 }
@@ -76,21 +76,21 @@ namespace AlteZo
             float unitSize = this.GetComponent<ParticleSystem>().main.startSizeMultiplier;
             for (var i = 0; i < verts.Count; i++)
             {
-                var a = verts[i];
+                var vert = verts[i];
 
                 //先转换为世界坐标
-                Vector3 worldPos = matrix.MultiplyPoint(a);
+                Vector3 worldPos = matrix.MultiplyPoint(vert);
                 worldPos.y = this.GetHeight(worldPos.x, worldPos.z) + 0.1f;
                 Vector3 modelPos = matrixInverse.MultiplyPoint(worldPos);
-                vs.Add(new Vector3(a.x, a.y, (modelPos.z + (ys[i] - lowestY) * unitSize) / unitSize));
+                adapted.Add(new Vector3(vert.x, vert.y, (modelPos.z + (ys[i] - lowestY) * unitSize) / unitSize));
             }
-            mesh.SetVertices(vs);
+            mesh.SetVertices(adapted);
             if (!AppConst._isDecalUp)
             {
                 heightcollider = null;
             }
             ListPool<Vector3>.Push(verts);
-            ListPool<Vector3>.Push(vs);
+            ListPool<Vector3>.Push(adapted);
         }
 
         float GetHeight(float x, float z)
@@ -122,7 +122,7 @@ namespace AlteZo
             { return; }
             if (heightcollider != null)
             {
-                Adpat(null,true);
+                Adapt(null,true);
             }
         }
     }

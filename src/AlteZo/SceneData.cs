@@ -98,7 +98,7 @@ namespace AlteZo
             MeshCollider heightCollider = ((Component)child_height).GetComponent<MeshCollider>();
             for (int i = 0; i < all_decals.Count; i++)
             {
-                all_decals[i].Adpat(heightCollider);
+                all_decals[i].Adapt(heightCollider);
             }
             ListPool<Decal>.Push(all_decals);
         }
