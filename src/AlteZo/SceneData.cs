@@ -95,7 +95,7 @@ namespace AlteZo
             }
             List<Decal> all_decals = ListPool<Decal>.Pop();
             GetComponentsInChildren<Decal>(all_decals);
-            MeshCollider heightCollider = ((Component)child_height).GetComponent<MeshCollider>();
+            MeshCollider heightCollider = child_height.GetComponent<MeshCollider>();
             for (int i = 0; i < all_decals.Count; i++)
             {
                 all_decals[i].Adapt(heightCollider);
@@ -138,25 +138,25 @@ namespace AlteZo
         {
             if (obj.GetComponentsInChildren<Animator>().Length > 0)
             {
-                var meshrenders = obj.GetComponentsInChildren<MeshRenderer>();
-                var meshFilters = new List<GameObject>();
-                var waters = LayerMask.NameToLayer("Water");
-                for (var i = 0; i < meshrenders.Length; i++)
+                var meshRenderers = obj.GetComponentsInChildren<MeshRenderer>();
+                var batchObjects = new List<GameObject>();
+                var waterLayer = LayerMask.NameToLayer("Water");
+                for (var i = 0; i < meshRenderers.Length; i++)
                 {
-                    var go = meshrenders[i].gameObject;
-                    if (go.layer != waters)
+                    var go = meshRenderers[i].gameObject;
+                    if (go.layer != waterLayer)
                     {
                         //如果有子动画物体也不能合并
-                        var animator1 = go.transform.parent.GetComponent<Animator>();
-                        var animator2 = go.transform.GetComponent<Animator>();
-                        if (animator1 == null && animator2 == null)
+                        var parentAnimator = go.transform.parent.GetComponent<Animator>();
+                        var ownAnimator = go.transform.GetComponent<Animator>();
+                        if (parentAnimator == null && ownAnimator == null)
                         {
-                            meshFilters.Add(go);
+                            batchObjects.Add(go);
                         }
                     }
                 }
 
-                StaticBatchingUtility.Combine(meshFilters.ToArray(), obj);
+                StaticBatchingUtility.Combine(batchObjects.ToArray(), obj);
             }
             else
             {
