@@ -121,7 +121,7 @@ namespace AlteZo
                             case FilterParameter.ParaType.FLOAT:
                                 if (mainMaterial.GetFloat(para.name).Equals(para.numberValue))
                                     break;
-                                mainMaterial.SetFloat(para.name, (float)para.numberValue);
+                                mainMaterial.SetFloat(para.name, para.numberValue);
                                 break;
                             case FilterParameter.ParaType.TEXTURE:
                                 if (mainMaterial.GetTexture(para.name) == para.textureValue)
