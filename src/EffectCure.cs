@@ -53,10 +53,10 @@ public class EffectCure : MonoBehaviour
     {
         // The scale is 2^1.8, about 3.48. It is applied to the stored colours, so repeated calls
         // do not compound.
-        var num = Mathf.Pow(2, value);
+        var scale = Mathf.Pow(2, value);
         for (int i = 0; i < mats.Count; i++)
         {
-            mats[i].SetColor("_EmissionColor", value == 0 ? colors[i] : colors[i] * num);
+            mats[i].SetColor("_EmissionColor", value == 0 ? colors[i] : colors[i] * scale);
         }
     }
 
