@@ -28,12 +28,12 @@ namespace AlteZo
         public Matrix4x4 matrix;
         Vector3 m_start;
         float totalTime;
-        bool playTag;
+        bool playing;
 
 
         void OnEnable()
         {
-            playTag = false;
+            playing = false;
         }
 
         void Update()
@@ -45,7 +45,7 @@ namespace AlteZo
 
         void _TweenFun()
         {
-            if (playTag)
+            if (playing)
             {
                 vec.x = EnableX ? XCurve.Evaluate(totalTime) : 0f;
                 vec.y = EnableY ? YCurve.Evaluate(totalTime) : 0f;
@@ -56,33 +56,33 @@ namespace AlteZo
                 // The frame that passes m_time is still applied before playback stops.
                 if (totalTime > m_time)
                 {
-                    playTag = false;
+                    playing = false;
                 }
             }
         }
 
         void OnDisable()
         {
-            playTag = false;
+            playing = false;
         }
 
         public void Play()
         {
             Reset();
             totalTime = 0f;
-            playTag = true;
+            playing = true;
         }
 
         public void Reset()
         {
-            playTag = false;
+            playing = false;
             // Snaps back to the position captured by Init; clearing the trail avoids a streak
             // across the jump.
             transform.position = m_start;
-            TrailRenderer t = GetComponent<TrailRenderer>();
-            if (t != null)
+            TrailRenderer trail = GetComponent<TrailRenderer>();
+            if (trail != null)
             {
-                t.Clear();
+                trail.Clear();
             }
         }
 
