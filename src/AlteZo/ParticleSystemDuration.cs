@@ -7,15 +7,15 @@ namespace AlteZo
         public float ParticleDuration;
 
         /// <summary>
-        /// Records t as the effect's duration and gives it to every particle system of the effect.
+        /// Records the effect's duration and gives it to every particle system of the effect.
         /// </summary>
-        public void Bind(float t)
+        public void Bind(float duration)
         {
-            ParticleDuration = t;
+            ParticleDuration = duration;
             foreach (var ps in GetComponentsInChildren<ParticleSystem>(true))
             {
                 var main = ps.main;
-                main.duration = t;
+                main.duration = duration;
             }
         }
     }
