@@ -231,11 +231,11 @@ namespace AlteZo
             if (info is AssetInfo)
             {
                 string path = info.GetPath();
-                AssetInfo value = info as AssetInfo;
-                this.assetInfos.Add(path,value);
+                AssetInfo assetInfo = info as AssetInfo;
+                this.assetInfos.Add(path,assetInfo);
                 if(Singleton<ResourceManager>.Instance.CanLoadAsync(info.GetLoaderType()) || !info.IsLoaded())
                 {
-                    if ((int)info.GetPriority() == 0)
+                    if (info.GetPriority() == RefInfoPriority.Low)
                     {
                         this.lows.Add(path);
                     }
@@ -246,7 +246,7 @@ namespace AlteZo
                 }
                 else
                 {
-                    this.LoadSyn(value);
+                    this.LoadSyn(assetInfo);
                 }
             }
 		}
