@@ -118,7 +118,7 @@ namespace AlteZo
             if(resourceInfo is ResourceInfo info)
             {
                 var path = resourceInfo.GetPath();
-                resourceInfos.Add(path, resourceInfo as ResourceInfo);
+                resourceInfos.Add(path, info);
                 if (ResourceManager.Instance.CanLoadAsync(resourceInfo.GetLoaderType()))
                 {
                     ress.Add(path);
