@@ -99,7 +99,7 @@ namespace AlteZo
 		}
 
         internal Sprite GetSprite(string name) {
-            return sprites[name = Path.GetFileNameWithoutExtension(name)];
+            return sprites[Path.GetFileNameWithoutExtension(name)];
         }
 
         public LoadType GetLoaderType()
@@ -327,8 +327,7 @@ namespace AlteZo
         internal ABInfo GetABInfo()
         {
             string abName = GetAssetBundleName();
-            ABInfo abInfo = Singleton<ResourceManager>.Instance.assetBundleLoader.GetABInfo(abName);
-            return abInfo;
+            return Singleton<ResourceManager>.Instance.assetBundleLoader.GetABInfo(abName);
         }
 
         internal string GetAssetBundleName()
