@@ -180,10 +180,10 @@ namespace AlteZo
         internal string GetAssetPath(string path)
         {
             string[] names = ab.GetAllAssetNames();
-            string regex = ("/"+ System.IO.Path.GetFileName(path)).ToLower();
+            string suffix = ("/"+ System.IO.Path.GetFileName(path)).ToLower();
             foreach (var item in names)
             {
-                if (item.EndsWith(regex))
+                if (item.EndsWith(suffix))
                 {
                     return item;
                 }

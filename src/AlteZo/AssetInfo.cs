@@ -185,18 +185,18 @@ namespace AlteZo
                 {
                     ReplaceShaders(item.material);
                 }
-                TMP_Text[] mt = (asset as GameObject).GetComponentsInChildren<TMP_Text>(true);
-                for (int i = 0; i < mt.Length; i++)
+                TMP_Text[] tmpTexts = (asset as GameObject).GetComponentsInChildren<TMP_Text>(true);
+                for (int i = 0; i < tmpTexts.Length; i++)
                 {
-                    Material[] sharedMaterials = mt[i].fontSharedMaterials;
+                    Material[] sharedMaterials = tmpTexts[i].fontSharedMaterials;
                     Material[] newSharedMaterials = new Material[sharedMaterials.Length];
                     for (int j = 0; j < sharedMaterials.Length; j++)
                     {
                         newSharedMaterials[j] = ReplaceShaders(sharedMaterials[j]) as Material;
                     }
-                    mt[i].fontSharedMaterials = newSharedMaterials;
-                    Material sharedMaterial = mt[i].fontSharedMaterial;
-                    mt[i].fontSharedMaterial = ReplaceShaders(sharedMaterial)as Material;
+                    tmpTexts[i].fontSharedMaterials = newSharedMaterials;
+                    Material sharedMaterial = tmpTexts[i].fontSharedMaterial;
+                    tmpTexts[i].fontSharedMaterial = ReplaceShaders(sharedMaterial)as Material;
                 }
             }
             else if (asset is Material)
