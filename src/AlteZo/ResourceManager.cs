@@ -279,36 +279,36 @@ namespace AlteZo
             loadNum = 0;
             if (mainLoad > 0)
             {
-                int upLoad = 0;
+                int loaded = 0;
                 for (int i = 0; i < assetLoaders.Length; ++i)
                 {
-                    upLoad = upLoad + assetLoaders[i].LoadSynNum(mainLoad - upLoad);
-                    if (upLoad >= mainLoad)
+                    loaded = loaded + assetLoaders[i].LoadSynNum(mainLoad - loaded);
+                    if (loaded >= mainLoad)
                         return;
                 }
             }
-            bool can_async = false;
-            int t = mainLoad * 3;
+            bool canAsync = false;
+            int weight = mainLoad * 3;
             for(int i = 0;i<assetLoaders.Length;++i)
             {
                 var loader = assetLoaders[i];
-                t = t - loader.GetWeight();
-                if(t<0)
+                weight = weight - loader.GetWeight();
+                if(weight<0)
                 {
-                    can_async = true;
+                    canAsync = true;
                     break;
                 }
             }
-            if (can_async)
+            if (canAsync)
             {
-                int n = AppConst.AsyncNum;
-                if (asynNum < n)
+                int maxAsync = AppConst.AsyncNum;
+                if (asynNum < maxAsync)
                 {
                     for (int i = 0; i < assetLoaders.Length; ++i)
                     {
-                        int u = assetLoaders[i].LoadAsynNum(n - asynNum);
-                        asynNum = asynNum + u;
-                        if(asynNum >= n)
+                        int started = assetLoaders[i].LoadAsynNum(maxAsync - asynNum);
+                        asynNum = asynNum + started;
+                        if(asynNum >= maxAsync)
                             break;
                     }
                 }
