@@ -174,9 +174,9 @@ namespace AlteZo
                 {
                     if (asset is SpriteAtlas)
                     {
-                        var SpriteAtlas = asset as SpriteAtlas;
-                        var sprites = new Sprite[SpriteAtlas.spriteCount];
-                        SpriteAtlas.GetSprites(sprites);
+                        var atlas = asset as SpriteAtlas;
+                        var sprites = new Sprite[atlas.spriteCount];
+                        atlas.GetSprites(sprites);
                         foreach (var sprite in sprites)
                         {
                             var spriteName = sprite.name;
@@ -646,10 +646,10 @@ namespace AlteZo
             newBack.onFinish = action;
             if (backs.ContainsKey(tag))
             {
-                AssetBack nexBack = backs[tag];
-                while (nexBack.nxt != null)
-                    nexBack = nexBack.nxt;
-                nexBack.nxt = newBack;
+                AssetBack lastBack = backs[tag];
+                while (lastBack.nxt != null)
+                    lastBack = lastBack.nxt;
+                lastBack.nxt = newBack;
             }
             else
             {
@@ -785,9 +785,9 @@ namespace AlteZo
                     realPath = manifest.GetCodePath(name);
                     foreach (var prefix in AppConst.AssetsPath)
                     {
-                        var full_path = Application.dataPath + "/../" + prefix + "/" + realPath;
-                        if (File.Exists(full_path))
-                            return full_path;
+                        var fullPath = Application.dataPath + "/../" + prefix + "/" + realPath;
+                        if (File.Exists(fullPath))
+                            return fullPath;
                     }
 
 
@@ -883,8 +883,7 @@ namespace AlteZo
         public string GetPath(string name)
         {
             name = name.ToLower();
-            string path = manifest.GetPath(name);
-            return path;
+            return manifest.GetPath(name);
         }
         public ResHandle AsyncLoadAsset(
             string name,
@@ -895,12 +894,12 @@ namespace AlteZo
             Logger.Assert(name != Path.GetFileNameWithoutExtension(name), "argument #1[{0}] loss extension",name);
             ResHandle resHandle;
             string path;
-            LoadType realyLoadtype;
+            LoadType realLoadType;
 
             if (Utility.IsRemote(name))
             {
                 path = name;
-                realyLoadtype = loadType;
+                realLoadType = loadType;
             }
             else
             {
@@ -916,9 +915,9 @@ namespace AlteZo
                 }
 
                 path = manifest.GetPath(name);
-                realyLoadtype = GetLoadType(path);
+                realLoadType = GetLoadType(path);
             }
-            IRefInfo info = LoadInfo(name, realyLoadtype);
+            IRefInfo info = LoadInfo(name, realLoadType);
 
             resHandle = new ResHandle(name, loadType,info , args);
             onLoadResource(resHandle);
