@@ -41,7 +41,7 @@ namespace AlteZo
 
         private long downSize = 0;
         private float usedTime = 0;
-        private double DownSpeed = 0;
+        private double downSpeed = 0;
 
         private Transform hidden;
 
@@ -76,7 +76,7 @@ namespace AlteZo
             if (AppConst.UseResources)
                 manifest = ResourceManifest.LoadFromIndex();
             else
-                LoadMainfestFromLocal();
+                LoadManifestFromLocal();
             if (manifest == null)
                 Singleton<VersionManager>.Instance.SetLocalBuildVersion(0);
             else
@@ -324,7 +324,7 @@ namespace AlteZo
 
             if(usedTime >1000)
             {
-                DownSpeed = downSize * 1024 / usedTime;
+                downSpeed = downSize * 1024 / usedTime;
                 downSize = 0;
                 usedTime = 0;
                 if (manifest != null)
@@ -450,13 +450,13 @@ namespace AlteZo
             totalSize = manifest.GetTotalSize();
             finishedSize = manifest.GetFinishedSize();
         }
-        void LoadMainfestFromLocal()
+        void LoadManifestFromLocal()
         {
-            bool needDownlMainFest = false;
+            bool needDownloadManifest = false;
             if (!Directory.Exists(AppConst.ABPath))
             {
                 Directory.CreateDirectory(AppConst.ABPath);
-                needDownlMainFest = true;
+                needDownloadManifest = true;
             }
             if (!File.Exists(AppConst.ManifestPath) && !File.Exists(AppConst.ManifestTmpPath))
             {
@@ -474,7 +474,7 @@ namespace AlteZo
                         File.Delete(f.FullName);
                     }
                 }
-                if (!needDownlMainFest)
+                if (!needDownloadManifest)
                 {
                     Logger.LogWarning("ABPath Exsit But Not Find Manifest");
                 }
@@ -584,7 +584,7 @@ namespace AlteZo
 
         public double GetDownSpeed()
         {
-            return DownSpeed;
+            return downSpeed;
         }
 
         private IEnumerator HandleBacks(IRefInfo info, bool sync = false)
