@@ -41,15 +41,15 @@ namespace AlteZo
 		/// <summary>
 		/// 加载同步资源
 		/// </summary>
-		public void LoadSyn(string abName)
+		public void LoadSyn(string name)
 		{
-			var remoteInfo = remoteinfos[abName];
+			var remoteInfo = remoteinfos[name];
 			remoteInfo.AddRef();
 
 			//检查Bundle类型
 			LoadType loadType = remoteInfo.GetLoaderType();
 			UnityEngine.Object asset = null;
-			string uri = AppConst.remotePath + "/" + ResourceManager.Instance.remotemanifest.GetFileName(abName);
+			string uri = AppConst.remotePath + "/" + ResourceManager.Instance.remotemanifest.GetFileName(name);
 			switch (loadType)
 			{
 				case LoadType.Sprite:
@@ -85,7 +85,7 @@ namespace AlteZo
 					asset = null;
 					break;
 			}
-			remoteinfos.Remove(abName);
+			remoteinfos.Remove(name);
 			remoteInfo.asset = asset;
 			remoteInfo.DecRef();
 			ResourceManager.Instance.onLoadAsset(remoteInfo, false);
@@ -102,13 +102,13 @@ namespace AlteZo
 			return AudioType.UNKNOWN;
 		}
 
-		public IEnumerator LoadAsyn(string abName)
+		public IEnumerator LoadAsyn(string name)
 		{
-			RemoteInfo remoteInfo = remoteinfos[abName];
+			RemoteInfo remoteInfo = remoteinfos[name];
 			remoteInfo.AddRef();
 			LoadType loadType = remoteInfo.GetLoaderType();
 			UnityEngine.Object asset = null;
-			string uri = AppConst.remotePath + "/" + ResourceManager.Instance.remotemanifest.GetFileName(abName);
+			string uri = AppConst.remotePath + "/" + ResourceManager.Instance.remotemanifest.GetFileName(name);
 			switch (loadType)
 			{
 				case LoadType.Sprite:
@@ -125,11 +125,11 @@ namespace AlteZo
 				case LoadType.SpriteAtlas:
 					break;
 				case LoadType.Audio:
-					var uwr = UnityWebRequestMultimedia.GetAudioClip(uri, GetAudioType(uri));
+					var request = UnityWebRequestMultimedia.GetAudioClip(uri, GetAudioType(uri));
 					// 等待任务完成
-					yield return uwr.SendWebRequest();
-					asset = DownloadHandlerAudioClip.GetContent(uwr);
-					uwr.Dispose();
+					yield return request.SendWebRequest();
+					asset = DownloadHandlerAudioClip.GetContent(request);
+					request.Dispose();
 					break;
 				case LoadType.Atlas:
 					break;
@@ -141,7 +141,7 @@ namespace AlteZo
 					asset = null;
 					break;
 			}
-			remoteinfos.Remove(abName);
+			remoteinfos.Remove(name);
 			remoteInfo.asset = asset;
 			remoteInfo.DecRef();
 			ResourceManager.Instance.onLoadAsset(remoteInfo, true);
@@ -149,24 +149,24 @@ namespace AlteZo
 
 		public int LoadSynNum(int num)
 		{
-			int res = 0;
-			int ind = 0;
-			while (ind < ress.Count)
+			int count = 0;
+			int index = 0;
+			while (index < ress.Count)
 			{
-				string name = ress[ind];
+				string name = ress[index];
 				var info = remoteinfos[name];
 				if (info.IsLoaded())
 				{
-					ress.RemoveAt(ind);
+					ress.RemoveAt(index);
 					LoadSyn(name);
-					res += 3;
-					if (res > num)
+					count += 3;
+					if (count > num)
 						break;
 				}
 				else
-					++ind;
+					++index;
 			}
-			return res;
+			return count;
 		}
 
 		public int GetWeight()
@@ -176,24 +176,24 @@ namespace AlteZo
 
 		public int LoadAsynNum(int num)
 		{
-			int res = 0;
-			int ind = 0;
-			while (ind < ress.Count)
+			int count = 0;
+			int index = 0;
+			while (index < ress.Count)
 			{
-				string name = ress[ind];
+				string name = ress[index];
 				var info = remoteinfos[name];
 				if (info.IsLoaded())
 				{
-					ress.RemoveAt(ind);
+					ress.RemoveAt(index);
 					group.StartCoroutine(LoadAsyn(name), false);
-					res++;
-					if (res > num)
+					count++;
+					if (count > num)
 						break;
 				}
 				else
-					++ind;
+					++index;
 			}
-			return res;
+			return count;
 		}
 
 		public void Dispose()
