@@ -9,7 +9,7 @@ namespace AlteZo
     {
         Dictionary<string,AssetBundleCreateRequest> loading;
         List<string> ress;
-        Dictionary<string, DateTime> reshs;
+        Dictionary<string, DateTime> queueTimes;
         Dictionary<string, ABInfo> abs;
         Dictionary<string, UnityEngine.AssetBundle> unloads;
         CoroutineGroup group;
@@ -19,7 +19,7 @@ namespace AlteZo
             disposed = false;
             loading = DictionaryPool<string, AssetBundleCreateRequest>.Pop(16);
             ress = ListPool<string>.Pop(16);
-            reshs = DictionaryPool<string, DateTime>.Pop(16);
+            queueTimes = DictionaryPool<string, DateTime>.Pop(16);
             abs = DictionaryPool<string, ABInfo>.Pop(16);
             unloads = DictionaryPool< string,AssetBundle>.Pop(16);
             group = new CoroutineGroup();
@@ -79,7 +79,7 @@ namespace AlteZo
             if (abs[abName].DecRef())
             {
                 Logger.Assert(!loading.ContainsKey(abName), "can not del assetbundle {0} when loading", abName);
-                reshs.Remove(abName);
+                queueTimes.Remove(abName);
                 ress.Remove(abName);
             }
         }
@@ -96,10 +96,10 @@ namespace AlteZo
                     abInfo.ab = unloads[abName];
                     unloads.Remove(abName);
                 }
-                else  if (!reshs.ContainsKey(abName))
+                else  if (!queueTimes.ContainsKey(abName))
                 {
                     ress.Add(abName);
-                    reshs.Add(abName, DateTime.Now);
+                    queueTimes.Add(abName, DateTime.Now);
                 }
             }
             abInfo.AddRef();
@@ -141,7 +141,7 @@ namespace AlteZo
             if (ab == null)
             {
                 ress.Add(abName);
-                reshs.Add(abName, DateTime.Now);
+                queueTimes.Add(abName, DateTime.Now);
                 if (AppConst.LogLoad)
                 {
                     Logger.Info("LoadAssetBundleFailed", abName);
@@ -181,18 +181,18 @@ namespace AlteZo
 
         public int LoadSynNum(int num)
         {
-            int n = 0;
+            int count = 0;
             for (int i = 0; i < ress.Count;)
             {
                 string item = ress[i];
                 if (!loading.ContainsKey(item) && Singleton<ResourceManager>.Instance.IsLoaded(item))
                 {
                     ress.RemoveAt(i);
-                    reshs.Remove(item);
+                    queueTimes.Remove(item);
                     LoadSyn(item);
-                    if (++n >= num)
+                    if (++count >= num)
                     {
-                        return n;
+                        return count;
                     }
                 }
                 else
@@ -200,7 +200,7 @@ namespace AlteZo
                     i++;
                 }
             }
-            return n;
+            return count;
         }
 
         public int GetWeight()
@@ -210,7 +210,7 @@ namespace AlteZo
 
         public int LoadAsynNum(int num)
         {
-            int n = 0;
+            int count = 0;
             for (int i = 0; i < ress.Count;)
             {
                 string item = ress[i];
@@ -218,11 +218,11 @@ namespace AlteZo
                 if (!loading.ContainsKey(item) && abInfo.IsLoaded() && abInfo.CanLoadAsyn())
                 {
                     ress.RemoveAt(i);
-                    reshs.Remove(item);
+                    queueTimes.Remove(item);
                     group.StartCoroutine(LoadAsyn(item));
-                    if (++n >= num)
+                    if (++count >= num)
                     {
-                        return n;
+                        return count;
                     }
                 }
                 else
@@ -230,7 +230,7 @@ namespace AlteZo
                     i++;
                 }
             }
-            return n;
+            return count;
         }
 
         internal ABInfo GetABInfo(string abName)
@@ -260,7 +260,7 @@ namespace AlteZo
             Logger.Assert(!loading.ContainsKey(abName), "can not loadsync assetbundle {0} when loading async", abName);
             Logger.Assert(abs.ContainsKey(abName), "can not loadsync assetbundle {0} when no asset need", abName);
             ress.Remove(abName);
-            reshs.Remove(abName);
+            queueTimes.Remove(abName);
             LoadSyn(abName);
         }
 
@@ -299,8 +299,8 @@ namespace AlteZo
             }
             DictionaryPool<string, AssetBundleCreateRequest>.Push(loading);
             loading = null;
-            DictionaryPool<string, DateTime>.Push(reshs);
-            reshs = null;
+            DictionaryPool<string, DateTime>.Push(queueTimes);
+            queueTimes = null;
             foreach (KeyValuePair<string, AssetBundle> item in unloads)
             {
                 var ab = item.Value;
