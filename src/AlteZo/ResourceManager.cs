@@ -314,13 +314,13 @@ namespace AlteZo
                 }
             }
         }
-        public void Update(float e)
+        public void Update(float deltaMs)
         {
             AllocLoad();
 
             UpdateLoaders();
 
-            usedTime += e;
+            usedTime += deltaMs;
 
             if(usedTime >1000)
             {
@@ -988,10 +988,10 @@ namespace AlteZo
             var set = DictionaryPool<string, bool>.Pop();
             foreach (var kv in infos)
             {
-                var obj = kv.Value;
-                if (obj is AssetInfo)
+                var info = kv.Value;
+                if (info is AssetInfo)
                 {
-                    string abName = (obj as AssetInfo).GetAssetBundleName();
+                    string abName = (info as AssetInfo).GetAssetBundleName();
                     if(!set.ContainsKey(abName))
                         set.Add(abName, true);
                     var depend = manifest.GetDepend(abName);
