@@ -33,12 +33,12 @@ namespace AlteZo
                 dic = DictionaryPool<string, List<DateTime>>.Pop();
                 this.times.Add(kind, dic);
             }
-            if (!dic.TryGetValue(name, out var start))
+            if (!dic.TryGetValue(name, out var starts))
             {
-                start = ListPool<DateTime>.Pop();
-                dic.Add(name, start);
+                starts = ListPool<DateTime>.Pop();
+                dic.Add(name, starts);
             }
-            start.Add(DateTime.Now);
+            starts.Add(DateTime.Now);
         }
 
         public double GetTime(string kind, string name)
@@ -48,20 +48,20 @@ namespace AlteZo
                 return -1;
             }
 
-            if (!dic.TryGetValue(name, out var start))
+            if (!dic.TryGetValue(name, out var starts))
             {
                 return -1;
             }
 
-            var last = start[start.Count - 1];
+            var last = starts[starts.Count - 1];
             double delta = (DateTime.Now - last).TotalMilliseconds;
-            if (start.Count > 1)
+            if (starts.Count > 1)
             {
-                start.RemoveAt(start.Count - 1);
+                starts.RemoveAt(starts.Count - 1);
                 return delta;
             }
             dic.Remove(name);
-            ListPool<DateTime>.Push(start);
+            ListPool<DateTime>.Push(starts);
             return delta;
         }
 
