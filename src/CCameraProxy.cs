@@ -155,11 +155,11 @@ public class CCameraProxy
 
         if (isCircle)
         {
-            CCameraManager.Instance.AddRaycastLayer(4);
+            CCameraManager.Instance.AddRaycastLayer(SceneLayer.Layer_Water);
         }
         else
         {
-            CCameraManager.Instance.RemoveRaycastLayer(4);
+            CCameraManager.Instance.RemoveRaycastLayer(SceneLayer.Layer_Water);
         }
     }
     
