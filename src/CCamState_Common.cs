@@ -9,10 +9,10 @@ public class CCamState_Common : CCamState_Base
     private float moveSpeed;
     private float rotateSpeed;
 
-    private GameObject obj;
+    private GameObject moveTarget;
 
     /// <summary>
-    /// The bounds start at 0. Until SetDragLimitArea is called, LimitPosition pins obj to x = 0 and
+    /// The bounds start at 0. Until SetDragLimitArea is called, LimitPosition pins moveTarget to x = 0 and
     /// z = 0.
     /// </summary>
     private float boundMinX;
@@ -36,7 +36,7 @@ public class CCamState_Common : CCamState_Base
 
         // GameObject.Find returns only an active object with this name, or null. With null,
         // panning does nothing.
-        obj = GameObject.Find(name);
+        moveTarget = GameObject.Find(name);
     }
 
     public override void Exit()
@@ -106,7 +106,7 @@ public class CCamState_Common : CCamState_Base
     }
 
     /// <summary>
-    /// 左右,上下移动(以找到obj点为基准)
+    /// 左右,上下移动(以找到moveTarget点为基准)
     /// </summary>
     /// <param name="xDelta"></param>
     /// <param name="yDelta"></param>
@@ -117,12 +117,12 @@ public class CCamState_Common : CCamState_Base
         // forward direction.
         Quaternion rotation = Quaternion.Euler(0, CameraCommData.XCurrentAngle, 0);
 
-        if (obj)
+        if (moveTarget)
         {
             //+=号左侧为目标值
-            obj.transform.localPosition += rotation * new Vector3(-xDelta, 0, -yDelta) * Time.deltaTime;
+            moveTarget.transform.localPosition += rotation * new Vector3(-xDelta, 0, -yDelta) * Time.deltaTime;
             // Only world x and z are clamped. Height is kept.
-            LimitPosition(obj.transform);
+            LimitPosition(moveTarget.transform);
         }
     }
 

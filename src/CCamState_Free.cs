@@ -9,7 +9,7 @@ public class CCamState_Free : CCamState_Base
     private float moveSpeed;
     private float rotateSpeed;
 
-    private GameObject obj;
+    private GameObject moveTarget;
     public CCamState_Free(CCameraStateMachine context) : base(CamState.Free, context)
     {
 
@@ -23,7 +23,7 @@ public class CCamState_Free : CCamState_Base
         rotateSpeed = _args.RotateSpeed;
         string name = _args.FindName;
         // Only an active object is found. If none matches, Move does nothing.
-        obj = GameObject.Find(name);
+        moveTarget = GameObject.Find(name);
     }
 
     public override bool Tick(float delta)
@@ -36,7 +36,7 @@ public class CCamState_Free : CCamState_Base
     {
         if (touchCount == 1)
         {
-            // Button 1 turns yaw only. Any other input moves obj.
+            // Button 1 turns yaw only. Any other input moves moveTarget.
             if (mouseBtnInt == 1)
             {
                 context.ChangeCamRotate(xDelta * rotateSpeed, 0);
@@ -52,10 +52,10 @@ public class CCamState_Free : CCamState_Base
         // The full pitch and yaw are used, so movement follows the view plane, not the ground.
         var rotation = Quaternion.Euler(CameraCommData.YCurrentAngle, CameraCommData.XCurrentAngle, 0);
         
-        if (obj)
+        if (moveTarget)
         {
             // moveSpeed was already applied by the caller.
-            obj.transform.position += rotation * new Vector3(-xDelta, -yDelta, 0) * Time.deltaTime;
+            moveTarget.transform.position += rotation * new Vector3(-xDelta, -yDelta, 0) * Time.deltaTime;
         }
     }
 
