@@ -9,7 +9,7 @@ public class CCamState_Focus : CCamState_Base
     /// <summary>
     /// 左右转动时间
     /// </summary>
-    private float _waitTimeConst = 3f;
+    private float _waitTime = 3f;
     private float _xDelta;
     private float _curWaitTime;
 
@@ -26,7 +26,7 @@ public class CCamState_Focus : CCamState_Base
         var _args = args as CameraFocusArgs;
         _curWaitTime = 0;
         // args must be CameraFocusArgs, otherwise the cast gives null and this line throws.
-        _waitTimeConst = _args.WaitTime;
+        _waitTime = _args.WaitTime;
         _xDelta = _args.XDelta;
         rotateSpeed = _args.RotateSpeed;
     }
@@ -55,7 +55,7 @@ public class CCamState_Focus : CCamState_Base
         // Idle timer. After WaitTime seconds with no drag or zoom, yaw turns by XDelta * xSpeed *
         // deltaTime each frame. For example, 0.5 * 200 * 0.016 gives 1.6 degrees.
         _curWaitTime += Time.deltaTime;
-        if (_curWaitTime >= _waitTimeConst)
+        if (_curWaitTime >= _waitTime)
         {
             context.ChangeCamRotate(_xDelta, 0);
         }
