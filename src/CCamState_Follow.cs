@@ -23,7 +23,7 @@ public class CCamState_Follow : CCamState_Base
         return false;
     }
 
-    public override void SetDragData(float xDelta, float yDelta, int touchCount, int swipeInt, int mouseBtnInit)
+    public override void SetDragData(float xDelta, float yDelta, int touchCount, int swipeInt, int mouseBtnInt)
     {
         // Rotates for any touch count and button.
         context.ChangeCamRotate(xDelta * rotateSpeed, yDelta * rotateSpeed);
