@@ -41,8 +41,8 @@ public class CCameraStateMachine
     public float xMoveSpeed = 40;
     public float yMoveSpeed = 40;
     public float lerpSpeed = 5;
-    private float xCurrentScale;
-    private float yCurrentScale;
+    private float xMoveStep;
+    private float yMoveStep;
 
     public CCameraStateMachine(Transform camRoot,float xLimit)
     {
@@ -215,11 +215,11 @@ public class CCameraStateMachine
     {
         // The sign is inverted so the view moves against the drag. After adding, the value is
         // clamped to the range limits.
-        xCurrentScale = -xDelta * Time.deltaTime * xMoveSpeed;
-        yCurrentScale = -yDelta * Time.deltaTime * yMoveSpeed;
-        CameraCommData.X += xCurrentScale;
+        xMoveStep = -xDelta * Time.deltaTime * xMoveSpeed;
+        yMoveStep = -yDelta * Time.deltaTime * yMoveSpeed;
+        CameraCommData.X += xMoveStep;
         CameraCommData.X = Mathf.Clamp(CameraCommData.X, xMinRangeLimit, xMaxRangeLimit);
-        CameraCommData.Y += yCurrentScale;
+        CameraCommData.Y += yMoveStep;
         CameraCommData.Y = Mathf.Clamp(CameraCommData.Y, yMinRangeLimit, yMaxRangeLimit);
     }
 
