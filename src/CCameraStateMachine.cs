@@ -148,14 +148,14 @@ public class CCameraStateMachine
         }
     }
 
-    public void ExitCurState(bool asyncToLua)
+    public void ExitCurState(bool notifyLua)
     {
         if(curState != null)
         {
             curState.Exit();
             curState = null;
 
-            if (asyncToLua)
+            if (notifyLua)
             {
                 LuaEngine.Instance.GetEnv().Global.Get<XLua.LuaFunction>("LCameraManager.CurStateOver")?.Call();
             }
