@@ -76,11 +76,11 @@ namespace AlteZo
             EasyTouch.On_Twist += OnTwistHandler;
             EasyTouch.On_TwistEnd += OnTwistEndHandler;
 
-            EasyTouch.On_SwipeStart2Fingers += OnSwipeStart2FingersDownHandler;
+            EasyTouch.On_SwipeStart2Fingers += OnSwipeStart2FingersHandler;
             EasyTouch.On_Swipe2Fingers += OnSwipe2FingersHandler;
             EasyTouch.On_SwipeEnd2Fingers += OnSwipeEnd2FingersHandler;
-            EasyTouch.On_TouchDown2Fingers += On_TouchDown2Fingers;
-            EasyTouch.On_TouchUp2Fingers += On_TouchUp2Fingers;
+            EasyTouch.On_TouchDown2Fingers += OnTouchDown2FingersHandler;
+            EasyTouch.On_TouchUp2Fingers += OnTouchUp2FingersHandler;
 
         }
 
@@ -99,11 +99,11 @@ namespace AlteZo
             EasyTouch.On_Twist -= OnTwistHandler;
             EasyTouch.On_TwistEnd -= OnTwistEndHandler;
 
-            EasyTouch.On_SwipeStart2Fingers -= OnSwipeStart2FingersDownHandler;
+            EasyTouch.On_SwipeStart2Fingers -= OnSwipeStart2FingersHandler;
             EasyTouch.On_Swipe2Fingers -= OnSwipe2FingersHandler;
             EasyTouch.On_SwipeEnd2Fingers -= OnSwipeEnd2FingersHandler;
-            EasyTouch.On_TouchDown2Fingers -= On_TouchDown2Fingers;
-            EasyTouch.On_TouchUp2Fingers -= On_TouchUp2Fingers;
+            EasyTouch.On_TouchDown2Fingers -= OnTouchDown2FingersHandler;
+            EasyTouch.On_TouchUp2Fingers -= OnTouchUp2FingersHandler;
         }
 
         public void Update(float deltaTime)
@@ -206,7 +206,7 @@ namespace AlteZo
             CallLuaEventMethod(gesture);
         }
 
-        private void OnSwipeStart2FingersDownHandler(Gesture gesture)
+        private void OnSwipeStart2FingersHandler(Gesture gesture)
         {
             fingerType = SWIPE_START_2FINGERS;
             CallLuaEventMethod(gesture);
@@ -224,13 +224,13 @@ namespace AlteZo
             CallLuaEventMethod(gesture);
         }
 
-        private void On_TouchDown2Fingers(Gesture gesture)
+        private void OnTouchDown2FingersHandler(Gesture gesture)
         {
             fingerType = TOUCHDOWN_2FINGERS;
             CallLuaEventMethod(gesture);
         }
 
-        private void On_TouchUp2Fingers(Gesture gesture)
+        private void OnTouchUp2FingersHandler(Gesture gesture)
         {
             fingerType = TOUCHUP_2FINGERS;
             CallLuaEventMethod(gesture);
