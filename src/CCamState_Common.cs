@@ -32,11 +32,10 @@ public class CCamState_Common : CCamState_Base
         var _args = args as CameraCommonArgs;
         moveSpeed = _args.MoveSpeed;
         rotateSpeed = _args.RotateSpeed;
-        string name = _args.FindName;
 
         // GameObject.Find returns only an active object with this name, or null. With null,
         // panning does nothing.
-        moveTarget = GameObject.Find(name);
+        moveTarget = GameObject.Find(_args.FindName);
     }
 
     public override void Exit()

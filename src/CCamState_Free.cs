@@ -21,9 +21,8 @@ public class CCamState_Free : CCamState_Base
         var _args = args as CameraFreeArgs;
         moveSpeed = _args.MoveSpeed;
         rotateSpeed = _args.RotateSpeed;
-        string name = _args.FindName;
         // Only an active object is found. If none matches, Move does nothing.
-        moveTarget = GameObject.Find(name);
+        moveTarget = GameObject.Find(_args.FindName);
     }
 
     public override bool Tick(float delta)
