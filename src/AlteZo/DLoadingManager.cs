@@ -18,11 +18,11 @@ namespace AlteZo
         Dictionary<string, bool> loading;
         List<FileMeta> files;
         // remain
-        Dictionary<string, int> filehs;
+        Dictionary<string, int> remainFiles;
 
         Dictionary<string, bool> streamAssets;
 
-        int loadResn;
+        int nextBackIndex;
 
         public OnFinish onfinish;
         public OnReady onready;
@@ -46,7 +46,7 @@ namespace AlteZo
             hload = DictionaryPool<string, bool>.Pop();
             loading = DictionaryPool<string, bool>.Pop();
             files = ListPool<FileMeta>.Pop();
-            filehs = DictionaryPool<string, int>.Pop();
+            remainFiles = DictionaryPool<string, int>.Pop();
             this.streamAssets = streamAssets;
 
             JobManager.Instance.onfinish += OnJobFinish;
@@ -55,13 +55,13 @@ namespace AlteZo
         public IEnumerator Prepare()
         {
 
-            var ms = VersionManager.Instance.GetLocalVersions();
+            var versions = VersionManager.Instance.GetLocalVersions();
             // 获取服务器清单
             var uri = string.Format("{0}/{1}/{2}?cVersion={3}&eVersion={4}",
                     AppConst.FtpPath,
                     AppConst.BranchName,
                     AppConst.ManifestName,
-                    ms[0], ms[1]);
+                    versions[0], versions[1]);
             while (true)
             {
                 Logger.Info("Begin DownLoad mainfest {0}", uri);
@@ -110,7 +110,7 @@ namespace AlteZo
 
         public bool IsLoaded(string name)
         {
-            return !filehs.ContainsKey(name);
+            return !remainFiles.ContainsKey(name);
         }
 
         private void LoadEx(FileMeta fm, bool high)
@@ -139,7 +139,7 @@ namespace AlteZo
                 var ln = f.GetLongName();
                 this.files.Add(f);
                 // log files remain
-                filehs.Add(ln, i);
+                remainFiles.Add(ln, i);
                 if (AppConst.BackDownLoad && loading.Count < 8)
                 {
                     LoadEx(f, false);
@@ -150,9 +150,9 @@ namespace AlteZo
         public void ReDownLoad(FileMeta fileMeta)
         {
             var ln = fileMeta.GetLongName();
-            if (!filehs.ContainsKey(ln))
+            if (!remainFiles.ContainsKey(ln))
             {
-                filehs.Add(ln, 0);
+                remainFiles.Add(ln, 0);
             }
             if (loading.ContainsKey(ln))
             {
@@ -209,7 +209,7 @@ namespace AlteZo
             var fileMeta = job.fileMeta;
             var ln = fileMeta.GetLongName();
             loading.Remove(ln);
-            filehs.Remove(ln);
+            remainFiles.Remove(ln);
             onfinish(fileMeta.name);
             if (!hload.ContainsKey(ln))
             {
@@ -217,9 +217,9 @@ namespace AlteZo
                     return;
                 // find need load filemeta
                 FileMeta need = null;
-                while (loadResn < files.Count)
+                while (nextBackIndex < files.Count)
                 {
-                    var f = files[loadResn++];
+                    var f = files[nextBackIndex++];
                     var aln = f.GetLongName();
                     if (IsLoaded(aln) || loading.ContainsKey(aln))
                         continue;
