@@ -103,10 +103,9 @@ namespace AlteZo
             {
                 return job;
             }
-            Job job2;
-            if (jobs.TryDequeue(out job2))
+            if (jobs.TryDequeue(out job))
             {
-                return job2;
+                return job;
             }
             return null;
         }

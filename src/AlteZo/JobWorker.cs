@@ -54,8 +54,8 @@ namespace AlteZo
                         {
                             case JobKind.DOWNEXTERN:
                                 {
-                                    var run = DownExtern(job.remoteMeta);
-                                    if (run == null) // 下载成功
+                                    var error = DownExtern(job.remoteMeta);
+                                    if (error == null) // 下载成功
                                     {
                                         job.state = JobState.FINISH;
                                         JobManager.Instance.AddFinishJob(job);
@@ -63,15 +63,15 @@ namespace AlteZo
                                     else
                                     {
                                         job.state = JobState.FAIL;
-                                        job.result = run;
+                                        job.result = error;
                                         JobManager.Instance.AddJob(job);
                                     }
                                 }
                                 break;
                             case JobKind.DOWNLOAD:
                                 {//下载失败重新放回工作队列
-                                    var run = DownLoad(job.fileMeta);
-                                    if (run == null) // 下载成功
+                                    var error = DownLoad(job.fileMeta);
+                                    if (error == null) // 下载成功
                                     {
                                         job.state = JobState.FINISH;
                                         JobManager.Instance.AddFinishJob(job);
@@ -79,7 +79,7 @@ namespace AlteZo
                                     else
                                     {
                                         job.state = JobState.FAIL;
-                                        job.result = run;
+                                        job.result = error;
                                         JobManager.Instance.AddJob(job);
                                     }
                                 }
@@ -153,20 +153,20 @@ namespace AlteZo
             {
                 bytes = new byte[AppConst.DownBufferLen];
             }
-            var hfsw = Core.FileStreamNI.fsni_open(tmpFullpath, 0x1);
-            if (hfsw != IntPtr.Zero)
+            var file = Core.FileStreamNI.fsni_open(tmpFullpath, 0x1);
+            if (file != IntPtr.Zero)
             {
                 int count = 0;
                 try
                 {
                     while ((count = stream.Read(bytes, 0, bytes.Length)) > 0)
                     {
-                        Core.FileStreamNI.fsni_write(hfsw, bytes, count);
+                        Core.FileStreamNI.fsni_write(file, bytes, count);
                     }
                 }
                 finally
                 {
-                    Core.FileStreamNI.fsni_close(hfsw);
+                    Core.FileStreamNI.fsni_close(file);
                 }
             }
             else
@@ -197,20 +197,20 @@ namespace AlteZo
                 bytes = new byte[AppConst.DownBufferLen];
             }
 
-            var hfsw = Core.FileStreamNI.fsni_open(tmpfullPath, 0x1);
-            if (hfsw != IntPtr.Zero)
+            var file = Core.FileStreamNI.fsni_open(tmpfullPath, 0x1);
+            if (file != IntPtr.Zero)
             {
                 int count = 0;
                 try
                 {
                     while ((count = stream.Read(bytes, 0, bytes.Length)) > 0)
                     {
-                        Core.FileStreamNI.fsni_write(hfsw, bytes, count);
+                        Core.FileStreamNI.fsni_write(file, bytes, count);
                     }
                 }
                 finally
                 {
-                    Core.FileStreamNI.fsni_close(hfsw);
+                    Core.FileStreamNI.fsni_close(file);
                 }
             }
             stream.Close();
@@ -243,8 +243,7 @@ namespace AlteZo
 
         private byte[] ReadFile(string path)
         {
-            byte[] bys = File.ReadAllBytes(path);
-            return bys;
+            return File.ReadAllBytes(path);
         }
 
         private void SaveFile(string path, string contents)
