@@ -9,7 +9,7 @@ namespace AlteZo
         string lang;
         public List<FileMeta> fileMetas;
         private Dictionary<string, string[]> depends;
-        private Dictionary<string, List<string>> dependrs;
+        private Dictionary<string, List<string>> dependeds;
         private Dictionary<string, string> atlas;
         private Dictionary<string, int> resAbNames;
         private Dictionary<string, string> name2path;
@@ -46,7 +46,7 @@ namespace AlteZo
             this.resAbNames = DictionaryPool<string , int>.Pop();
             this.name2path = DictionaryPool<string, string>.Pop();
             this.depends = DictionaryPool<string, string[]>.Pop();
-            string sffix = "_" + lang;
+            string suffix = "_" + lang;
             for (int i = 0; i < fileMetas.Count; i++)
             {
                 var meta = fileMetas[i];
@@ -74,7 +74,7 @@ namespace AlteZo
                         {
                             var ext = Path.GetExtension(abName);
                             abName = Path.GetFileNameWithoutExtension(abName);
-                            abName = abName.Substring(0 , abName.Length - sffix.Length) + ext;
+                            abName = abName.Substring(0 , abName.Length - suffix.Length) + ext;
                         }
                         if (!name2path.ContainsKey(abName))
                         {
@@ -89,7 +89,7 @@ namespace AlteZo
                     this.depends.Add(meta.name, depends[meta.name]);
                 }
             }
-            dependrs = new Dictionary<string, List<string>>();
+            dependeds = new Dictionary<string, List<string>>();
             foreach (var kr in depends)
             {
                 var deps = kr.Value;
@@ -98,10 +98,10 @@ namespace AlteZo
                 {
                     var dep = deps[i];
                     List<string> parents;
-                    if(!dependrs.TryGetValue(dep,out parents))
+                    if(!dependeds.TryGetValue(dep,out parents))
                     {
                         parents = new List<string>();
-                        dependrs.Add(dep, parents);
+                        dependeds.Add(dep, parents);
                     }
                     parents.Add(self);
                 }
@@ -189,7 +189,7 @@ namespace AlteZo
 
             //重新構建資源映射表
             resAbNames.Clear();
-            string sffix = "_" + lang;
+            string suffix = "_" + lang;
             for (int i = 0; i < this.fileMetas.Count; i++)
             {
                 var meta = this.fileMetas[i];
@@ -204,7 +204,7 @@ namespace AlteZo
                     {
                         var ext = Path.GetExtension(filePath);
                         filePath = Path.GetFileNameWithoutExtension(filePath);
-                        filePath = filePath.Substring(0, filePath.Length - sffix.Length) + ext;
+                        filePath = filePath.Substring(0, filePath.Length - suffix.Length) + ext;
                     }
                     if (!resAbNames.ContainsKey(fixPath))
                     {
@@ -243,24 +243,24 @@ namespace AlteZo
                 sb.AppendLine(resAbNames[kr.Key] + ":" + string.Join("*", values.ToArray()));
                 ListPool<string>.Push(values);
             }
-            var tempDict = new Dictionary<string, List<string>>();
+            var atlasNamesByAB = new Dictionary<string, List<string>>();
             foreach (var kr in atlas)
             {
                 var atName = kr.Key;
                 var abName = kr.Value;
-                if (!tempDict.ContainsKey(abName))
+                if (!atlasNamesByAB.ContainsKey(abName))
                 {
-                    var arrys = new List<string>();
-                    arrys.Add(atName);
-                    tempDict.Add(abName , arrys);
+                    var atlasNames = new List<string>();
+                    atlasNames.Add(atName);
+                    atlasNamesByAB.Add(abName , atlasNames);
                 }
                 else
                 {
-                    tempDict[abName].Add(atName);
+                    atlasNamesByAB[abName].Add(atName);
                 }
             }
-            sb.AppendLine(tempDict.Count.ToString());
-            foreach (var kr in tempDict)
+            sb.AppendLine(atlasNamesByAB.Count.ToString());
+            foreach (var kr in atlasNamesByAB)
             {
                 sb.AppendLine(kr.Key + ":" + string.Join("*", kr.Value.ToArray()));
             }
@@ -374,7 +374,7 @@ namespace AlteZo
             }
             this.fileMetas = manifest.fileMetas;
             this.depends = manifest.depends;
-            this.dependrs = manifest.dependrs;
+            this.dependeds = manifest.dependeds;
             this.name2path = manifest.name2path;
             this.resAbNames = manifest.resAbNames;
             this.atlas = manifest.atlas;
@@ -633,11 +633,11 @@ namespace AlteZo
         public List<string> GetDepended(string abName)
         {
             
-            if (!dependrs.ContainsKey(abName))
+            if (!dependeds.ContainsKey(abName))
             {
                 return null;
             }
-            return dependrs[abName];
+            return dependeds[abName];
         }
 
         public bool IsAssetBundleLoaded(string abName)
