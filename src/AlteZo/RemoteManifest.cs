@@ -27,14 +27,14 @@ namespace AlteZo
 		{
 			var lines = content.Split(Const.linesep, StringSplitOptions.RemoveEmptyEntries);
 			int length = Int32.Parse(lines[0]);
-			Dictionary<string, RemoteMeta> list = DictionaryPool<string, RemoteMeta>.Pop();
+			Dictionary<string, RemoteMeta> metas = DictionaryPool<string, RemoteMeta>.Pop();
 			for (int i = 0; i < length && i + 1 < lines.Length; i++)
 			{
 				var meta = RemoteMeta.ParseString(lines[i + 1]);
 				if (!meta.CheckExpire())
-					list.Add(meta.url, meta);
+					metas.Add(meta.url, meta);
 			}
-			return new RemoteManifest(list);
+			return new RemoteManifest(metas);
 		}
 
 		public override string ToString()
@@ -54,22 +54,22 @@ namespace AlteZo
 		{
 			string path = AppConst.remotePath;
 			var files = Directory.GetFiles(path, "*.*");
-			Dictionary<string, int> filehash = DictionaryPool<string, int>.Pop();
+			Dictionary<string, int> localFiles = DictionaryPool<string, int>.Pop();
 			for (int i = 0; i < files.Length; i++)
 			{
 				var name = Path.GetFileName(files[i]);
 				if (name != AppConst.RemoteManifestName && name != AppConst.RemoteManifestTmp)
-					filehash.Add(name, 1);
+					localFiles.Add(name, 1);
 			}
 
 			Dictionary<string, bool> dels = DictionaryPool<string, bool>.Pop();
 			foreach (var kv in metas)
 			{
 				string name = kv.Value.GetFileName();
-				if (!filehash.ContainsKey(name))
+				if (!localFiles.ContainsKey(name))
 					dels.Add(kv.Key, true);
 				else
-					filehash.Remove(name);
+					localFiles.Remove(name);
 			}
 			foreach (var kv in dels)
 			{
@@ -77,11 +77,11 @@ namespace AlteZo
 			}
 			DictionaryPool<string, bool>.Push(dels);
 
-			foreach (var kv in filehash)
+			foreach (var kv in localFiles)
 			{
 				File.Delete(path + "/" + kv.Key);
 			}
-			DictionaryPool<string, int>.Push(filehash);
+			DictionaryPool<string, int>.Push(localFiles);
 		}
 
 		public static RemoteManifest LoadLocal()
@@ -113,9 +113,9 @@ namespace AlteZo
 			}
 			try
 			{
-				var res = ParseString(content);
-				res.CheckLocal();
-				return res;
+				var manifest = ParseString(content);
+				manifest.CheckLocal();
+				return manifest;
 			}
 			catch (System.Exception e)
 			{

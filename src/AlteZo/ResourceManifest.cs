@@ -673,14 +673,14 @@ namespace AlteZo
 
         public void Adapt(string[] lines)
         {
-            var com = this.slots["common"];
+            var common = this.slots["common"];
 
             var commonNames = new List<string>();
             var sceneNames = new List<string>();
             for (int i = 0; i < lines.Length; i++)
             {
                 var line = lines[i];
-                if (com.Contains(line))
+                if (common.Contains(line))
                     commonNames.Add(line);
                 else sceneNames.Add(line);
             }

@@ -29,8 +29,8 @@ namespace AlteZo
             int result = 0;
             if (m_sVersion == targetVersion) return result;
 
-            if (targetVersion.IsNullOrEmpty()) return (result = 1);
-            if (m_sVersion.IsNullOrEmpty()) return (result = -1);
+            if (targetVersion.IsNullOrEmpty()) return 1;
+            if (m_sVersion.IsNullOrEmpty()) return -1;
 
             string[] local = m_sVersion.Split('.');
             string[] target = targetVersion.Split('.');
