@@ -14,7 +14,7 @@ namespace AlteZo
         public delegate void OnFinish(string path);
         public delegate void OnReady(ResourceManifest manifest);
 
-        Dictionary<string, bool> hload;
+        Dictionary<string, bool> highLoads;
         Dictionary<string, bool> loading;
         List<FileMeta> files;
         // remain
@@ -43,7 +43,7 @@ namespace AlteZo
                 ready = false;
             }
 
-            hload = DictionaryPool<string, bool>.Pop();
+            highLoads = DictionaryPool<string, bool>.Pop();
             loading = DictionaryPool<string, bool>.Pop();
             files = ListPool<FileMeta>.Pop();
             remainFiles = DictionaryPool<string, int>.Pop();
@@ -115,15 +115,15 @@ namespace AlteZo
 
         private void LoadEx(FileMeta fm, bool high)
         {
-            var ln = fm.GetLongName();
-            loading.Add(ln, true);
+            var longName = fm.GetLongName();
+            loading.Add(longName, true);
             if (high)
             {
-                hload.Add(ln, true);
+                highLoads.Add(longName, true);
             }
-            if (streamAssets.ContainsKey(ln))
+            if (streamAssets.ContainsKey(longName))
             {
-                JobManager.Instance.AddJob(Job.CopyAPK(ln)); // copy apk asset
+                JobManager.Instance.AddJob(Job.CopyAPK(longName)); // copy apk asset
             }
             else
             {
@@ -136,10 +136,10 @@ namespace AlteZo
             for (var i = 0; i < files.Count; i++)
             {
                 var f = files[i];
-                var ln = f.GetLongName();
+                var longName = f.GetLongName();
                 this.files.Add(f);
                 // log files remain
-                remainFiles.Add(ln, i);
+                remainFiles.Add(longName, i);
                 if (AppConst.BackDownLoad && loading.Count < 8)
                 {
                     LoadEx(f, false);
@@ -149,12 +149,12 @@ namespace AlteZo
 
         public void ReDownLoad(FileMeta fileMeta)
         {
-            var ln = fileMeta.GetLongName();
-            if (!remainFiles.ContainsKey(ln))
+            var longName = fileMeta.GetLongName();
+            if (!remainFiles.ContainsKey(longName))
             {
-                remainFiles.Add(ln, 0);
+                remainFiles.Add(longName, 0);
             }
-            if (loading.ContainsKey(ln))
+            if (loading.ContainsKey(longName))
             {
                 return;
             }
@@ -163,9 +163,9 @@ namespace AlteZo
 
         public void DownLoad(FileMeta meta)
         {
-            var ln = meta.GetLongName();
-            Logger.Assert(!IsLoaded(ln), "{0} loaded", ln);
-            if (loading.ContainsKey(ln))
+            var longName = meta.GetLongName();
+            Logger.Assert(!IsLoaded(longName), "{0} loaded", longName);
+            if (loading.ContainsKey(longName))
             {
                 return;
             }
@@ -173,13 +173,13 @@ namespace AlteZo
         }
         public void DownRemote(RemoteMeta meta)
         {
-            var ln = meta.url;
-            if (loading.ContainsKey(ln))
+            var url = meta.url;
+            if (loading.ContainsKey(url))
             {
                 return;
             }
-            loading.Add(ln, true);
-            hload.Add(ln, true);
+            loading.Add(url, true);
+            highLoads.Add(url, true);
             JobManager.Instance.AddJob(Job.DownExtern(meta));
         }
 
@@ -198,20 +198,20 @@ namespace AlteZo
 
         private void OnDownExtern(Job job)
         {
-            var ln = job.remoteMeta.url;
-            loading.Remove(ln);
-            hload.Remove(ln);
-            onfinish(ln);
+            var url = job.remoteMeta.url;
+            loading.Remove(url);
+            highLoads.Remove(url);
+            onfinish(url);
         }
 
         private void OnDownLoad(Job job)
         {
             var fileMeta = job.fileMeta;
-            var ln = fileMeta.GetLongName();
-            loading.Remove(ln);
-            remainFiles.Remove(ln);
+            var longName = fileMeta.GetLongName();
+            loading.Remove(longName);
+            remainFiles.Remove(longName);
             onfinish(fileMeta.name);
-            if (!hload.ContainsKey(ln))
+            if (!highLoads.ContainsKey(longName))
             {
                 if (!AppConst.BackDownLoad)
                     return;
@@ -220,8 +220,8 @@ namespace AlteZo
                 while (nextBackIndex < files.Count)
                 {
                     var f = files[nextBackIndex++];
-                    var aln = f.GetLongName();
-                    if (IsLoaded(aln) || loading.ContainsKey(aln))
+                    var nextLongName = f.GetLongName();
+                    if (IsLoaded(nextLongName) || loading.ContainsKey(nextLongName))
                         continue;
                     need = f;
                     break;
@@ -233,7 +233,7 @@ namespace AlteZo
             }
             else
             {
-                hload.Remove(ln);
+                highLoads.Remove(longName);
             }
         }
     }
