@@ -15,7 +15,7 @@ namespace AlteZo
         private ConcurrentDictionary<int, Job> seqs;
         private volatile ConcurrentQueue<Job> finishs;
         private Dictionary<int, JobWorker> workers;
-        private int workern;
+        private int workerCount;
         private int guid;
         public uint maxwokern;
 
@@ -29,7 +29,7 @@ namespace AlteZo
             workers = new Dictionary<int, JobWorker>();
             finishs = new ConcurrentQueue<Job>();
             guid = 1;
-            workern = 0;
+            workerCount = 0;
             maxwokern = 4;
             onfinish = LogJobFinish;
 
@@ -69,9 +69,9 @@ namespace AlteZo
         {
             Job job;
             int key = -1;
-            foreach (var d in seqs)
+            foreach (var kv in seqs)
             {
-                key = d.Key;
+                key = kv.Key;
                 break;
             }
             if (seqs.TryRemove(key, out job))
@@ -129,25 +129,25 @@ namespace AlteZo
                 }
                 ObjectPool<Job>.Push(job);
             }
-            int workn = jobs.Count + highs.Count;
-            if (workn > workern * 2 && workern < maxwokern || workern <= 0)
+            int pendingCount = jobs.Count + highs.Count;
+            if (pendingCount > workerCount * 2 && workerCount < maxwokern || workerCount <= 0)
             {
-                int guid = this.guid++;
-                Logger.Info("Start Worker {0} {1} {2} {3}", guid, workn, workern, maxwokern);
-                workers.Add(guid, new JobWorker(guid));
-                this.workern++;
+                int id = this.guid++;
+                Logger.Info("Start Worker {0} {1} {2} {3}", id, pendingCount, workerCount, maxwokern);
+                workers.Add(id, new JobWorker(id));
+                this.workerCount++;
             }
 
-            var cnt = 0;
+            var resumed = 0;
             foreach (var kv in workers)
             {
                 kv.Value.Resume();
-                ++cnt;
-                if (cnt >= workn)
+                ++resumed;
+                if (resumed >= pendingCount)
                 {
                     break;
                 }
-                if (cnt >= maxwokern)
+                if (resumed >= maxwokern)
                 {
                     return;
                 }

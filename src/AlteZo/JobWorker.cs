@@ -185,8 +185,8 @@ namespace AlteZo
 
         private string DownLoad(FileMeta fileMeta)
         {
-            var ln = fileMeta.GetLongName();
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(AppConst.FtpPath + "/" + fileMeta.GetLanguage() + "/" + ln);
+            var longName = fileMeta.GetLongName();
+            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(AppConst.FtpPath + "/" + fileMeta.GetLanguage() + "/" + longName);
             req.KeepAlive = true;
             var fullPath = fileMeta.GetFullPath();
             var tmpfullPath = fullPath + ".tmp";
@@ -282,25 +282,25 @@ namespace AlteZo
             {
                 Directory.CreateDirectory(AppConst.desPath);
             }
-            string fPath;
+            string fullPath;
             if (AppConst.UseResources)
             {
-                fPath = fileName;
+                fullPath = fileName;
             }
             else
             {
-                fPath = AppConst.desPath + fileName;
+                fullPath = AppConst.desPath + fileName;
             }
             try
             {
-                if (!File.Exists(fPath))
+                if (!File.Exists(fullPath))
                 {
-                    using (File.Create(fPath))
+                    using (File.Create(fullPath))
                     {
                     }
                 }
 
-                using (StreamWriter sw = new StreamWriter(fPath, false, System.Text.Encoding.UTF8))
+                using (StreamWriter sw = new StreamWriter(fullPath, false, System.Text.Encoding.UTF8))
                 {
                     sw.Write(cont);
                     sw.Flush();
