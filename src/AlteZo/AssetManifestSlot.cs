@@ -18,10 +18,10 @@ namespace AlteZo
         {
             FileMeta meta = fileMetas[resAbNames[abName]];
             meta.loaded = false;
-            string s = AppConst.ABPath + "/" + meta.GetLanguage() + "/" + meta.GetLongName();
-            if (File.Exists(s))
+            string fullPath = AppConst.ABPath + "/" + meta.GetLanguage() + "/" + meta.GetLongName();
+            if (File.Exists(fullPath))
             {
-                File.Delete(s);
+                File.Delete(fullPath);
             }
         }
         public void DelLongNames(HashSet<string> longName)
@@ -266,17 +266,17 @@ namespace AlteZo
             }
         }
 
-        private bool Contains(string d , string[] arr1,string[] arr2)
+        private bool Contains(string abName , string[] abDepends,string[] depDepends)
         {
             var dict = DictionaryPool<string , bool>.Pop();
-            foreach(var a in arr1)
+            foreach(var dep in abDepends)
             {
-                dict.Add(a, true);
+                dict.Add(dep, true);
             }
-            dict.Add(d, true);
-            foreach (var s in arr2)
+            dict.Add(abName, true);
+            foreach (var depDepend in depDepends)
             {
-                if (!dict.ContainsKey(s))
+                if (!dict.ContainsKey(depDepend))
                 {
                     return false;
                 }
