@@ -79,9 +79,9 @@ namespace AlteZo
                 return null;
             }
             var lines = index.text.Split(Const.linesep, StringSplitOptions.RemoveEmptyEntries);
-            int startn = 1;
+            int lineIndex = 1;
             var slots = new Dictionary<string, ResourceManifestSlot>();
-            for (var slot = ReadIndexSlot(lines, ref startn); slot != null; slot = ReadIndexSlot(lines, ref startn))
+            for (var slot = ReadIndexSlot(lines, ref lineIndex); slot != null; slot = ReadIndexSlot(lines, ref lineIndex))
                 slots.Add(slot.GetLanguage(), slot);
             return new ResourceManifest(long.Parse(lines[0].Split('|')[2]), slots);
         }
@@ -123,9 +123,9 @@ namespace AlteZo
 
             try
             {
-                var m = ParseString(content);
-                m.CheckLocal();
-                return m;
+                var manifest = ParseString(content);
+                manifest.CheckLocal();
+                return manifest;
             }
             catch (Exception e)
             {
@@ -154,28 +154,28 @@ namespace AlteZo
             return content;
         }
 
-        public static AssetManifestSlot ReadSlot(string[] lines, ref int startn)
+        public static AssetManifestSlot ReadSlot(string[] lines, ref int lineIndex)
         {
-            if (startn >= lines.Length)
+            if (lineIndex >= lines.Length)
                 return null;
-            var lang = lines[startn];
-            int fileCount = int.Parse(lines[startn + 1]);
+            var lang = lines[lineIndex];
+            int fileCount = int.Parse(lines[lineIndex + 1]);
 
             var metas = new List<FileMeta>(fileCount);
-            startn += 2;
+            lineIndex += 2;
             for (int i = 0; i < fileCount; i++)
             {
-                var meta = FileMeta.ParseString(lines[startn + i]);
+                var meta = FileMeta.ParseString(lines[lineIndex + i]);
                 metas.Add(meta);
             }
-            startn += fileCount;
+            lineIndex += fileCount;
 
-            int size = int.Parse(lines[startn]);
+            int dependCount = int.Parse(lines[lineIndex]);
             var abName2Depends = new Dictionary<string, string[]>();
-            startn++;
-            for (int i = 0; i < size; i++)
+            lineIndex++;
+            for (int i = 0; i < dependCount; i++)
             {
-                var abName_depends = lines[i + startn].Split(':');
+                var abName_depends = lines[i + lineIndex].Split(':');
                 var depends = abName_depends[1] == "" ? Const.string0 : abName_depends[1].Split('*');
                 for (int j = 0; j < depends.Length; j++)
                 {
@@ -183,49 +183,49 @@ namespace AlteZo
                 }
                 abName2Depends.Add(metas[int.Parse(abName_depends[0])].name, depends);
             }
-            startn += size;
+            lineIndex += dependCount;
 
-            int nameCount = int.Parse(lines[startn]);
-            var name2Path = new Dictionary<string, string[]>();
-            startn++;
-            for (int i = 0; i < nameCount; i++)
+            int atlasCount = int.Parse(lines[lineIndex]);
+            var abName2Atlases = new Dictionary<string, string[]>();
+            lineIndex++;
+            for (int i = 0; i < atlasCount; i++)
             {
-                var file_names = lines[startn + i].Split(':');
-                name2Path.Add(file_names[0], file_names[1].Split('*'));
+                var abName_atlases = lines[lineIndex + i].Split(':');
+                abName2Atlases.Add(abName_atlases[0], abName_atlases[1].Split('*'));
             }
-            startn += nameCount;
-            return new AssetManifestSlot(lang, metas, abName2Depends, name2Path);
+            lineIndex += atlasCount;
+            return new AssetManifestSlot(lang, metas, abName2Depends, abName2Atlases);
         }
 
-        public static ResourceManifestSlot ReadIndexSlot(string[] lines, ref int startn)
+        public static ResourceManifestSlot ReadIndexSlot(string[] lines, ref int lineIndex)
         {
-            if (startn >= lines.Length)
+            if (lineIndex >= lines.Length)
                 return null;
-            var lang = lines[startn];
-            int fileCount = int.Parse(lines[startn + 1]);
+            var lang = lines[lineIndex];
+            int fileCount = int.Parse(lines[lineIndex + 1]);
 
             var file2path = new Dictionary<string, string>();
-            startn += 2;
+            lineIndex += 2;
             for (int i = 0; i < fileCount; i++)
             {
-                var name_path = lines[startn + i].Split('=');
+                var name_path = lines[lineIndex + i].Split('=');
                 if (name_path.Length > 1)
                 {
                     Logger.Assert(name_path[0].ToLower() == name_path[0], "name {0} must be lower case", name_path[0]);
-                    file2path.Add(name_path[0], name_path[1].ToString());
+                    file2path.Add(name_path[0], name_path[1]);
                 }
             }
-            startn += fileCount;
+            lineIndex += fileCount;
 
-            int size = int.Parse(lines[startn]);
+            int atlasCount = int.Parse(lines[lineIndex]);
             var atlas = new Dictionary<string, string[]>();
-            startn++;
-            for (int i = 0; i < size; i++)
+            lineIndex++;
+            for (int i = 0; i < atlasCount; i++)
             {
-                var name2sp = lines[startn + i].Split(':');
-                atlas.Add(name2sp[0], name2sp[1].Split('*'));
+                var folder_names = lines[lineIndex + i].Split(':');
+                atlas.Add(folder_names[0], folder_names[1].Split('*'));
             }
-            startn += size;
+            lineIndex += atlasCount;
 
             return new ResourceManifestSlot(lang, file2path, atlas);
         }
@@ -244,15 +244,15 @@ namespace AlteZo
             long version = long.Parse(headerTokens[2]);
             long maxFileSize = long.Parse(headerTokens[3]);
             Logger.Info(String.Format("ResourceManifest version: {0}", version));
-            int startn = 1;//走过头行
+            int lineIndex = 1;//走过头行
             if (lines[1].StartsWith(AppConst.SplashABName))
-                startn = 2;//走过splash行
+                lineIndex = 2;//走过splash行
             var slots = new Dictionary<string, AssetManifestSlot>();
-            var slot = ReadSlot(lines, ref startn);
+            var slot = ReadSlot(lines, ref lineIndex);
             while (slot != null)
             {
                 slots.Add(slot.GetLanguage(), slot);
-                slot = ReadSlot(lines, ref startn);
+                slot = ReadSlot(lines, ref lineIndex);
             }
 
             return new ResourceManifest(version, maxFileSize, slots);
